@@ -1,0 +1,47 @@
+using System;
+
+using Xamarin.Forms;
+using Lanvitec.VMS.Mobile.SSShopping;
+
+namespace Lanvitec.VMS.Mobile
+{
+	public class SSCarousel : CarouselView
+	{
+		public int ItemCount { set; get; } = 0;
+		public bool AutoScroll { set; get; } = true;
+		public int AutoScrollSeconds { set; get; } = 3;
+
+		/// <summary>
+		/// The timer starts here, so AutoScroll and AutoScrollSeconds set later do not change the
+		/// interval or stop the first timer.
+		/// </summary>
+		public SSCarousel() : base()
+		{
+			this.ScrollNow();
+		}
+
+		private void ScrollNow()
+		{
+			if (!this.AutoScroll)
+			{
+				return;
+			}
+
+			Device.StartTimer(TimeSpan.FromSeconds(this.AutoScrollSeconds), () =>
+			{
+				try
+				{
+					// With ItemCount 0 the modulo throws, and the catch resets the position to 0.
+					this.Position = (this.Position + 1) % this.ItemCount;
+				}
+				catch
+				{
+					this.Position = 0;
+				}
+
+				// Returning false stops the timer once AutoScroll is turned off.
+				return this.AutoScroll;
+			});
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using Plugin.Media.Abstractions;
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Lanvitec.VMS.Mobile
+{
+    public class SSHash
+    {
+        // add SHA-1 hashing
+        public string GetHash(string SrtInput)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(SrtInput);
+            
+            SHA1Managed sha1 = new SHA1Managed();
+            return Convert.ToBase64String(sha1.ComputeHash(bytes));
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Android.Content;
+
+using Xamarin.Forms;
+
+namespace Lanvitec.VMS.Mobile
+{
+    public class SSSharedPreference
+    {
+        /// <summary>
+        /// Store does nothing with its arguments.
+        /// </summary>
+        public void Store(string StrName, object Value)
+        {
+        }
+    }
+}

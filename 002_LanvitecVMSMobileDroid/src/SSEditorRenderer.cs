@@ -1,0 +1,39 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Android.Graphics.Drawables;
+using Android.Graphics;
+using Android.Views;
+using Android.Text;
+namespace Lanvitec.VMS.Mobile.Droid
+{
+	/// <summary>
+	/// Bottom and end padding are forced to zero so the text sits flush with the container.
+	/// </summary>
+	public class SSEditorRenderer : EditorRenderer
+	{
+       public SSEditorRenderer (Android.Content.Context context) : base(context)
+		{
+		}
+
+       public override int PaddingBottom => 0;
+
+       protected override int BottomPaddingOffset
+        {
+            get { return 0; }
+        }
+
+        public override int PaddingEnd => 0;
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Editor> e)
+        {
+            base.OnElementChanged(e);
+
+            // Control is used here before the null check below.
+            Control.SetLines(3);
+            if (Control != null)
+            {
+                Control.Background = new ColorDrawable(Android.Graphics.Color.Transparent); 
+            }
+        }
+    }
+}

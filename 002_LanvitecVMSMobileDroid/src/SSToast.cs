@@ -1,0 +1,18 @@
+using Android.App;
+using Android.Widget;
+using Lanvitec.VMS;
+
+namespace Lanvitec.VMS.Mobile.Droid
+{
+	public class SSToast : SSInterfaceToast
+	{
+		/// <summary>
+		/// Any delay but Duration_Long gives a short toast.
+		/// </summary>
+		public void Notify(string StrTest, ToastDelay delay)
+		{
+			ToastLength Duration = (delay == ToastDelay.Duration_Long) ? ToastLength.Long : ToastLength.Short;
+            Toast.MakeText(Android.App.Application.Context, StrTest, Duration).Show();
+		}
+	}
+}
