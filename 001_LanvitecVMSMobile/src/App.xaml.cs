@@ -1,6 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Lanvitec.VMS.Base;
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 
 namespace Lanvitec.VMS.Mobile
 {

@@ -1,11 +1,11 @@
 using System;
 
 using Xamarin.Forms;
-using Lanvitec.VMS.Mobile.SSShopping;
+using static Lanvitec.VMS.Mobile.SSShopping;
 
 namespace Lanvitec.VMS.Mobile
 {
-	public class SSCarousel : CarouselView
+	public class SSCarousel : Xamarin.Forms.CarouselView
 	{
 		public int ItemCount { set; get; } = 0;
 		public bool AutoScroll { set; get; } = true;

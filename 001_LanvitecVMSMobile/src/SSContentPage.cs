@@ -131,7 +131,7 @@ namespace Lanvitec.VMS.Mobile
 				this.InitAndroid();
 			}
 
-			if (SSSetting.ThisDevice == DeviceType.IPhone)
+			if (SSSetting.ThisDevice == DeviceType.iOS)
 			{
 				this.InitIOS();
 			}

@@ -20,10 +20,10 @@ namespace Lanvitec.VMS.Mobile
 			}
 		}
 
-		protected const string m_StrIpay88 = "iPay88";
+		public const string m_StrIpay88 = "iPay88";
 		protected const string m_StrEGHL = "eGHL";
 		protected const string m_StrBankIn = "Bank-In";
-		protected const string m_StrDuitDown = "DuitNow QR";
+		public const string m_StrDuitDown = "DuitNow QR";
 
 		public SSContentPageCustom() : base()
 		{

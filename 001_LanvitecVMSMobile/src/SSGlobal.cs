@@ -1,4 +1,3 @@
-using Android.App;
 using System.Collections.Generic;
 using Xamarin.Forms;
 
@@ -26,7 +25,6 @@ namespace Lanvitec.VMS.Mobile
         public static string ReceiptAnnouncement = "";
         public static string PaymentGateway = "IPAY";
 
-        public static Activity CurrentActivity = null;
 
         public static SSContentPage MenuPage = null;
         public static SSContentPage ContentPage = null;

@@ -36,7 +36,7 @@ namespace Lanvitec.VMS.Mobile
 		public ImageSource ReadImageResource(string ResourceName)
 		{
 			ResourceName = "Lanvitec.VMS.Mobile.Resources." + ResourceName;
-			ImageSource source = ImageSource.FromResource(ResourceName, null);
+			ImageSource source = ImageSource.FromResource(ResourceName, (System.Reflection.Assembly)null);
 			return source;
 		}
 	}

@@ -2,7 +2,7 @@ using System;
 
 using Xamarin.Forms;
 
-using Lanvitec.VMS.Mobile.SSShopping;
+using static Lanvitec.VMS.Mobile.SSShopping;
 
 namespace Lanvitec.VMS.Mobile
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Json;
 
-using Lanvitec.VMS.Mobile.SSShopping;
+using static Lanvitec.VMS.Mobile.SSShopping;
 
 namespace Lanvitec.VMS.Mobile
 {

@@ -2,10 +2,6 @@ using System;
 
 namespace Lanvitec.VMS.Mobile
 {
-    public delegate void DelegateAdapterAvailable();
-    public delegate void DelegateDeviceFound(VMSBluetoothDevice device);
-    public delegate void DelegateDeviceConnected();
-
     /// <summary>
     /// Subclasses do the platform Bluetooth work and raise events through the protected _On
     /// helpers, since events can only be invoked from the declaring class.

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 namespace Lanvitec.VMS.Mobile
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Forms\\Other\\2Factor\\frm2FactorDisableFeature.xaml")]
     public partial class frm2FactorDisableFeature : SSContentPage
     {
         public bool ShouldClosePrevious = false;

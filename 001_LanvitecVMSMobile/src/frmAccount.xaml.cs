@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using ZXing.Mobile;
 using ZXing.Net.Mobile.Forms;
 using ZXing.Common;
-using Android.Graphics;
 
 
 namespace Lanvitec.VMS.Mobile

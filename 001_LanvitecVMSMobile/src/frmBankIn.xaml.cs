@@ -3,14 +3,11 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Lanvitec.Cryptography;
 
 using Newtonsoft.Json.Linq;
 
 using System.Collections.ObjectModel;
 
-using Lanvitec.VMS.Shared;
-using Lanvitec.VMS.Controller;
 
 namespace Lanvitec.VMS.Mobile
 {

@@ -1,6 +1,5 @@
 using System;
 using Lanvitec.VMS;
-using Lanvitec.VMS.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 namespace Lanvitec.VMS.Mobile
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("Forms\\Other\\frmImage.xaml")]
 	public partial class frmImage : SSContentPage
 	{
 		bool m_IsPanned = false;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Lanvitec.Security.Data;
 
 namespace Lanvitec.VMS.Mobile
 {

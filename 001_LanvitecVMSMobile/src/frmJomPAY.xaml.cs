@@ -1,5 +1,4 @@
 using Lanvitec.Mobile;
-using Lanvitec.VMS.Mobile.Service;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

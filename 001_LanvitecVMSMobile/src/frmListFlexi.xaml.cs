@@ -1,4 +1,3 @@
-using Lanvitec.Security.Data;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -5,8 +5,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 
-using Lanvitec.Control;
-using Lanvitec.Container;
 
 
 
@@ -14,7 +12,6 @@ using Plugin.Media;
 
 
 using Xamarin.Essentials;
-using Xamarin.Forms.Markup;
 
 namespace Lanvitec.VMS.Mobile
 {

@@ -7,7 +7,6 @@ using ZXing.Mobile;
 using ZXing;
 
 using Lanvitec.VMS.Mobile;
-using Lanvitec.VMS.Mobile.Core.Diagnostics;
 
 namespace Lanvitec.VMS.Mobile
 {
@@ -53,7 +52,7 @@ namespace Lanvitec.VMS.Mobile
                 Scanner.Options = new MobileBarcodeScanningOptions()
                 {
                     UseFrontCameraIfAvailable = false,
-                    PossibleFormats = new List<BarcodeFormat>(),
+                    PossibleFormats = new List<ZXing.BarcodeFormat>(),
                     TryHarder = true,
                     AutoRotate = false,
                     TryInverted = true,
@@ -63,7 +62,7 @@ namespace Lanvitec.VMS.Mobile
                 Scanner.IsVisible = true;
                 // PossibleFormats starts as an empty list, so only QR codes are decoded once this
                 // Add runs.
-                Scanner.Options.PossibleFormats.Add(BarcodeFormat.QR_CODE);
+                Scanner.Options.PossibleFormats.Add(ZXing.BarcodeFormat.QR_CODE);
                 
                 //條碼掃描取得內容後轉成文字;
                 Scanner.OnScanResult += (ZXing.Result result) =>

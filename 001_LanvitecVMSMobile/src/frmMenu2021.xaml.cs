@@ -132,7 +132,7 @@ namespace Lanvitec.VMS.Mobile
 
         private void RemoveMenu()
         {
-            if (SSSetting.ThisDevice != SSDevice.Android) return;
+            if (SSSetting.ThisDevice != DeviceType.Android) return;
 
             // On Android, only the first three toolbar items are kept (Notification, Refresh,
             // Setting). Everything after index 2 is removed.

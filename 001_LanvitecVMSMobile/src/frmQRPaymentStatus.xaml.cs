@@ -4,7 +4,6 @@ using System.Threading;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using SSShopping = SSSecureLibrary.DataTypes.Shopping;
 
 namespace Lanvitec.VMS.Mobile
 {

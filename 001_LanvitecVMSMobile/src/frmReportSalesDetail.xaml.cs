@@ -1,8 +1,6 @@
 using System;
 using System.Net.Http;
 using Newtonsoft.Json;
-using Lanvitec.Extension;
-using Lanvitec.HTTP;
 using Lanvitec.Security;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

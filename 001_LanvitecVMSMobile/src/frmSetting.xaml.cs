@@ -1,5 +1,4 @@
 using Lanvitec.VMS.Mobile.Forms;
-using Lanvitec.VMS.Mobile.Printer;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

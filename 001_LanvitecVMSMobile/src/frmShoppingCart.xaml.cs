@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Linq;
-using Lanvitec.VMS.Mobile.PCL.Controller;
 
 namespace Lanvitec.VMS.Mobile {
     [XamlCompilation(XamlCompilationOptions.Compile)]

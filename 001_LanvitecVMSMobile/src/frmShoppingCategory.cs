@@ -1,4 +1,4 @@
-using SSShopping;
+using static Lanvitec.VMS.Mobile.SSShopping;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

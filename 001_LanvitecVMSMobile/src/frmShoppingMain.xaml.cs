@@ -2,12 +2,8 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Lanvitec.VMS.Core.MasterData;
 using System.Security.Cryptography;
 using static Lanvitec.VMS.Mobile.CartController;
-using Lanvitec.VMS.Data;
-using Lanvitec.VMS.SQLView;
-using Lanvitec.VMS.Data.Branch;
 
 namespace Lanvitec.VMS.Mobile
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using Lanvitec.VMS.Mobile;
-using SSShopping;
+using static Lanvitec.VMS.Mobile.SSShopping;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

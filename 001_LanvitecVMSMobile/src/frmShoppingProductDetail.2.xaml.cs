@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Lanvitec.VMS.Mobile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class frmShoppingProductDetail : SSContentPage
     {
         /// <summary>
@@ -271,7 +270,7 @@ namespace Lanvitec.VMS.Mobile
 
             scrollContent.Content = layoutDetail;
             layoutContent.Children.Add(scrollContent);
-            layoutRoot.Children.Add(layoutContent);
+            ((System.Collections.Generic.ICollection<View>)layoutRoot.Children).Add(layoutContent);
 
             // Bottom sheet
             bottomSheet.HasShadow = true;
@@ -300,7 +299,7 @@ namespace Lanvitec.VMS.Mobile
                 HorizontalOptions = LayoutOptions.Center
             };
             RelativeLayout.SetXConstraint(sheetHandle, Constraint.RelativeToParent(parent => parent.Width * 0.5 - 25));
-            layoutSheet.Children.Add(sheetHandle);
+            ((System.Collections.Generic.ICollection<View>)layoutSheet.Children).Add(sheetHandle);
 
             imgSheetUpDown.WidthRequest = 25;
             imgSheetUpDown.Source = ImageSource.FromFile("up.png");
@@ -309,7 +308,7 @@ namespace Lanvitec.VMS.Mobile
             var sheetUpDownTap = new TapGestureRecognizer();
             sheetUpDownTap.Tapped += imgSheetUpDown_TapGestureRecognizer_Tapped;
             imgSheetUpDown.GestureRecognizers.Add(sheetUpDownTap);
-            layoutSheet.Children.Add(imgSheetUpDown);
+            ((System.Collections.Generic.ICollection<View>)layoutSheet.Children).Add(imgSheetUpDown);
 
             layoutCartTop.Orientation = StackOrientation.Horizontal;
             layoutCartTop.HorizontalOptions = LayoutOptions.Fill;
@@ -338,7 +337,7 @@ namespace Lanvitec.VMS.Mobile
             cartTap.Tapped += cmdCart_OnTapped;
             cmdCart.GestureRecognizers.Add(cartTap);
             layoutCartTop.Children.Add(cmdCart);
-            layoutSheet.Children.Add(layoutCartTop);
+            ((System.Collections.Generic.ICollection<View>)layoutSheet.Children).Add(layoutCartTop);
 
             var layoutProductDetail = new StackLayout { Padding = new Thickness(10) };
             RelativeLayout.SetWidthConstraint(layoutProductDetail, Constraint.RelativeToParent(parent => parent.Width));
@@ -357,7 +356,7 @@ namespace Lanvitec.VMS.Mobile
             productDetailTemplateLoader.parentValues = new object[] { productDetailTemplate, lstProductDetail, layoutProductDetail, layoutSheet, bottomSheet, layoutRoot, layoutMain, this };
             lstProductDetail.ItemTemplate = productDetailTemplate;
             layoutProductDetail.Children.Add(lstProductDetail);
-            layoutSheet.Children.Add(layoutProductDetail);
+            ((System.Collections.Generic.ICollection<View>)layoutSheet.Children).Add(layoutProductDetail);
 
             var layoutQuantity = new StackLayout
             {
@@ -435,7 +434,7 @@ namespace Lanvitec.VMS.Mobile
             layoutPlus.Children.Add(PlusIcon);
             layoutQuantityButtons.Children.Add(layoutPlus);
             layoutQuantity.Children.Add(layoutQuantityButtons);
-            layoutSheet.Children.Add(layoutQuantity);
+            ((System.Collections.Generic.ICollection<View>)layoutSheet.Children).Add(layoutQuantity);
 
             layoutPrice.Orientation = StackOrientation.Horizontal;
             layoutPrice.HeightRequest = 30;
@@ -459,7 +458,7 @@ namespace Lanvitec.VMS.Mobile
             lblTotalPrice.HorizontalTextAlignment = TextAlignment.End;
             lblTotalPrice.HorizontalOptions = LayoutOptions.End;
             layoutPrice.Children.Add(lblTotalPrice);
-            layoutSheet.Children.Add(layoutPrice);
+            ((System.Collections.Generic.ICollection<View>)layoutSheet.Children).Add(layoutPrice);
 
             layoutCart.Orientation = StackOrientation.Horizontal;
             layoutCart.HeightRequest = 40;
@@ -492,10 +491,10 @@ namespace Lanvitec.VMS.Mobile
             };
             layoutAddToCart.Children.Add(lblAddToCart);
             layoutCart.Children.Add(layoutAddToCart);
-            layoutSheet.Children.Add(layoutCart);
+            ((System.Collections.Generic.ICollection<View>)layoutSheet.Children).Add(layoutCart);
 
             bottomSheet.Content = layoutSheet;
-            layoutRoot.Children.Add(bottomSheet);
+            ((System.Collections.Generic.ICollection<View>)layoutRoot.Children).Add(bottomSheet);
             layoutMain.Children.Add(layoutRoot);
             Content = layoutMain;
         }

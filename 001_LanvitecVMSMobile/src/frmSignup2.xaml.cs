@@ -80,7 +80,7 @@ namespace Lanvitec.VMS.Mobile
 
             // The Individual and Business checks are exclusive, so a Selfie step with any other
             // business type pushes nothing and the user stays here.
-            if (this.m_Step == SSObjectRegistration.RegistrationStep.SelfieImage && this.m_ObjRegistration.BusinessType == SSObjectRegistration.RegistrationType.Individual)
+            if (this.m_Step == SSObjectRegistration.RegistrationStep.SelfieImage && this.m_ObjRegistration.BusinessType == SSObjectRegistration.RegistrationType.Personal)
             {
                 Navigation.PushAsync(new frmSignup2(this.m_ObjRegistration,SSObjectRegistration.RegistrationStep.UtilityImage));
             }
@@ -144,7 +144,7 @@ namespace Lanvitec.VMS.Mobile
         /// </summary>
         private void InitIC()
         {
-            if (this.m_ObjRegistration.BusinessType == SSObjectRegistration.RegistrationType.Individual)
+            if (this.m_ObjRegistration.BusinessType == SSObjectRegistration.RegistrationType.Personal)
             {
                 this.lblTitle.Text = "Please upload a photo of your Identity Card";
             }

@@ -7,7 +7,6 @@ using Xamarin.Forms.Internals;
 namespace Lanvitec.VMS.Mobile
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	[XamlFilePath("Forms\\Flexi\\frmSoftpinHistory.xaml")]
 	public partial class frmSoftpinHistory : SSContentPageListing
 	{
 		protected override string SearchText { get { return (searchbox.Text ?? "").Trim(); } }

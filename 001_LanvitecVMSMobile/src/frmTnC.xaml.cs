@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using Lanvitec.Security;
-using Lanvitec.VMS.Mobile.Service; 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using Lanvitec.VMS.Mobile;
-using Lanvitec.VMS.Mobile.Core;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;

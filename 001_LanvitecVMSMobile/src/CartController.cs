@@ -1,0 +1,6 @@
+namespace Lanvitec.VMS.Mobile
+{
+    public static class CartController
+    {
+    }
+}
