@@ -1,6 +1,6 @@
 namespace Lanvitec.VMS.Mobile
 {
-    public class SSEditor : Xamarin.Forms.Entry
+    public class SSEditor : Xamarin.Forms.Editor
     {
         /// <summary>
         /// Read through this type, unset text comes back as an empty string, never null.

@@ -155,7 +155,7 @@ namespace Lanvitec.VMS.Mobile
 
         public void CmdSignup_Clicked(System.Object sender, System.EventArgs e)
         {
-            PushToMenu(new frmSignup1());
+            Navigation.PushModalAsync(new NavigationPage(new frmSignup1()), true);
         }
 
         /// <summary>

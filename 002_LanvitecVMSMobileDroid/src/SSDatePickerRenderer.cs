@@ -4,6 +4,7 @@ using AndroidX.Core.Content;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 using static Android.Resource;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Lanvitec.VMS.Mobile.SSDatePicker), typeof(Lanvitec.VMS.Mobile.Droid.SSDatePickerRenderer))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

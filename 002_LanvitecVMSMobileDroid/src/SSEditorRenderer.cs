@@ -4,6 +4,7 @@ using Android.Graphics.Drawables;
 using Android.Graphics;
 using Android.Views;
 using Android.Text;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Lanvitec.VMS.Mobile.SSEditor), typeof(Lanvitec.VMS.Mobile.Droid.SSEditorRenderer))]
 namespace Lanvitec.VMS.Mobile.Droid
 {
 	/// <summary>

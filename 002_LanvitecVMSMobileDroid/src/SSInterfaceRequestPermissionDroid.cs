@@ -2,6 +2,7 @@ using System;
 using AndroidX.Core.Content;
 using AndroidX.Core.App;
 using Lanvitec.VMS;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.SSInterfaceRequestPermissionDroid))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

@@ -3,6 +3,7 @@ using Xamarin.Essentials;
 using Lanvitec.VMS;
 using Android.Provider;
 using Android.App;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.SSMachineDeviceInfo))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

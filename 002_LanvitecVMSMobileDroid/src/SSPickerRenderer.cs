@@ -3,6 +3,7 @@ using Xamarin.Forms.Platform.Android;
 using AndroidX.Core.Content;
 using Android.Graphics.Drawables;
 using Xamarin.Forms.Platform.Android.AppCompat;
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Lanvitec.VMS.Mobile.SSPicker), typeof(Lanvitec.VMS.Mobile.Droid.SSPickerRenderer))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

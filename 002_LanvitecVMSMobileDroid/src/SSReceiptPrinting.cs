@@ -2,6 +2,7 @@ using Plugin.CurrentActivity;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.SSReceiptPrinting))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

@@ -1,6 +1,7 @@
 using Android.App;
 using Android.Widget;
 using Lanvitec.VMS;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.SSToast))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {
@@ -11,7 +12,7 @@ namespace Lanvitec.VMS.Mobile.Droid
 		/// </summary>
 		public void Notify(string StrTest, ToastDelay delay)
 		{
-			ToastLength Duration = (delay == ToastDelay.Duration_Long) ? ToastLength.Long : ToastLength.Short;
+			ToastLength Duration = (delay == ToastDelay.Long) ? ToastLength.Long : ToastLength.Short;
             Toast.MakeText(Android.App.Application.Context, StrTest, Duration).Show();
 		}
 	}

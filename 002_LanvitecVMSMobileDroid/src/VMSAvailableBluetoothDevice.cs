@@ -1,4 +1,5 @@
 using Android.Bluetooth;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.VMSAvailableBluetoothDevice))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

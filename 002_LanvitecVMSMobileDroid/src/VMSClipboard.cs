@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using Android.Content;
 using Android.Widget;
 using Android.App;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.VMSClipboard))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

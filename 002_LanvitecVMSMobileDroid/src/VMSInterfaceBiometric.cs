@@ -6,6 +6,7 @@ using Android.App;
 using Android.OS;
 using Android.Widget;
 using Android.Content;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.VMSInterfaceBiometric))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

@@ -1,4 +1,5 @@
 using Android.Locations;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.VMSLocation))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

@@ -1,5 +1,6 @@
 using Android.App;
 using Android.OS;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.VMSProgressDialogInterface))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

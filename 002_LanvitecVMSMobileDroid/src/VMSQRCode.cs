@@ -4,6 +4,7 @@ using ZXing.Mobile;
 using ZXing.Common;
 using Android.Graphics;
 using ZXing.Rendering;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.VMSQRCode))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {
@@ -35,7 +36,7 @@ namespace Lanvitec.VMS.Mobile.Droid
         {
             var QRWriter = new BarcodeWriter
             {
-                Format = (Format == BarcodeFormat.QR_CODE) ? ZXing.BarcodeFormat.QR_CODE : ZXing.BarcodeFormat.CODABAR,
+                Format = (Format == BarcodeFormat.QR) ? ZXing.BarcodeFormat.QR_CODE : ZXing.BarcodeFormat.CODABAR,
                 Options =  new EncodingOptions { Height = (int)size.Height, Width = (int)size.Width }
             };
 

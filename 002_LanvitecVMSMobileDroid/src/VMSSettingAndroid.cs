@@ -1,4 +1,5 @@
 using Xamarin.Forms;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.VMSSettingAndroid))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {
@@ -9,11 +10,14 @@ namespace Lanvitec.VMS.Mobile.Droid
 	{
 		public VMSSetting GetSetting()
 		{
+			// VMS_SERVER (e.g. http://127.0.0.1:5080) points the app at another server; unset, the fixed addresses stay.
+			string StrServer = System.Environment.GetEnvironmentVariable("VMS_SERVER");
+			StrServer = string.IsNullOrWhiteSpace(StrServer) ? null : StrServer.Trim().TrimEnd('/');
 			return new VMSSetting()
 			{
-				SETTING_DOMAIN = "https://www.portal.example",
-				SETTING_WS_HOST = "https://www.portal.example:4433/v4.13",
-				SETTING_DOMAIN_IMAGE = "https://www.portal.example/shopping/resources/image",
+				SETTING_DOMAIN = StrServer ?? "https://www.portal.example",
+				SETTING_WS_HOST = (StrServer ?? "https://www.portal.example:4433") + "/v4.13",
+				SETTING_DOMAIN_IMAGE = (StrServer ?? "https://www.portal.example") + "/shopping/resources/image",
 				SETTING_POWERED_BY = "Powered by Sample Company 2020",
 				SETTING_VERSION = "4.12",
 				SETTING_COMPANY_NAME = "Sample Company",

@@ -1,6 +1,7 @@
 using Android.Content;
 using Xamarin.Forms;
 using Android.App;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.VMSShare))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

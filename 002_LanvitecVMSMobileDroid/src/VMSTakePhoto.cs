@@ -1,6 +1,7 @@
 using System;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
+[assembly: Xamarin.Forms.Dependency(typeof(Lanvitec.VMS.Mobile.Droid.VMSTakePhoto))]
 
 namespace Lanvitec.VMS.Mobile.Droid
 {

@@ -17,11 +17,12 @@ namespace Stubs.Server
         public Dispatcher(ServerState state)
         {
             m_State = state;
-            // Later modules (dealer, insurance, merchant) are added to this list.
+            // Later modules (insurance, merchant) are added to this list.
             m_Modules = new List<ServiceModule>
             {
                 new LogonModule(state),
                 new MasterModule(state),
+                new DealerModule(state),
             };
         }
 

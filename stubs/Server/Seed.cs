@@ -24,6 +24,7 @@ namespace Stubs.Server
             state.Dealers.AddRange(Read<List<Dealer>>(root, "dealers") ?? new List<Dealer>());
             state.Announcements.AddRange(Read<List<Announcement>>(root, "announcements") ?? new List<Announcement>());
             state.Notifications.AddRange(Read<List<Notification>>(root, "notifications") ?? new List<Notification>());
+            state.Transactions.AddRange(Read<List<Transaction>>(root, "transactions") ?? new List<Transaction>());
             state.States.AddRange(Read<List<StateInfo>>(root, "states") ?? new List<StateInfo>());
             state.Operators = Array(root, "operators");
             state.BillPayees = Array(root, "billPayees");

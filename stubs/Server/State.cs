@@ -57,6 +57,8 @@ namespace Stubs.Server
         public DealerFeatures Features { get; set; } = new DealerFeatures();
         /// <summary>Device id decrypted from the last logon.</summary>
         public string LastDevice { get; set; } = "";
+        /// <summary>Push-notification token from the last SubmitPushToken; empty until one is sent.</summary>
+        public string PushToken { get; set; } = "";
 
         public bool HasPIN
         {
@@ -126,6 +128,33 @@ namespace Stubs.Server
         public string Message { get; set; } = "";
     }
 
+    /// <summary>
+    /// One sale made by a dealer (a flexi top-up, a softpin or a bill payment).
+    /// </summary>
+    public sealed class Transaction
+    {
+        public string ID { get; set; } = "";
+        /// <summary>UserID of the dealer who made the sale.</summary>
+        public string UserID { get; set; } = "";
+        public DateTime Time { get; set; }
+        /// <summary>"Flexi", "Softpin" or "Bill", as the app's ReportType names them.</summary>
+        public string Type { get; set; } = "";
+        /// <summary>Operator or payee code; the sales report groups by it.</summary>
+        public string Product { get; set; } = "";
+        public string ProductName { get; set; } = "";
+        public string Image { get; set; } = "";
+        public decimal Amount { get; set; }
+        /// <summary>The dealer's commission on this sale.</summary>
+        public decimal Profit { get; set; }
+        /// <summary>A status letter of SSStatusMapping; S, C and A count as completed sales.</summary>
+        public string Status { get; set; } = "S";
+
+        public bool IsCompleted
+        {
+            get { return Status == "S" || Status == "C" || Status == "A"; }
+        }
+    }
+
     public sealed class District
     {
         public string ID { get; set; } = "";
@@ -174,6 +203,7 @@ namespace Stubs.Server
         public List<SmsMessage> Outbox { get; } = new List<SmsMessage>();
         public List<Announcement> Announcements { get; } = new List<Announcement>();
         public List<Notification> Notifications { get; } = new List<Notification>();
+        public List<Transaction> Transactions { get; } = new List<Transaction>();
         public List<StateInfo> States { get; } = new List<StateInfo>();
 
         /// <summary>Entries of /text/operator_list.txt, as the app reads them (lower-case keys).</summary>
