@@ -164,8 +164,8 @@ namespace Lanvitec.VMS.Mobile
         }
 
 		/// <summary>
-		/// Content must be an AbsoluteLayout; otherwise the cast fails and ProgressDialog is set to
-		/// null.
+		/// Content must be an AbsoluteLayout; otherwise the cast fails and the dialog stays off the
+		/// page, so showing it does nothing.
 		/// </summary>
 		private void AddDialog(ContentView view)
 		{
@@ -179,7 +179,6 @@ namespace Lanvitec.VMS.Mobile
 			}
 			catch (Exception)
 			{
-				this.ProgressDialog = null;
 			}
 		}
 

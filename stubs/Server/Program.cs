@@ -131,7 +131,7 @@ namespace Stubs.Server
                 return;
             }
             m_Stopped = true;
-            m_App.StopAsync().GetAwaiter().GetResult();
+            Task.Run(() => m_App.StopAsync()).GetAwaiter().GetResult();
             ((IDisposable)m_App).Dispose();
         }
 

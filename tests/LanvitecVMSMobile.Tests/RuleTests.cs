@@ -1,0 +1,60 @@
+using System;
+using System.Security.Cryptography;
+using AndroidHost;
+using Lanvitec.Security.Encryption.AES;
+using Lanvitec.VMS.Mobile;
+using Xunit;
+
+namespace LanvitecVMSMobile.Tests
+{
+    /// <summary>
+    /// The rules the login jobs rest on: the encryption of what is sent or kept, the calls that
+    /// need a session, and a server that can't be reached.
+    /// </summary>
+    public class RuleTests : AppSession
+    {
+        [Fact]
+        public void AesNeedsTheSameKeyAndPostfixToReadBack()
+        {
+            SSAES aes = new SSAES();
+
+            string StrFirst = aes.Encrypt("123456", "KEY", "pass1234ref");
+            string StrSecond = aes.Encrypt("123456", "KEY", "pass1234ref");
+
+            Assert.NotEqual(StrFirst, StrSecond);
+            Assert.Equal("123456", aes.Decrypt(StrSecond, "KEY", "pass1234ref"));
+            Assert.ThrowsAny<CryptographicException>(() => aes.Decrypt(StrFirst, "KEY", "otherref"));
+        }
+
+        [Fact]
+        public void LoggedCallWithoutSessionIsNotSent()
+        {
+            StartApp();
+            bool IsCompleted = false;
+
+            SSWebServiceSummary web = new SSWebServiceSummary();
+            web.OnCompleted += () => IsCompleted = true;
+            web.Start();
+            Host.RunFor(500);
+
+            Assert.False(IsCompleted);
+        }
+
+        [Fact]
+        public void UnreachableServerShowsTheTransportErrorAndStays()
+        {
+            StartApp();
+            TapText("Forgot Password");
+            WaitPage<frmForgotPassword>();
+            Server.Dispose();
+
+            Host.Type("txtNumber", "0123456701");
+            Host.Tap("cmdSubmit");
+
+            HostAlert alert = WaitAlert();
+            Assert.NotEqual("Successfully submitted", alert.Message);
+            Assert.NotEqual("", alert.Message);
+            Assert.IsType<frmForgotPassword>(Host.CurrentPage);
+        }
+    }
+}
