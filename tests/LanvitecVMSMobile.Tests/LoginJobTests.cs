@@ -28,6 +28,25 @@ namespace LanvitecVMSMobile.Tests
         }
 
         [Fact]
+        public void DealerWithoutLocationPicksStateAndDistrictFirst()
+        {
+            StartApp();
+            LogIn("D1004", "pass4004");
+            Assert.Equal("Please choose your state and district.", WaitAlert().Message);
+            WaitPage<frmAreaSelection>();
+
+            Host.Find<Picker>("cboState").SelectedIndex = 0;
+            Host.Find<Picker>("cboDistrict").SelectedIndex = 1;
+            Host.Tap("cmdSubmit");
+
+            StateInfo state = Server.State.States[0];
+            Assert.Contains(state.Districts[1].Name, WaitAlert().Message);
+            WaitPage<frmMenu2021>();
+            Assert.Equal(state.Districts[1].ID, Server.State.GetDealer("D1004").DistrictID);
+            Assert.False(SSGlobal.RequiredSetStateDistrict);
+        }
+
+        [Fact]
         public void WrongPasswordShowsTheServersReasonAndStays()
         {
             StartApp();
