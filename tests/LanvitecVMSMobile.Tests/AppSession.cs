@@ -87,15 +87,8 @@ namespace LanvitecVMSMobile.Tests
         /// <summary>Taps the button or tappable view on the page shown that carries this text.</summary>
         protected static void TapText(string StrText)
         {
-            Element target = Descendants(Host.CurrentPage).First(e =>
-                (e is Button && ((Button)e).Text == StrText) || (e is Label && ((Label)e).Text == StrText));
-            if (target is IButtonController)
-            {
-                ((IButtonController)target).SendClicked();
-                return;
-            }
-            View view = (View)target;
-            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+            Host.Tap(Descendants(Host.CurrentPage).First(e =>
+                (e is Button && ((Button)e).Text == StrText) || (e is Label && ((Label)e).Text == StrText)));
         }
 
         protected static IEnumerable<Element> Descendants(Element root)

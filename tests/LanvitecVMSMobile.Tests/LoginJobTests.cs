@@ -229,7 +229,7 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmMenu2021>();
 
             Image logout = Descendants(Host.CurrentPage).OfType<Image>().First(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == "logout");
-            logout.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(logout);
+            Host.Tap(logout);
             Assert.Equal("Are you sure to log out?", WaitAlert(true).Message);
 
             WaitPage<frmLogin>();

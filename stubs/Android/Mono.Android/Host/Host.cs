@@ -354,17 +354,22 @@ namespace AndroidHost
         /// <summary>Taps the named Button or ImageButton, or a view's tap gesture, on the page shown.</summary>
         public static void Tap(string name)
         {
-            object Target = Find<object>(name);
-            if (Target is IButtonController)
+            Tap(Find<object>(name), name);
+        }
+
+        /// <summary>Taps a Button or ImageButton, or a view's tap gesture.</summary>
+        public static void Tap(object target, string name = null)
+        {
+            if (target is IButtonController)
             {
-                ((IButtonController)Target).SendClicked();
+                ((IButtonController)target).SendClicked();
                 return;
             }
-            View TargetView = Target as View;
+            View TargetView = target as View;
             TapGestureRecognizer Tap = TargetView == null ? null : TargetView.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
             if (Tap == null)
             {
-                throw new InvalidOperationException("Nothing to tap named " + name + " on " + CurrentPage);
+                throw new InvalidOperationException("Nothing to tap named " + (name ?? target?.ToString()) + " on " + CurrentPage);
             }
             Tap.SendTapped(TargetView);
         }
