@@ -191,7 +191,7 @@ namespace Stubs.Server
         public int MinimumPasswordLength { get; set; } = 6;
     }
 
-    public sealed class ServerState
+    public sealed partial class ServerState
     {
         public object Sync { get; } = new object();
 

@@ -1,13 +1,13 @@
 // Part of the backend server stand-in: /function/vms/dealer.asmx, the dealer module. Every function
 // is a logged call (Token, Reference, Hash appended by SSWebServiceModuleLogged) and needs a session
 // that has passed two-factor validation when the dealer has it enabled. Later issues add the other
-// dealer functions to the constructor.
+// dealer functions in their own files of this partial class, through the Register methods.
 using System.Globalization;
 using System.Text.Json.Nodes;
 
 namespace Stubs.Server.Modules
 {
-    public sealed class DealerModule : ServiceModule
+    public sealed partial class DealerModule : ServiceModule
     {
         private static readonly string[] ReportTypes = { "All", "Flexi", "Softpin", "Bill" };
 
@@ -17,7 +17,17 @@ namespace Stubs.Server.Modules
             Functions["GetSalesReport"] = Logged(GetSalesReport);
             Functions["SubmitPushToken"] = Logged(SubmitPushToken);
             Functions["SetStateDistrict"] = Logged(SetStateDistrict);
+            RegisterAccount();
+            RegisterReload();
+            RegisterBill();
+            RegisterWallet();
         }
+
+        // Each is written in the DealerModule file of its area (account, reload, bill, wallet).
+        partial void RegisterAccount();
+        partial void RegisterReload();
+        partial void RegisterBill();
+        partial void RegisterWallet();
 
         public override string Path
         {
