@@ -17,5 +17,15 @@ namespace Lanvitec.VMS.Mobile.Droid
             // Passes each message to the base handling unchanged; custom processing would go here.
             base.OnMessageReceived(message);
         }
+
+        /// <summary>
+        /// Firebase hands the device's registration token here; the menu sends it with
+        /// SubmitPushToken.
+        /// </summary>
+        public override void OnNewToken(string token)
+        {
+            SSGlobal.PushToken = token;
+            SSGlobal.PushTokenUpdated = true;
+        }
     }
 }

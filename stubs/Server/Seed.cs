@@ -26,6 +26,7 @@ namespace Stubs.Server
             state.Notifications.AddRange(Read<List<Notification>>(root, "notifications") ?? new List<Notification>());
             state.Transactions.AddRange(Read<List<Transaction>>(root, "transactions") ?? new List<Transaction>());
             state.States.AddRange(Read<List<StateInfo>>(root, "states") ?? new List<StateInfo>());
+            state.Rates.AddRange(Read<List<DealerRate>>(root, "rates") ?? new List<DealerRate>());
             state.Operators = Array(root, "operators");
             state.BillPayees = Array(root, "billPayees");
             state.Banks = Array(root, "banks");

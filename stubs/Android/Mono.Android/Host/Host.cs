@@ -227,6 +227,7 @@ namespace AndroidHost
             Activity.PerformCreate(null);
             Activity.PerformStart();
             Activity.PerformResume();
+            Firebase.Messaging.FirebaseMessagingService.DeliverToken(activityType.Assembly, AppDataFolder);
             CheckPage();
             RunUntilIdle();
             return Activity;
