@@ -36,7 +36,7 @@ namespace LanvitecVMSMobile.Tests
         private static T Open<T>(string StrName) where T : Page
         {
             Page page = Host.CurrentPage;
-            ToolbarItem item = page.ToolbarItems.FirstOrDefault(t => t.Name == StrName);
+            ToolbarItem item = page.ToolbarItems.FirstOrDefault(t => t.Text == StrName);
             if (item != null)
             {
                 ((IMenuItemController)item).Activate();
@@ -50,7 +50,15 @@ namespace LanvitecVMSMobile.Tests
 
         private static void Back()
         {
-            Host.CurrentPage.Navigation.PopModalAsync();
+            INavigation navigation = Host.CurrentPage.Navigation;
+            if (navigation.NavigationStack.Count > 1)
+            {
+                navigation.PopAsync();
+            }
+            else
+            {
+                navigation.PopModalAsync();
+            }
             Host.RunUntilIdle();
         }
 
@@ -67,6 +75,62 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal(SSGlobal.PushToken, Server.State.GetDealer("D1001").PushToken);
 
             Open<frmAnnouncement>("lblAnnoucement");
+        }
+
+        [Fact]
+        public void EveryTileAndToolbarItemOfTheMenuOpensItsPage()
+        {
+            OpenMenu<frmMenu2021>("D1010", "pass1010");
+
+            Open<frmListFlexi>("cmdFlexi"); Back();
+            Open<frmListFlexi>("cmdIDD"); Back();
+            Open<frmBillCategory>("cmdBillPayment"); Back();
+            Open<frmListFlexi>("cmdSoftpin"); Back();
+            Open<frmListFlexi>("cmdGamePin"); Back();
+            Open<frmListFlexi>("cmdDigitalVoucher"); Back();
+            Open<frmMLMenu>("cmdVisit"); Back();
+            Open<frmInsuranceMenu>("cmdInsurance"); Back();
+            Open<frmShoppingMain>("cmdShopping"); Back();
+            Open<frmAccount>("cmdAccount"); Back();
+            Open<frmAccount>("imgProfile"); Back();
+            Open<frmAccount>("pnlAccount"); Back();
+            Open<frmNotification>("Notification"); Back();
+            Open<frmSetting>("Setting"); Back();
+            Open<frmMenu2021>("Refresh");
+            Assert.Empty(Host.Crashes);
+        }
+
+        [Fact]
+        public void TwoFactorMenuShowsTheSummaryAndEveryTileAndToolbarItemOpensItsPage()
+        {
+            OpenMenu<frmMenu>("D1011", "pass1011");
+            Assert.Equal("Tan Comm Centre", Host.Find<Label>("lblName").Text);
+            Assert.Equal(SSGlobal.PushToken, Server.State.GetDealer("D1011").PushToken);
+
+            Open<frmAnnouncement>("lblAnnoucement"); Back();
+            Open<frmListFlexi>("cmdFlexi"); Back();
+            Open<frmListFlexi>("cmdIDD"); Back();
+            Open<frmListFlexi>("cmdSoftpin"); Back();
+            Open<frmListFlexi>("cmdGamePin"); Back();
+            Open<frmBillCategory>("cmdBillPayment"); Back();
+            Open<frmMLMenu>("cmdVisit"); Back();
+            Open<frmInsuranceMenu>("cmdInsurance"); Back();
+            Open<frmShoppingMain>("cmdShopping"); Back();
+            Open<frmAccount>("cmdAccount"); Back();
+            Open<frmAccount>("pnlAccount"); Back();
+            Open<frmNotification>("Notification"); Back();
+            Open<frmSetting>("Setting"); Back();
+            Open<frmTopupHistory>("Topup History"); Back();
+            Open<frmSoftpinHistory>("Softpin History"); Back();
+            Open<frmBillPaymentHistory>("Bill Payment History"); Back();
+            Open<frmTransactionList>("Transactions"); Back();
+            Open<frmMenu>("Refresh");
+            Assert.Empty(Host.Crashes);
+
+            ((IMenuItemController)Host.CurrentPage.ToolbarItems.Last()).Activate();
+            Assert.True(Host.RunUntil(() => Host.PendingAlerts.Any(a => a.Message == "Are you sure to log out?")));
+            Host.PendingAlerts.Last().Answer(true);
+            WaitPage<frmLogin>();
         }
     }
 }
