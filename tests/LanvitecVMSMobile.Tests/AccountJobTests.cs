@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using AndroidHost;
 using Lanvitec.VMS.Mobile;
@@ -46,6 +47,22 @@ namespace LanvitecVMSMobile.Tests
                 Host.Tap(StrName);
             }
             return WaitPage<T>();
+        }
+
+        /// <summary>Taps where a finger on this text lands: the nearest element around it that takes a tap.</summary>
+        private static void TapOn(string StrText)
+        {
+            Element target = Descendants(Host.CurrentPage).First(e => (e is Label && ((Label)e).Text == StrText) || (e is Button && ((Button)e).Text == StrText));
+            while (!(target is IButtonController) && !(target is View && ((View)target).GestureRecognizers.Count > 0))
+            {
+                target = target.Parent;
+            }
+            Host.Tap(target);
+        }
+
+        private static void TypePIN(string StrView, string StrPIN)
+        {
+            Host.Find<viewPIN>(StrView).FindByName<Entry>("txtPassword").Text = StrPIN;
         }
 
         private static void Back()
@@ -131,6 +148,228 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Host.RunUntil(() => Host.PendingAlerts.Any(a => a.Message == "Are you sure to log out?")));
             Host.PendingAlerts.Last().Answer(true);
             WaitPage<frmLogin>();
+        }
+
+        [Fact]
+        public void UpdateProductFromSettingsReloadsTheListsAndTheDealersRates()
+        {
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Assert.Equal(3.50m, SSGlobal.SSResource.ProductRates.Single(r => r.Code == "MAXIS").Rate);
+            SSGlobal.SSResource.ProductRates.Clear();
+            SSGlobal.SSResource.OperatorJSON = "";
+
+            Open<frmSetting>("Setting");
+            TapOn("Update Product");
+            Assert.True(Host.RunUntil(() => Host.CurrentPage is frmSplash));
+
+            Assert.True(Host.RunUntil(() => Host.CurrentPage is frmSetting && SSGlobal.SSResource.ProductRates.Count > 0));
+            Assert.Contains("MAXIS", SSGlobal.SSResource.OperatorJSON);
+            Assert.Equal(8, SSGlobal.SSResource.ProductRates.Count);
+        }
+
+        [Fact]
+        public void UpdateLocationFromSettingsSavesTheNewDistrict()
+        {
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Open<frmSetting>("Setting");
+            TapOn("Update State / District");
+            WaitPage<frmAreaSelection>();
+
+            Host.Find<Picker>("cboState").SelectedIndex = 1;
+            Host.Find<Picker>("cboDistrict").SelectedIndex = 1;
+            Host.Tap("cmdSubmit");
+
+            Assert.Equal("Your location is set to Shah Alam, Selangor", WaitAlert().Message);
+            WaitPage<frmSetting>();
+            Assert.Equal("DT-SA", Server.State.GetDealer("D1001").DistrictID);
+        }
+
+        [Fact]
+        public void NotificationsListTheDealersOwnAndGeneralOnesNewestFirst()
+        {
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+
+            frmNotification page = Open<frmNotification>("Notification");
+
+            Assert.Equal(new[] { "Your bank-in of 100.00 was approved.", "Welcome to the new app." }, page.Items.SelectMany(g => g).Select(n => n.Message));
+        }
+
+        [Fact]
+        public void AccountShowsTheDealerWithItsQRAndItsTilesOpenTheirPages()
+        {
+            OpenMenu<frmMenu2021>("D1010", "pass1010");
+            Open<frmAccount>("cmdAccount");
+
+            Assert.Equal("Kedai Serba Ada", Host.Find<viewNameValue>("NVName").Value);
+            Assert.StartsWith("250.00", Host.Find<viewNameValue>("NVBalance").Value);
+            Assert.Contains("0123456710", Host.Find<viewNameValue>("NVNumber").Value);
+            Assert.IsType<StreamImageSource>(Host.Find<Image>("imgQR").Source);
+
+            foreach (Tuple<string, Type> tile in new[] { Tuple.Create("Rates", typeof(frmDealerPercentage)), Tuple.Create("Change Password", typeof(frmChangePassword)),
+                Tuple.Create("Notifications", typeof(frmNotification)), Tuple.Create("Transactions", typeof(frmTransactionList)), Tuple.Create("Reports", typeof(frmReport)),
+                Tuple.Create("Dealers", typeof(frmDealerList)), Tuple.Create("Bank In", typeof(frmBankIn)),
+                Tuple.Create("iPay88", typeof(frmBankInGateway)), Tuple.Create("DuitNow QR", typeof(frmJomPay)) })
+            {
+                TapOn(tile.Item1);
+                Assert.True(Host.RunUntil(() => tile.Item2.IsInstanceOfType(Host.CurrentPage)), tile.Item1);
+                Back();
+                WaitPage<frmAccount>();
+            }
+        }
+
+        [Fact]
+        public void RatesShowTheDealersOwnRateOverTheDefaultGroupedByProduct()
+        {
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Open<frmAccount>("cmdAccount");
+            TapOn("Rates");
+
+            frmDealerPercentage page = WaitPage<frmDealerPercentage>();
+
+            Assert.Equal(new[] { "BILL PAYMENTS", "FLEXI TOPUP", "INTERNATIONAL", "SOFTPIN" }, page.Items.Select(g => g.Heading));
+            SSDealerPercentage maxis = page.Items.SelectMany(g => g).Single(r => r.Code == "MAXIS");
+            Assert.Equal("3.50 %", maxis.RateDescription);
+            Assert.Equal("RM 0.30", page.Items[0].First(r => r.Code == "TNB").RateDescription);
+        }
+
+        [Fact]
+        public void ChangePasswordRefusesAWrongCurrentOneAndTheNewOneLogsIn()
+        {
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Open<frmAccount>("cmdAccount");
+            TapOn("Change Password");
+            WaitPage<frmChangePassword>();
+
+            Host.Find<viewEntry>("txtPasswordCurrent").Text = "wrong1";
+            Host.Find<viewEntry>("txtPasswordNew").Text = "newpass99";
+            Host.Find<viewEntry>("txtPasswordConfirm").Text = "newpass99";
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Current password is incorrect", WaitAlert().Message);
+
+            Host.Find<viewEntry>("txtPasswordCurrent").Text = "pass1234";
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Password Changed", WaitAlert().Message);
+            WaitPage<frmAccount>();
+
+            OpenMenu<frmMenu2021>("D1001", "newpass99");
+        }
+
+        [Fact]
+        public void TransactionPinIsChangedDisabledAndCreatedAndTheSummaryFollows()
+        {
+            OpenPinControl();
+            Assert.False(Host.Find<View>("cmdEnable").IsVisible);
+
+            SubmitPIN("cmdChangePin", "123456", "222222");
+            Assert.Equal("PIN changed", WaitAlert().Message);
+            WaitPage<frmPinControl>();
+            Assert.Equal("222222", Server.State.GetDealer("D1001").PIN);
+
+            SubmitPIN("cmdDisable", "222222", null);
+            Assert.Equal("PIN disabled", WaitAlert().Message);
+            WaitPage<frmPinControl>();
+            Assert.True(Host.Find<View>("cmdEnable").IsVisible);
+            Assert.False(Server.State.GetDealer("D1001").HasPIN);
+
+            SubmitPIN("cmdEnable", null, "333333");
+            Assert.Equal("PIN created", WaitAlert().Message);
+            WaitPage<frmPinControl>();
+            Assert.Equal("333333", Server.State.GetDealer("D1001").PIN);
+        }
+
+        [Fact]
+        public void SummaryPinFlagFollowsTheServer()
+        {
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Assert.True(SSGlobal.HasPIN);
+
+            OpenMenu<frmMenu2021>("D1010", "pass1010");
+            Assert.False(SSGlobal.HasPIN);
+        }
+
+        [Fact]
+        public void WrongCurrentPinIsRefusedOnChangeAndDisable()
+        {
+            OpenPinControl();
+
+            SubmitPIN("cmdChangePin", "111111", "222222");
+            Assert.Equal("Incorrect PIN", WaitAlert().Message);
+            Back();
+            SubmitPIN("cmdDisable", "654321", null);
+            Assert.Equal("Incorrect PIN", WaitAlert().Message);
+
+            Assert.Equal("123456", Server.State.GetDealer("D1001").PIN);
+            Assert.True(SSGlobal.HasPIN);
+        }
+
+        private void OpenPinControl()
+        {
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Open<frmSetting>("Setting");
+            TapOn("PIN Controls");
+            WaitPage<frmPinControl>();
+        }
+
+        /// <summary>Opens the PIN form with the button given and enters the current PIN and the new one (each null when not asked).</summary>
+        private static void SubmitPIN(string StrButton, string StrPIN, string StrNewPIN)
+        {
+            TapButton(StrButton);
+            WaitPage<frmPinForm>();
+            if (StrPIN != null)
+            {
+                TypePIN("viewPIN1", StrPIN);
+                TapButton("cmdSubmit");
+            }
+            if (StrNewPIN != null)
+            {
+                TypePIN("viewPIN1", StrNewPIN);
+                TypePIN("viewPIN2", StrNewPIN);
+                TapButton("cmdSubmit");
+            }
+        }
+
+        private static void TapButton(string StrName)
+        {
+            Host.Tap(Host.Find<viewButton>(StrName).FindByName<Button>("cmdMain"));
+        }
+
+        [Fact]
+        public void SettingsSwitchesKeepTheirValuesAcrossARestart()
+        {
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Open<frmSetting>("Setting");
+            Assert.True(Host.Find<CheckBox>("chkPrintLogo").IsChecked);
+            Assert.False(Host.Find<CheckBox>("chkShowPercentage").IsChecked);
+
+            Host.Find<CheckBox>("chkPrintLogo").IsChecked = false;
+            Host.Find<CheckBox>("chkPrintQR").IsChecked = false;
+            TapOn("Print Receipt Footer Text");
+            TapOn("Show rebate percentage @ product listing");
+
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Open<frmSetting>("Setting");
+            Assert.Equal(new[] { false, false, false, true }, new[] { "chkPrintLogo", "chkPrintQR", "chkPrintReceiptFooter", "chkShowPercentage" }.Select(n => Host.Find<CheckBox>(n).IsChecked));
+            Assert.Equal("0", SSSetting.ReadSetting(SSSetting.SETTING_RECEIPT_PRINT_LOGO));
+            Assert.Equal("1", SSSetting.ReadSetting(SSSetting.SETTING_SHOW_PERCENTAGE));
+            Assert.Equal("3.50 %", new SSOperatorResource(OperatorType.Flexi).LstOperator.Single(o => o.Code == "MAXIS").RateDescription);
+        }
+
+        [Fact]
+        public void BluetoothListsThePairedPrinterAndTheChosenOneIsSaved()
+        {
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Open<frmSetting>("Setting");
+            TapOn("Bluetooth");
+            WaitPage<frmBluetooth>();
+            ListView list = Host.Find<ListView>("lstRecord");
+            Assert.Equal(Host.PrinterName, ((IEnumerable<VMSBluetoothDevice>)list.ItemsSource).Single().DeviceName);
+
+            list.NotifyRowTapped(0, null);
+            Host.RunUntilIdle();
+
+            Assert.Equal(Host.PrinterName, Host.Find<Label>("lblSelected").Text);
+            Assert.Equal(Host.PrinterAddress, SSSetting.ReadSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID));
+            Assert.Equal("Selected", ((IEnumerable<VMSBluetoothDevice>)list.ItemsSource).Single().Selected);
         }
     }
 }
