@@ -87,6 +87,8 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal("Ahmad Trading", Host.Find<Label>("lblName").Text);
             Assert.StartsWith("500.00", Host.Find<Label>("lblBalance").Text);
             Assert.Contains("Maintenance on 10 March", Host.Find<Label>("lblAnnoucement").Text);
+            Assert.True(menu.AnnoucementDialog.IsVisible);
+            Assert.Equal("Maintenance on 10 March from 1am to 3am.", menu.AnnoucementDialog.FindByName<Label>("lblMessage").Text);
             Assert.True(SSGlobal.HasPIN);
             Assert.NotEqual("", SSGlobal.PushToken);
             Assert.Equal(SSGlobal.PushToken, Server.State.GetDealer("D1001").PushToken);
