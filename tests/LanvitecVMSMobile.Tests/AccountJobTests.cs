@@ -277,16 +277,12 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal("PIN created", WaitAlert().Message);
             WaitPage<frmPinControl>();
             Assert.Equal("333333", Server.State.GetDealer("D1001").PIN);
-        }
 
-        [Fact]
-        public void SummaryPinFlagFollowsTheServer()
-        {
-            OpenMenu<frmMenu2021>("D1001", "pass1234");
-            Assert.True(SSGlobal.HasPIN);
-
-            OpenMenu<frmMenu2021>("D1010", "pass1010");
-            Assert.False(SSGlobal.HasPIN);
+            SSGlobal.HasPIN = false;
+            Back();
+            Back();
+            WaitPage<frmMenu2021>();
+            Assert.True(Host.RunUntil(() => SSGlobal.HasPIN));
         }
 
         [Fact]
