@@ -76,7 +76,7 @@ namespace Lanvitec.VMS.Mobile
             {
                 // This route opens frmMenu, while a login without two-factor opens frmMenu2021.
                 frmMenu objNext = new frmMenu();
-                Navigation.PushModalAsync(new NavigationPage(objNext), true);
+                PushToMenu(objNext);
             }
 
             m_frmValidate = new frm2FactorValidatePin();

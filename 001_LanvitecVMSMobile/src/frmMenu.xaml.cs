@@ -139,11 +139,11 @@ namespace Lanvitec.VMS.Mobile {
         protected void OnLabelClicked() {
             // Uses whatever the last announcement request left in its fields; the request starts
             // on every appearance, so a tap can come before it completes.
-            this.Navigation.PushAsync(new frmAnnouncement(m_Announcement.Date, m_Announcement.Announcement), true);
+            this.Navigation.PushModalAsync(new frmAnnouncement(m_Announcement.Date, m_Announcement.Announcement), true);
         }
 
         private void OnpnlAccountlClicked() {
-            this.Navigation.PushAsync(new frmAccount(), true);
+            this.Navigation.PushModalAsync(new frmAccount(), true);
         }
 
         private void OnRefreshClicked() {
@@ -160,11 +160,11 @@ namespace Lanvitec.VMS.Mobile {
         }
 
         private void Notification_Clicked(object sender, EventArgs e) {
-            this.Navigation.PushAsync(new frmNotification(), true);
+            this.Navigation.PushModalAsync(new frmNotification(), true);
         }
 
         private void Setting_Clicked(object sender, EventArgs e) {
-            this.Navigation.PushAsync(new frmSetting(), true);
+            this.Navigation.PushModalAsync(new frmSetting(), true);
         }
 
         private void Refresh_Clicked(object sender, EventArgs e) {
@@ -172,19 +172,19 @@ namespace Lanvitec.VMS.Mobile {
         }
 
         private void BillPaymentHistory_Clicked(object sender, EventArgs e) {
-            this.Navigation.PushAsync(new frmBillPaymentHistory(), true);
+            this.Navigation.PushModalAsync(new frmBillPaymentHistory(), true);
         }
 
         private void TopupHistory_Clicked(object sender, EventArgs e) {
-            this.Navigation.PushAsync(new frmTopupHistory(OperatorType.Unknown), true);
+            this.Navigation.PushModalAsync(new frmTopupHistory(OperatorType.Unknown), true);
         }
 
         private void SoftpinHistory_Clicked(object sender, EventArgs e) {
-            this.Navigation.PushAsync(new frmSoftpinHistory(), true);
+            this.Navigation.PushModalAsync(new frmSoftpinHistory(), true);
         }
 
         private void Transactions_Clicked(object sender, EventArgs e) {
-            this.Navigation.PushAsync(new frmTransactionList(), true);
+            this.Navigation.PushModalAsync(new frmTransactionList(), true);
         }
 
         private void Logout_Clicked(object sender, EventArgs e) {
@@ -198,35 +198,35 @@ namespace Lanvitec.VMS.Mobile {
             if (FormAppeared == false) {
                 return;
             }
-            this.Navigation.PushAsync(new frmListFlexi(OperatorType.Flexi, string.Empty), true);
+            this.Navigation.PushModalAsync(new frmListFlexi(OperatorType.Flexi, string.Empty), true);
         }
 
         private void cmdIDD_Clicked(object sender, EventArgs e) {
             if (FormAppeared == false) {
                 return;
             }
-            this.Navigation.PushAsync(new frmListFlexi(OperatorType.International, string.Empty), true);
+            this.Navigation.PushModalAsync(new frmListFlexi(OperatorType.International, string.Empty), true);
         }
 
         private void cmdSoftpin_Clicked(object sender, EventArgs e) {
             if (FormAppeared == false) {
                 return;
             }
-            this.Navigation.PushAsync(new frmListFlexi(OperatorType.Softpin, string.Empty), true);
+            this.Navigation.PushModalAsync(new frmListFlexi(OperatorType.Softpin, string.Empty), true);
         }
 
         private void cmdGamePin_Clicked(object sender, EventArgs e) {
             if (FormAppeared == false) {
                 return;
             }
-            this.Navigation.PushAsync(new frmListFlexi(OperatorType.GamePin, string.Empty), true);
+            this.Navigation.PushModalAsync(new frmListFlexi(OperatorType.GamePin, string.Empty), true);
         }
 
         private void cmdBillPayment_Clicked(object sender, EventArgs e) {
             if (FormAppeared == false) {
                 return;
             }
-            this.Navigation.PushAsync(new frmBillCategory(), true);
+            this.Navigation.PushModalAsync(new frmBillCategory(), true);
         }
 
         private void cmdShopping_Clicked(object sender, EventArgs e) {
@@ -254,7 +254,7 @@ namespace Lanvitec.VMS.Mobile {
             if (FormAppeared == false) {
                 return;
             }
-            this.Navigation.PushAsync(new frmAccount(), true);
+            this.Navigation.PushModalAsync(new frmAccount(), true);
         }
 
         private void LogoutClicked(object sender, EventArgs e) {
@@ -271,7 +271,7 @@ namespace Lanvitec.VMS.Mobile {
                     value = OperatorType.Flexi;
                 }
 
-                this.Navigation.PushAsync(new frmListFlexi(value, img.AdvertisementType), true);
+                this.Navigation.PushModalAsync(new frmListFlexi(value, img.AdvertisementType), true);
             }
         }
 

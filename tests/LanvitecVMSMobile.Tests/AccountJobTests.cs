@@ -65,16 +65,17 @@ namespace LanvitecVMSMobile.Tests
             Host.Find<viewPIN>(StrView).FindByName<Entry>("txtPassword").Text = StrPIN;
         }
 
+        /// <summary>The page's back arrow when it has one, else the phone's back button.</summary>
         private static void Back()
         {
-            INavigation navigation = Host.CurrentPage.Navigation;
-            if (navigation.NavigationStack.Count > 1)
+            object arrow = Host.Find<object>("imgBack");
+            if (arrow != null)
             {
-                navigation.PopAsync();
+                Host.Tap(arrow);
             }
             else
             {
-                navigation.PopModalAsync();
+                Host.CurrentPage.Navigation.PopModalAsync();
             }
             Host.RunUntilIdle();
         }
