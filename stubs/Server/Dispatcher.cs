@@ -98,7 +98,8 @@ namespace Stubs.Server
         /// <summary>
         /// The stand-in's own endpoints, for a person or a test driving the app against a server in
         /// another process: otp?user=ID, signup-otp, 2fa?user=ID, sms?to=NUMBER|ID, approve?user=ID,
-        /// expire?user=ID. They answer plain text, 404 when there is nothing.
+        /// expire?user=ID, pay-gateway?user=ID (the gateway pays the dealer's latest unpaid gateway
+        /// bank-in; answers its ID). They answer plain text, 404 when there is nothing.
         /// </summary>
         private async Task HandleControl(HttpContext context, string command)
         {
@@ -124,6 +125,9 @@ namespace Stubs.Server
                 case "expire":
                     m_State.ExpireSessions(user);
                     answer = "expired";
+                    break;
+                case "pay-gateway":
+                    answer = m_State.PayGatewayBankIn(user);
                     break;
                 default:
                     answer = null;

@@ -26,6 +26,10 @@ namespace Stubs.Server
             state.Notifications.AddRange(Read<List<Notification>>(root, "notifications") ?? new List<Notification>());
             state.Transactions.AddRange(Read<List<Transaction>>(root, "transactions") ?? new List<Transaction>());
             state.States.AddRange(Read<List<StateInfo>>(root, "states") ?? new List<StateInfo>());
+            state.Dealers.AddRange(Read<List<Dealer>>(root, "walletDealers") ?? new List<Dealer>());
+            state.Transactions.AddRange(Read<List<Transaction>>(root, "walletSales") ?? new List<Transaction>());
+            state.BankIns.AddRange(Read<List<BankIn>>(root, "bankIns") ?? new List<BankIn>());
+            state.GatewayFees.AddRange(Read<List<GatewayFee>>(root, "gatewayFees") ?? new List<GatewayFee>());
             state.Operators = Array(root, "operators");
             state.BillPayees = Array(root, "billPayees");
             state.Banks = Array(root, "banks");
