@@ -47,6 +47,177 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal(500m, Server.State.GetDealer("D1001").Balance);
         }
 
+        [Fact]
+        public void GatewayBankInWaitsUnpaidUntilTheGatewayPays()
+        {
+            OpenMenu();
+            Host.Tap("imgTopup");
+            WaitSheet("iPay88");
+            WaitPage<frmBankInGateway>();
+            Assert.Equal("Service Fee 1.50% will be included", Host.Find<Label>("lblPercentage").Text);
+
+            Enter("txtAmount", "100");
+            Enter("txtEmail", "ali@mail.example");
+            Host.Find<CheckBox>("chkAgree").IsChecked = true;
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Are you sure to proceed?", WaitAlert(true).Message);
+            WaitPage<frmBankInPaymentGateway>();
+            Assert.EndsWith("?tid=" + SSGlobal.Token, ((UrlWebViewSource)Host.Find<WebView>("web").Source).Url);
+
+            Host.RunFor(5000);
+            Assert.IsType<frmBankInPaymentGateway>(Host.CurrentPage);
+            Assert.Equal(500m, Server.State.GetDealer("D1001").Balance);
+
+            Assert.NotNull(Server.State.PayGatewayBankIn("D1001"));
+            WaitPage<frmBankInResult>();
+            Assert.Equal("Approved", Host.Find<viewNameValue>("nvStatus").Value);
+            Assert.Equal("1.50", Host.Find<viewNameValue>("nvProcessingFee").Value);
+            Assert.Equal(600m, Server.State.GetDealer("D1001").Balance);
+        }
+
+        [Fact]
+        public void DuitNowQrShowsTheServersQrImage()
+        {
+            OpenMenu();
+            Host.Tap("imgTopup");
+            WaitSheet("DuitNow QR");
+
+            WaitPage<frmJomPay>();
+            Assert.True(Host.Find<StackLayout>("layoutQR").IsVisible);
+            Uri uri = ((UriImageSource)Host.Find<Image>("imgQR").Source).Uri;
+            Assert.Equal(SSSetting.SETTING_DOMAIN + "/vms/image/duitnowqr.png", uri.ToString());
+            byte[] png = new System.Net.Http.HttpClient().GetByteArrayAsync(uri).Result;
+            Assert.Equal("PNG", Encoding.ASCII.GetString(png, 1, 3));
+        }
+
+        [Fact]
+        public void TransferToADownlineMovesBothBalancesAndIsListed()
+        {
+            OpenAccount();
+            TapTile("Dealers");
+            WaitPage<frmDealerList>();
+            Host.Type("txtSearch", "raju");
+            Host.Tap("imgSearch");
+            Host.RunUntilIdle();
+            TapRow("lstDealer", 0);
+            WaitPage<frmDealerTransfer>();
+            Assert.Equal("Raju Telco", Host.Find<Label>("lblDealer").Text);
+
+            Enter("txtAmount", "500.01");
+            Host.Tap("cmdSubmit");
+            WaitAlert(true);
+            Assert.Equal("Insufficient balance", WaitAlert().Message);
+
+            Enter("txtAmount", "120");
+            Host.Tap("cmdSubmit");
+            WaitAlert(true);
+            Assert.Equal("Successful", WaitAlert().Message);
+            WaitPage<frmTransactionList>();
+            SSTransaction first = Rows().First();
+            Assert.Equal("Transfer to Raju Telco (D1004)", first.Description);
+            Assert.Equal(-120m, first.Value);
+            Assert.Equal(380m, Server.State.GetDealer("D1001").Balance);
+            Assert.Equal(120m, Server.State.GetDealer("D1004").Balance);
+        }
+
+        [Fact]
+        public void TransactionsListTheBalanceMovementsNewestFirstAndFilter()
+        {
+            OpenAccount();
+            TapTile("Transactions");
+            WaitPage<frmTransactionList>();
+
+            SSTransaction[] rows = Rows();
+            Assert.Equal(rows.OrderByDescending(r => r.Time).Select(r => r.Offset), rows.Select(r => r.Offset));
+            Assert.Equal(-9.70m, rows.Single(r => r.Description == "Flexi Maxis T-W008").Value);
+            Assert.Equal(100m, rows.Single(r => r.Description == "Bank-In Maybank MBB1234567").Value);
+            Assert.DoesNotContain(rows, r => r.Description.Contains("T-W004"));
+
+            Host.Type("txtSearch", "bank-in");
+            Host.Tap("imgSearch");
+            Host.RunUntilIdle();
+            Assert.Equal("Bank-In Maybank MBB1234567", Rows().Single().Description);
+        }
+
+        [Fact]
+        public void TransactionsPageOnByTimeAndOffsetWithoutRepeats()
+        {
+            lock (Server.State.Sync)
+            {
+                for (int i = 0; i < 30; i++)
+                {
+                    Server.State.Transactions.Add(new Transaction { ID = "T-P" + i, UserID = "D1001", Time = new DateTime(2024, 4, 1, 9, 0, i / 2), Type = "Flexi", ProductName = "Digi", Amount = 5 });
+                }
+            }
+            OpenAccount();
+            TapTile("Transactions");
+            WaitPage<frmTransactionList>();
+            ListView list = Host.Find<ListView>("LstRecord");
+            Assert.Equal(20, Rows().Length);
+
+            list.SendCellAppearing(new TextCell { BindingContext = list.ItemsSource.Cast<object>().Last() });
+            Assert.True(Host.RunUntil(() => Rows().Length > 20));
+            Host.RunUntilIdle();
+
+            SSTransaction[] rows = Rows();
+            Assert.Equal(Server.State.Movements("D1001").Select(m => m.Description).Reverse().Take(rows.Length), rows.Select(r => r.Description));
+        }
+
+        [Fact]
+        public void FlexiSalesReportTotalsPerDealerAndPrints()
+        {
+            OpenAccount();
+            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE, Host.PrinterName);
+            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID, Host.PrinterAddress);
+            TapTile("Reports");
+            WaitPage<frmReport>();
+            TapTile("Local & International Topup");
+            WaitPage<frmReportSales>();
+            Host.Find<DatePicker>("dpStart").Date = new DateTime(2024, 3, 4);
+            Host.Find<DatePicker>("dpEnd").Date = new DateTime(2024, 3, 6);
+            TapText("Get Report !");
+            Host.RunUntilIdle();
+
+            SSSalesReport[] dealers = ((ListOfSalesReport)Host.Find<ListView>("lstRecord").ItemsSource).SelectMany(g => g).ToArray();
+            Assert.Equal(new[] { "Ahmad Trading", "Kedai Telefon Ali", "Raju Telco" }, dealers.Select(d => d.Name));
+            Assert.Equal(new[] { 60m, 0m, 5m }, dealers.Select(d => d.TotalSales));
+            Assert.Equal(1.80m, dealers[0].TotalProfit);
+
+            TapRow("lstRecord", 0);
+            WaitPage<frmReportSalesDetail>();
+            long start = File.Exists(Host.PrinterFile) ? new FileInfo(Host.PrinterFile).Length : 0;
+            Host.Tap("cmdPrint");
+            Assert.Equal("Do you want to print this report?", WaitAlert(true).Message);
+
+            Assert.True(Host.RunUntil(() => Printed(start).Contains("40.00"), 15000), "nothing printed");
+            string slip = Printed(start);
+            Assert.Contains("Sales Report (Flexi)", slip);
+            Assert.Contains("Date From : 2024-03-04", slip);
+            Assert.Contains("Total Sales  : RM 60.00", slip);
+            Assert.Contains("Maxis             2       40.00", slip);
+        }
+
+        [Fact]
+        public void SalesReportAsksForTheWholeLastDayAndAtMostThirtyDays()
+        {
+            OpenAccount();
+            TapTile("Reports");
+            WaitPage<frmReport>();
+            TapTile("Local & International Topup");
+            WaitPage<frmReportSales>();
+            Host.Find<DatePicker>("dpStart").Date = new DateTime(2024, 2, 1);
+            Host.Find<DatePicker>("dpEnd").Date = new DateTime(2024, 3, 5);
+            TapText("Get Report !");
+            Assert.Equal("Maximum 30 days", WaitAlert().Message);
+
+            Host.Find<DatePicker>("dpStart").Date = new DateTime(2024, 3, 5);
+            TapText("Get Report !");
+            Host.RunUntilIdle();
+            SSSalesReport mine = ((ListOfSalesReport)Host.Find<ListView>("lstRecord").ItemsSource).First().First();
+            Assert.Equal(30m, mine.TotalSales);
+            Assert.Equal(new DateTime(2024, 3, 6), mine.DateTo);
+        }
+
         /// <summary>
         /// Opens the menu of D1001 once the lists have loaded (the splash has closed).
         /// </summary>
@@ -85,6 +256,21 @@ namespace LanvitecVMSMobile.Tests
         private static void TapTile(string StrText)
         {
             Host.Tap(Descendants(Host.CurrentPage).OfType<ViewIconButtonUpDown>().First(v => v.Text == StrText));
+        }
+
+        /// <summary>The transactions listed (header rows left out).</summary>
+        private static SSTransaction[] Rows()
+        {
+            return Host.Find<ListView>("LstRecord").ItemsSource.OfType<SSTransaction>().ToArray();
+        }
+
+        private static string Printed(long IntFrom)
+        {
+            using (FileStream stream = new FileStream(Host.PrinterFile, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+            {
+                stream.Position = IntFrom;
+                return Encoding.ASCII.GetString(new BinaryReader(stream).ReadBytes((int)(stream.Length - IntFrom)));
+            }
         }
 
         /// <summary>Taps a row of a list as the list view's renderer reports it.</summary>
