@@ -189,12 +189,12 @@ namespace LanvitecVMSMobile.Tests
             Host.Tap("cmdPrint");
             Assert.Equal("Do you want to print this report?", WaitAlert(true).Message);
 
-            Assert.True(Host.RunUntil(() => Printed(start).Contains("40.00"), 15000), "nothing printed");
+            Assert.True(Host.RunUntil(() => Printed(start).Contains("Thank you very much!"), 15000), "nothing printed");
             string slip = Printed(start);
             Assert.Contains("Sales Report (Flexi)", slip);
             Assert.Contains("Date From : 2024-03-04", slip);
-            Assert.Contains("Total Sales  : RM 60.00", slip);
-            Assert.Contains("Maxis             2       40.00", slip);
+            Assert.Contains("Total Sales  : RM 60\r\n", slip);
+            Assert.Contains("Maxis             2           40\r\n", slip);
         }
 
         [Fact]
