@@ -144,7 +144,8 @@ namespace LanvitecVMSMobile.Tests
         {
             lock (Server.State.Sync)
             {
-                for (int i = 0; i < 30; i++)
+                // Two a second, so the second page starts inside a second the first page ended in.
+                for (int i = 0; i < 31; i++)
                 {
                     Server.State.Transactions.Add(new Transaction { ID = "T-P" + i, UserID = "D1001", Time = new DateTime(2024, 4, 1, 9, 0, i / 2), Type = "Flexi", ProductName = "Digi", Amount = 5 });
                 }
@@ -159,8 +160,10 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Host.RunUntil(() => Rows().Length > 20));
             Host.RunUntilIdle();
 
-            SSTransaction[] rows = Rows();
-            Assert.Equal(Server.State.Movements("D1001").Select(m => m.Description).Reverse().Take(rows.Length), rows.Select(r => r.Description));
+            lock (Server.State.Sync)
+            {
+                Assert.Equal(Server.State.Movements("D1001").Select(m => m.Description).Reverse(), Rows().Select(r => r.Description));
+            }
         }
 
         [Fact]
