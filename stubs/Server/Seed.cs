@@ -25,6 +25,11 @@ namespace Stubs.Server
             state.Announcements.AddRange(Read<List<Announcement>>(root, "announcements") ?? new List<Announcement>());
             state.Notifications.AddRange(Read<List<Notification>>(root, "notifications") ?? new List<Notification>());
             state.Transactions.AddRange(Read<List<Transaction>>(root, "transactions") ?? new List<Transaction>());
+            foreach (BillPayment bill in Read<List<BillPayment>>(root, "billPayments") ?? new List<BillPayment>())
+            {
+                state.AddBillPayment(bill);
+            }
+            state.BillAccounts.AddRange(Read<List<BillAccount>>(root, "billAccounts") ?? new List<BillAccount>());
             state.States.AddRange(Read<List<StateInfo>>(root, "states") ?? new List<StateInfo>());
             state.Operators = Array(root, "operators");
             state.BillPayees = Array(root, "billPayees");

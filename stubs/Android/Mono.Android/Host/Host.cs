@@ -340,15 +340,20 @@ namespace AndroidHost
             return FindIn(CurrentPage, name) as T;
         }
 
-        /// <summary>Sets the text of the named Entry or Editor on the page shown.</summary>
+        /// <summary>
+        /// Sets the text of the named Entry or Editor on the page shown (or of the one inside a
+        /// named view that wraps it), between the focus in and out a finger gives it.
+        /// </summary>
         public static void Type(string name, string text)
         {
-            InputView Input = Find<InputView>(name);
+            InputView Input = Find<InputView>(name) ?? FirstInput(Find<Element>(name));
             if (Input == null)
             {
                 throw new InvalidOperationException("No Entry or Editor named " + name + " on " + CurrentPage);
             }
+            SetFocused(Input, true);
             Input.Text = text;
+            SetFocused(Input, false);
         }
 
         /// <summary>Taps the named Button or ImageButton, or a view's tap gesture, on the page shown.</summary>
@@ -564,6 +569,22 @@ namespace AndroidHost
                 }
             }
             return null;
+        }
+
+        private static InputView FirstInput(Element element)
+        {
+            if (element == null || element is InputView)
+            {
+                return (InputView)element;
+            }
+            return ((IElementController)element).LogicalChildren.Select(FirstInput).FirstOrDefault(i => i != null);
+        }
+
+        /// <summary>What a renderer does when the native field gains or loses focus.</summary>
+        private static void SetFocused(VisualElement element, bool focused)
+        {
+            BindablePropertyKey Key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+            ((IElementController)element).SetValueFromRenderer(Key, focused);
         }
 
         private static void BindMainThread()

@@ -141,7 +141,14 @@ namespace Xamarin.Forms.Platform.Android
         {
             Page Modal = m_NavModel.PopModal();
             Host.Post(Host.CheckPage);
-            return Task.FromResult(Modal);
+            if (!animated)
+            {
+                return Task.FromResult(Modal);
+            }
+            // Android ends an animated pop when the slide-out ends, a later turn of the main loop.
+            TaskCompletionSource<Page> Done = new TaskCompletionSource<Page>();
+            Host.Post(() => Done.SetResult(Modal));
+            return Done.Task;
         }
 
         public Task PushAsync(Page page)
