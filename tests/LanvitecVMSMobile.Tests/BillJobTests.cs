@@ -1,11 +1,13 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AndroidHost;
 using Lanvitec.VMS.Mobile;
 using Stubs.Server;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace LanvitecVMSMobile.Tests
@@ -16,13 +18,14 @@ namespace LanvitecVMSMobile.Tests
     public class BillJobTests : AppSession
     {
         [Fact]
-        public void PayABillTakesTheAmountFromTheBalanceAndOpensTheHistory()
+        public void PayABillScannedFromItsBarcodeTakesTheAmountFromTheBalance()
         {
-            Host.Output = Console.Out;
             OpenPayee("Utility", "TNB");
+            Host.Tap("imgScanner1");
+            WaitPage<ZXing.Net.Mobile.Forms.ZXingScannerPage>().RaiseScanResult(new ZXing.Result("2200123456781234567890123" + "04550", null, null, ZXing.BarcodeFormat.CODE_128));
+            WaitPage<frmBillPaymentForm>();
+            Assert.Equal("45.50", Host.Find<viewEntry>("txtAmount").Text);
 
-            Host.Type("txtReference1", "220011112222");
-            Host.Type("txtAmount", "45.5");
             Host.Type("txtRemark", "March");
             Host.Tap("cmdSubmit");
             Assert.Equal("Are you sure to proceed?", WaitAlert(true).Message);
@@ -30,56 +33,264 @@ namespace LanvitecVMSMobile.Tests
 
             WaitPage<frmBillPaymentHistory>();
             BillPayment bill = Server.State.GetBillPayments("D1001")[0];
-            Assert.Equal(new object[] { "TNB", "220011112222", 45.5m, "March", "S" }, new object[] { bill.PayeeCode, bill.Reference1, bill.Amount, bill.Remark, bill.Status });
+            Assert.Equal(new object[] { "TNB", "220012345678", 45.5m, "March", "S" }, new object[] { bill.PayeeCode, bill.Reference1, bill.Amount, bill.Remark, bill.Status });
             Assert.Equal(500m - 45.5m, Server.State.GetDealer("D1001").Balance);
+        }
+
+        [Fact]
+        public void FormRefusesAMissingOrShortReferenceAMissingAmountAndAnAmountOverTheBalance()
+        {
+            OpenPayee("Utility", "TNB");
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Please enter Account No", WaitAlert().Message);
+            Host.Type("txtReference1", "2200");
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Please enter amount", WaitAlert().Message);
+            Host.Type("txtAmount", "600");
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Account No must be 12 characters", WaitAlert().Message);
+
+            Host.Type("txtReference1", "220012345678");
+            Host.Tap("cmdSubmit");
+            WaitAlert(true);
+            Assert.Equal("Insufficient balance", WaitAlert().Message);
+            Assert.IsType<frmBillPaymentForm>(Host.CurrentPage);
+            Assert.Empty(Server.State.GetBillPayments("D1001").Where(b => b.Amount == 600m));
+        }
+
+        [Fact]
+        public void ValidatingPayeeShowsTheAccountNameTheServerHoldsForTheReference()
+        {
+            OpenPayee("TV", "ASTRO");
+
+            Host.Type("txtReference1", "123456789012");
+            Assert.True(Host.RunUntil(() => Host.Find<Label>("lblAccountName").IsVisible));
+            Assert.Equal("Tan Ah Kow", Host.Find<Label>("lblAccountName").Text);
+
+            Host.Type("txtReference1", "000000000000");
+            Assert.Equal("Account 000000000000 not found", WaitAlert().Message);
+            Assert.False(Host.Find<Label>("lblAccountName").IsVisible);
+        }
+
+        [Fact]
+        public void FavouritePayeesStandOnTopTheLastFavouredFirst()
+        {
+            OpenCategories();
+            Favour("Utility", "AIRSEL", "Favourite");
+            Favour("TV", "ASTRO", "Favourite");
+
+            ListOfBillPayee groups = (ListOfBillPayee)Host.Find<ListView>("listOperator").ItemsSource;
+            Assert.Equal(new[] { "Favourite", "Utility", "TV" }, groups.Select(g => g.Heading));
+            Assert.Equal(new[] { "ASTRO", "AIRSEL" }, groups[0].Select(p => p.Code));
+
+            Favour("Favourite", "ASTRO", "Remove");
+            Assert.Equal(new[] { "AIRSEL" }, SSSetting.SETTING_BILLPAYMENT_TOP_LIST);
+        }
+
+        [Fact]
+        public void HistoryPagesToOlderPaymentsAndOpensAPaymentsDetail()
+        {
+            ListView list = OpenHistory();
+            Assert.Equal(new[] { "BP000006", "BP000005", "BP000004", "BP000003", "BP000002" }, Payments(list).Select(p => p.Reference));
+
+            list.SendCellAppearing(RowCell(list, Payments(list).Last()));
+            Assert.True(Host.RunUntil(() => Payments(list).Count() == 6));
+            list.SendCellAppearing(RowCell(list, Payments(list).Last()));
+            Host.RunUntilIdle();
+            Assert.Equal("BP000001", Payments(list).Last().Reference);
+
+            TapRow("LstRecord", o => o is SSBillPaymentHistory && ((SSBillPaymentHistory)o).Reference == "BP000003");
+            WaitPage<frmBillPaymentDetail>();
+            Assert.Equal("Astro", Host.Find<Label>("lblName").Text);
+            Assert.Equal("RM 99.90", Host.Find<viewNameValue>("NVAmount").Value);
+            Assert.Equal("Failed (Payee timeout)", Host.Find<viewNameValue>("NVStatus").Value);
+        }
+
+        [Fact]
+        public void CancelFromTheHistoryGivesTheAmountBackWhileThePaymentIsNotPosted()
+        {
+            OpenPayee("Utility", "AIRSEL");
+            Host.Type("txtReference1", "3300998877");
+            Host.Type("txtAmount", "20");
+            Host.Tap("cmdSubmit");
+            WaitAlert(true);
+            WaitAlert(false);
+            ListView list = WaitHistory();
+
+            ContextAction(list, Payments(list).First(), "Cancel");
+            WaitAlert(true);
+            Assert.Equal("Bill Cancelled!", WaitAlert().Message);
+            Assert.True(Host.RunUntil(() => Payments(list).Any() && Payments(list).First().Status == "F"));
+            Assert.Equal("Cancelled", Payments(list).First().Reason);
+            Assert.Equal(500m, Server.State.GetDealer("D1001").Balance);
+        }
+
+        [Fact]
+        public void CancelOfAPostedPaymentIsRefusedWithTheServersReason()
+        {
+            ListView list = OpenHistory();
+
+            ContextAction(list, Payments(list).First(), "Cancel");
+            WaitAlert(true);
+
+            Assert.Equal("Bill payment BP000006 can no longer be cancelled", WaitAlert().Message);
+            Assert.Equal("S", Server.State.GetBillPayments("D1001")[0].Status);
+        }
+
+        [Fact]
+        public void PrintReceiptFromThePaymentResultWithItsQR()
+        {
+            OpenPayee("Utility", "AIRSEL");
+            SavePrinter();
+            Host.Type("txtReference1", "3300998877");
+            Host.Type("txtAmount", "0.5");
+            Host.Tap("cmdSubmit");
+            WaitAlert(true);
+
+            WaitAlert(true);
+
+            string StrReceipt = WaitReceipt();
+            BillPayment bill = Server.State.GetBillPayments("D1001")[0];
+            Assert.Equal(0.5m, bill.Amount);
+            Assert.Contains("Ref   : " + bill.Reference, StrReceipt);
+            Assert.Contains("Air Selangor", StrReceipt);
+            Assert.Contains("Ref 1 : 3300998877", StrReceipt);
+            Assert.Contains("RM 0.50", StrReceipt);
+            Assert.Contains("Scan QR to check status!", StrReceipt);
+        }
+
+        [Fact]
+        public void PrintReceiptFromTheDetailLeavesTheQROutWhenTheSettingsSaySo()
+        {
+            ListView list = OpenHistory();
+            SavePrinter();
+            SSSetting.SETTING_RECEIPT_SHOULD_PRINT_QRCODE = false;
+            TapRow("LstRecord", o => o is SSBillPaymentHistory && ((SSBillPaymentHistory)o).Reference == "BP000005");
+            WaitPage<frmBillPaymentDetail>();
+
+            Host.Tap(Descendants(Host.CurrentPage).OfType<Image>().First(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == "print.png"));
+            WaitAlert(true);
+
+            string StrReceipt = WaitReceipt();
+            Assert.Contains("Ref 1 : 3300445566", StrReceipt);
+            Assert.Contains("RM 25.50", StrReceipt);
+            Assert.DoesNotContain("Scan QR", StrReceipt);
         }
 
         // ---- helpers ----
 
-        /// <summary>Logs D1001 in and opens the bill form of a payee through the category list.</summary>
-        private static frmBillPaymentForm OpenPayee(string StrCategory, string StrCode)
+        /// <summary>
+        /// Saves the stand-in printer as the chosen one, under the keys frmBluetooth saves it with,
+        /// and gives it an empty file.
+        /// </summary>
+        private static void SavePrinter()
+        {
+            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE, Host.PrinterName);
+            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID, Host.PrinterAddress);
+            Host.PrinterFile = Path.Combine(Path.GetTempPath(), "vms-bill-" + Guid.NewGuid().ToString("N") + ".bin");
+        }
+
+        /// <summary>What the printer received, once it has received something.</summary>
+        private static string WaitReceipt()
+        {
+            Assert.True(Host.RunUntil(() => File.Exists(Host.PrinterFile) && new FileInfo(Host.PrinterFile).Length > 0, 15000), "nothing printed");
+            return System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(Host.PrinterFile));
+        }
+
+        /// <summary>Logs D1001 in and opens the bill categories from the menu.</summary>
+        private static void OpenCategories()
         {
             StartApp();
             LogIn("D1001", "pass1234");
             WaitPage<frmMenu2021>();
             Host.Tap("cmdBillPayment");
             WaitPage<frmBillCategory>();
+        }
+
+        private static void OpenList(string StrCategory)
+        {
             TapRow("listOperator", o => ((BillPayeeList)o).Heading == StrCategory);
             WaitPage<frmBillPaymentList>();
             if (Host.PendingAlerts.Count > 0)
             {
                 WaitAlert(false);
             }
+        }
+
+        /// <summary>Opens the bill form of a payee through the category list.</summary>
+        private static void OpenPayee(string StrCategory, string StrCode)
+        {
+            OpenCategories();
+            OpenList(StrCategory);
             TapRow("listOperator", o => ((SSBillPayee)o).Code == StrCode);
-            return WaitPage<frmBillPaymentForm>();
+            WaitPage<frmBillPaymentForm>();
+        }
+
+        /// <summary>Swipes a payee of a category and invokes the swipe item, then goes back.</summary>
+        private static void Favour(string StrCategory, string StrCode, string StrItem)
+        {
+            OpenList(StrCategory);
+            ListView list = Host.Find<ListView>("listOperator");
+            SwipeView swipe = (SwipeView)((ViewCell)RowCell(list, Rows(list).First(o => ((SSBillPayee)o).Code == StrCode))).View;
+            ((ISwipeItem)swipe.RightItems.Cast<SwipeItem>().First(i => i.Text == StrItem)).OnInvoked();
+            Host.Tap("imgBack");
+            WaitPage<frmBillCategory>();
+        }
+
+        private static ListView OpenHistory()
+        {
+            OpenCategories();
+            Host.Tap("imgHistory");
+            return WaitHistory();
+        }
+
+        private static ListView WaitHistory()
+        {
+            WaitPage<frmBillPaymentHistory>();
+            ListView list = Host.Find<ListView>("LstRecord");
+            Assert.True(Host.RunUntil(() => Payments(list).Any()));
+            return list;
+        }
+
+        private static IEnumerable<SSBillPaymentHistory> Payments(ListView list)
+        {
+            return list.ItemsSource.OfType<SSBillPaymentHistory>().Where(p => p.IsItem);
+        }
+
+        /// <summary>Long-presses a row and picks one of its context actions.</summary>
+        private static void ContextAction(ListView list, object item, string StrText)
+        {
+            ((IMenuItemController)RowCell(list, item).ContextActions.First(m => m.Text == StrText)).Activate();
+            Host.RunUntilIdle();
+        }
+
+        private static IEnumerable<object> Rows(ListView list)
+        {
+            return list.IsGroupingEnabled ? list.ItemsSource.Cast<IEnumerable>().SelectMany(g => g.Cast<object>()) : list.ItemsSource.Cast<object>();
+        }
+
+        /// <summary>The cell the list shows for an item, made from its template.</summary>
+        private static Cell RowCell(ListView list, object item)
+        {
+            ITemplatedItemsList<Cell> cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            Tuple<int, int> at = cells.GetGroupAndIndexOfItem(item);
+            return list.IsGroupingEnabled ? cells.GetGroup(at.Item1)[at.Item2] : cells[at.Item2];
         }
 
         /// <summary>Taps the first row of the named list whose item matches, as a finger would.</summary>
         private static void TapRow(string StrList, Func<object, bool> match)
         {
             ListView list = Host.Find<ListView>(StrList);
-            int IntGroup = 0;
-            foreach (object group in list.ItemsSource)
+            Tuple<int, int> at = ((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroupAndIndexOfItem(Rows(list).First(match));
+            if (list.IsGroupingEnabled)
             {
-                if (!list.IsGroupingEnabled && match(group))
-                {
-                    list.NotifyRowTapped(IntGroup, null);
-                    Host.RunUntilIdle();
-                    return;
-                }
-                if (list.IsGroupingEnabled)
-                {
-                    int IntIndex = ((IList)group).Cast<object>().ToList().FindIndex(o => match(o));
-                    if (IntIndex >= 0)
-                    {
-                        list.NotifyRowTapped(IntGroup, IntIndex, null);
-                        Host.RunUntilIdle();
-                        return;
-                    }
-                }
-                IntGroup++;
+                list.NotifyRowTapped(at.Item1, at.Item2, null);
             }
-            throw new InvalidOperationException("no matching row in " + StrList);
+            else
+            {
+                list.NotifyRowTapped(at.Item2, null);
+            }
+            Host.RunUntilIdle();
         }
     }
 }
