@@ -3,8 +3,10 @@
 // loop and prints the page shown each time it changes, with the alerts, toasts and so on the user
 // would see. A few commands stand in for the user's fingers, one per argument, else one per line
 // on standard input (the loop keeps running while it waits):
-//   tap NAME | type NAME TEXT | answer yes|no|TEXT | wait MS | page | quit
+//   tap NAME|TEXT | type NAME TEXT | pick NAME N | answer yes|no|TEXT | wait MS | show | page | quit
+// (tap takes an x:Name, a toolbar item's name or a text shown; quit ends the process).
 using System;
+using System.Linq;
 using System.Threading;
 
 namespace AndroidHost
@@ -28,17 +30,21 @@ namespace AndroidHost
             }
             if (args.Length > 0)
             {
-                foreach (string Command in args)
+                foreach (string Command in args.TakeWhile(a => !s_Quit))
                 {
                     Run(Command);
                     Host.RunUntilIdle(300);
                 }
-                return 0;
             }
-            Thread Reader = new Thread(ReadCommands);
-            Reader.IsBackground = true;
-            Reader.Start();
-            Host.RunUntil(() => s_Quit, int.MaxValue);
+            else
+            {
+                Thread Reader = new Thread(ReadCommands);
+                Reader.IsBackground = true;
+                Reader.Start();
+                Host.RunUntil(() => s_Quit, int.MaxValue);
+            }
+            // The app's own threads (timers, web calls) would keep the process up.
+            Environment.Exit(0);
             return 0;
         }
 
@@ -70,7 +76,13 @@ namespace AndroidHost
                 switch (Parts[0])
                 {
                     case "tap":
-                        Host.Tap(Parts[1]);
+                        Host.Tap(command.Trim().Substring(4).Trim());
+                        break;
+                    case "pick":
+                        Host.Pick(Parts[1], int.Parse(Parts[2]));
+                        break;
+                    case "show":
+                        Host.Show().ForEach(Host.Print);
                         break;
                     case "type":
                         Host.Type(Parts[1], Parts.Length > 2 ? Parts[2] : "");
@@ -96,7 +108,7 @@ namespace AndroidHost
                         s_Quit = true;
                         break;
                     default:
-                        Host.Print("commands: tap NAME | type NAME TEXT | answer yes|no|TEXT | wait MS | page | quit");
+                        Host.Print("commands: tap NAME|TEXT | type NAME TEXT | pick NAME N | answer yes|no|TEXT | wait MS | show | page | quit");
                         break;
                 }
             }

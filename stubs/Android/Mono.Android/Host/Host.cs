@@ -19,7 +19,7 @@ using Xamarin.Forms.Platform.Android;
 
 namespace AndroidHost
 {
-    public static class Host
+    public static partial class Host
     {
         private sealed class HostTimer
         {
@@ -74,6 +74,7 @@ namespace AndroidHost
         private static Thread s_MainThread;
         private static object s_DialogSubscriber;
         private static List<Page> s_ShownChain = new List<Page>();
+        private static bool s_RanTimer;
 
         private static readonly List<HostAlert> s_Alerts = new List<HostAlert>();
         private static readonly List<string> s_Toasts = new List<string>();
@@ -245,8 +246,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Runs the main loop until nothing has run for quietMilliseconds (timers due later do
-        /// not count); false if timeoutMilliseconds passed first.
+        /// Runs the main loop until nothing was posted to it for quietMilliseconds (timers, such
+        /// as a ticker's animation, do not count); false if timeoutMilliseconds passed first.
         /// </summary>
         public static bool RunUntilIdle(int quietMilliseconds = 100, int timeoutMilliseconds = 30000)
         {
@@ -257,7 +258,7 @@ namespace AndroidHost
             while (Total.ElapsedMilliseconds < timeoutMilliseconds)
             {
                 int Wait = (int)Math.Max(1, quietMilliseconds - Quiet.ElapsedMilliseconds);
-                if (RunOne(Wait))
+                if (RunOne(Wait) && !s_RanTimer)
                 {
                     Quiet.Restart();
                 }
@@ -349,29 +350,6 @@ namespace AndroidHost
                 throw new InvalidOperationException("No Entry or Editor named " + name + " on " + CurrentPage);
             }
             Input.Text = text;
-        }
-
-        /// <summary>Taps the named Button or ImageButton, or a view's tap gesture, on the page shown.</summary>
-        public static void Tap(string name)
-        {
-            Tap(Find<object>(name), name);
-        }
-
-        /// <summary>Taps a Button or ImageButton, or a view's tap gesture.</summary>
-        public static void Tap(object target, string name = null)
-        {
-            if (target is IButtonController)
-            {
-                ((IButtonController)target).SendClicked();
-                return;
-            }
-            View TargetView = target as View;
-            TapGestureRecognizer Tap = TargetView == null ? null : TargetView.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-            if (Tap == null)
-            {
-                throw new InvalidOperationException("Nothing to tap named " + (name ?? target?.ToString()) + " on " + CurrentPage);
-            }
-            Tap.SendTapped(TargetView);
         }
 
         /// <summary>Writes a line to Output.</summary>
@@ -615,6 +593,7 @@ namespace AndroidHost
         {
             lock (s_Lock)
             {
+                s_RanTimer = s_Queue.Count == 0;
                 if (s_Queue.Count > 0)
                 {
                     return s_Queue.Dequeue();
