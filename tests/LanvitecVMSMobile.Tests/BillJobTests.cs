@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -20,7 +19,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void PayABillScannedFromItsBarcodeTakesTheAmountFromTheBalance()
         {
-            OpenPayee("Utility", "TNB");
+            OpenPayee("Utility", "Tenaga Nasional");
             Host.Tap("imgScanner1");
             WaitPage<ZXing.Net.Mobile.Forms.ZXingScannerPage>().RaiseScanResult(new ZXing.Result("2200123456781234567890123" + "04550", null, null, ZXing.BarcodeFormat.CODE_128));
             WaitPage<frmBillPaymentForm>();
@@ -40,7 +39,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void FormRefusesAMissingOrShortReferenceAMissingAmountAndAnAmountOverTheBalance()
         {
-            OpenPayee("Utility", "TNB");
+            OpenPayee("Utility", "Tenaga Nasional");
             Host.Tap("cmdSubmit");
             Assert.Equal("Please enter Account No", WaitAlert().Message);
             Host.Type("txtReference1", "2200");
@@ -61,7 +60,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void ValidatingPayeeShowsTheAccountNameTheServerHoldsForTheReference()
         {
-            OpenPayee("TV", "ASTRO");
+            OpenPayee("TV", "Astro");
 
             Host.Type("txtReference1", "123456789012");
             Assert.True(Host.RunUntil(() => Host.Find<Label>("lblAccountName").IsVisible));
@@ -76,15 +75,15 @@ namespace LanvitecVMSMobile.Tests
         public void FavouritePayeesStandOnTopTheLastFavouredFirst()
         {
             OpenCategories();
-            Favour("Utility", "AIRSEL", "Favourite");
-            Favour("TV", "ASTRO", "Favourite");
+            Favour("Utility", "Favourite");
+            Favour("TV", "Favourite");
 
             ListOfBillPayee groups = (ListOfBillPayee)Host.Find<ListView>("listOperator").ItemsSource;
             Assert.Equal(new[] { "Favourite", "Utility", "TV" }, groups.Select(g => g.Heading));
-            Assert.Equal(new[] { "ASTRO", "AIRSEL" }, groups[0].Select(p => p.Code));
+            Assert.Equal(new[] { "ASTRO", "TNB" }, groups[0].Select(p => p.Code));
 
-            Favour("Favourite", "ASTRO", "Remove");
-            Assert.Equal(new[] { "AIRSEL" }, SSSetting.SETTING_BILLPAYMENT_TOP_LIST);
+            Favour("Favourite", "Remove");
+            Assert.Equal(new[] { "TNB" }, SSSetting.SETTING_BILLPAYMENT_TOP_LIST);
         }
 
         [Fact]
@@ -99,7 +98,7 @@ namespace LanvitecVMSMobile.Tests
             Host.RunUntilIdle();
             Assert.Equal("BP000001", Payments(list).Last().Reference);
 
-            TapRow("LstRecord", o => o is SSBillPaymentHistory && ((SSBillPaymentHistory)o).Reference == "BP000003");
+            Host.Tap("123456789012");
             WaitPage<frmBillPaymentDetail>();
             Assert.Equal("Astro", Host.Find<Label>("lblName").Text);
             Assert.Equal("RM 99.90", Host.Find<viewNameValue>("NVAmount").Value);
@@ -109,7 +108,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void CancelFromTheHistoryGivesTheAmountBackWhileThePaymentIsNotPosted()
         {
-            OpenPayee("Utility", "AIRSEL");
+            OpenPayee("Utility", "Air Selangor");
             Host.Type("txtReference1", "3300998877");
             Host.Type("txtAmount", "20");
             Host.Tap("cmdSubmit");
@@ -117,7 +116,7 @@ namespace LanvitecVMSMobile.Tests
             WaitAlert(false);
             ListView list = WaitHistory();
 
-            ContextAction(list, Payments(list).First(), "Cancel");
+            Host.Tap("Cancel");
             WaitAlert(true);
             Assert.Equal("Bill Cancelled!", WaitAlert().Message);
             Assert.True(Host.RunUntil(() => Payments(list).Any() && Payments(list).First().Status == "F"));
@@ -130,7 +129,7 @@ namespace LanvitecVMSMobile.Tests
         {
             ListView list = OpenHistory();
 
-            ContextAction(list, Payments(list).First(), "Cancel");
+            Host.Tap("Cancel");
             WaitAlert(true);
 
             Assert.Equal("Bill payment BP000006 can no longer be cancelled", WaitAlert().Message);
@@ -140,7 +139,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void PrintReceiptFromThePaymentResultWithItsQR()
         {
-            OpenPayee("Utility", "AIRSEL");
+            OpenPayee("Utility", "Air Selangor");
             SavePrinter();
             Host.Type("txtReference1", "3300998877");
             Host.Type("txtAmount", "0.5");
@@ -165,7 +164,7 @@ namespace LanvitecVMSMobile.Tests
             ListView list = OpenHistory();
             SavePrinter();
             SSSetting.SETTING_RECEIPT_SHOULD_PRINT_QRCODE = false;
-            TapRow("LstRecord", o => o is SSBillPaymentHistory && ((SSBillPaymentHistory)o).Reference == "BP000005");
+            Host.Tap("3300445566");
             WaitPage<frmBillPaymentDetail>();
 
             Host.Tap(Descendants(Host.CurrentPage).OfType<Image>().First(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == "print.png"));
@@ -209,7 +208,7 @@ namespace LanvitecVMSMobile.Tests
 
         private static void OpenList(string StrCategory)
         {
-            TapRow("listOperator", o => ((BillPayeeList)o).Heading == StrCategory);
+            Host.Tap(StrCategory);
             WaitPage<frmBillPaymentList>();
             if (Host.PendingAlerts.Count > 0)
             {
@@ -218,21 +217,19 @@ namespace LanvitecVMSMobile.Tests
         }
 
         /// <summary>Opens the bill form of a payee through the category list.</summary>
-        private static void OpenPayee(string StrCategory, string StrCode)
+        private static void OpenPayee(string StrCategory, string StrName)
         {
             OpenCategories();
             OpenList(StrCategory);
-            TapRow("listOperator", o => ((SSBillPayee)o).Code == StrCode);
+            Host.Tap(StrName);
             WaitPage<frmBillPaymentForm>();
         }
 
-        /// <summary>Swipes a payee of a category and invokes the swipe item, then goes back.</summary>
-        private static void Favour(string StrCategory, string StrCode, string StrItem)
+        /// <summary>Swipes the first payee of a category that offers the swipe item, invokes it, goes back.</summary>
+        private static void Favour(string StrCategory, string StrItem)
         {
             OpenList(StrCategory);
-            ListView list = Host.Find<ListView>("listOperator");
-            SwipeView swipe = (SwipeView)((ViewCell)RowCell(list, Rows(list).First(o => ((SSBillPayee)o).Code == StrCode))).View;
-            ((ISwipeItem)swipe.RightItems.Cast<SwipeItem>().First(i => i.Text == StrItem)).OnInvoked();
+            Host.Tap(StrItem);
             Host.Tap("imgBack");
             WaitPage<frmBillCategory>();
         }
@@ -257,40 +254,12 @@ namespace LanvitecVMSMobile.Tests
             return list.ItemsSource.OfType<SSBillPaymentHistory>().Where(p => p.IsItem);
         }
 
-        /// <summary>Long-presses a row and picks one of its context actions.</summary>
-        private static void ContextAction(ListView list, object item, string StrText)
-        {
-            ((IMenuItemController)RowCell(list, item).ContextActions.First(m => m.Text == StrText)).Activate();
-            Host.RunUntilIdle();
-        }
-
-        private static IEnumerable<object> Rows(ListView list)
-        {
-            return list.IsGroupingEnabled ? list.ItemsSource.Cast<IEnumerable>().SelectMany(g => g.Cast<object>()) : list.ItemsSource.Cast<object>();
-        }
-
         /// <summary>The cell the list shows for an item, made from its template.</summary>
         private static Cell RowCell(ListView list, object item)
         {
             ITemplatedItemsList<Cell> cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
             Tuple<int, int> at = cells.GetGroupAndIndexOfItem(item);
             return list.IsGroupingEnabled ? cells.GetGroup(at.Item1)[at.Item2] : cells[at.Item2];
-        }
-
-        /// <summary>Taps the first row of the named list whose item matches, as a finger would.</summary>
-        private static void TapRow(string StrList, Func<object, bool> match)
-        {
-            ListView list = Host.Find<ListView>(StrList);
-            Tuple<int, int> at = ((ITemplatedItemsView<Cell>)list).TemplatedItems.GetGroupAndIndexOfItem(Rows(list).First(match));
-            if (list.IsGroupingEnabled)
-            {
-                list.NotifyRowTapped(at.Item1, at.Item2, null);
-            }
-            else
-            {
-                list.NotifyRowTapped(at.Item2, null);
-            }
-            Host.RunUntilIdle();
         }
     }
 }

@@ -17,7 +17,7 @@ namespace AndroidHost
         /// </summary>
         public static void Tap(string name)
         {
-            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name), name);
+            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name) ?? FindRowAction(name), name);
         }
 
         /// <summary>
@@ -26,6 +26,11 @@ namespace AndroidHost
         /// </summary>
         public static void Tap(object target, string name = null)
         {
+            if (target is ISwipeItem)
+            {
+                ((ISwipeItem)target).OnInvoked();
+                return;
+            }
             if (target is MenuItem)
             {
                 ((IMenuItemController)target).Activate();
@@ -193,6 +198,17 @@ namespace AndroidHost
             }
             Tuple<int, int> Place = Items.GetGroupAndIndexOfItem(row.BindingContext);
             list.NotifyRowTapped(Place.Item1, Place.Item2, row);
+        }
+
+        /// <summary>
+        /// The long-press (context) or swipe action with this text of the first list row that
+        /// offers it, as a finger holding or swiping that row reaches it.
+        /// </summary>
+        private static MenuItem FindRowAction(string name)
+        {
+            return Visible(CurrentPage).OfType<Cell>().SelectMany(c => c.ContextActions.Concat(c is ViewCell && ((ViewCell)c).View is SwipeView
+                ? new[] { ((SwipeView)((ViewCell)c).View).LeftItems, ((SwipeView)((ViewCell)c).View).RightItems }.SelectMany(i => i.OfType<MenuItem>())
+                : Enumerable.Empty<MenuItem>())).FirstOrDefault(m => m.Text == name && !(m is SwipeItem && !((SwipeItem)m).IsVisible));
         }
 
         private static ToolbarItem FindToolbarItem(string name)
