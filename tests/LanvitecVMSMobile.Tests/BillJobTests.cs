@@ -6,7 +6,6 @@ using AndroidHost;
 using Lanvitec.VMS.Mobile;
 using Stubs.Server;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace LanvitecVMSMobile.Tests
@@ -92,11 +91,12 @@ namespace LanvitecVMSMobile.Tests
             ListView list = OpenHistory();
             Assert.Equal(new[] { "BP000006", "BP000005", "BP000004", "BP000003", "BP000002" }, Payments(list).Select(p => p.Reference));
 
-            list.SendCellAppearing(RowCell(list, Payments(list).Last()));
+            Host.Show();
             Assert.True(Host.RunUntil(() => Payments(list).Count() == 6));
-            list.SendCellAppearing(RowCell(list, Payments(list).Last()));
-            Host.RunUntilIdle();
             Assert.Equal("BP000001", Payments(list).Last().Reference);
+            Host.Show();
+            Host.RunUntilIdle();
+            Assert.Equal(6, Payments(list).Count());
 
             Host.Tap("123456789012");
             WaitPage<frmBillPaymentDetail>();
@@ -127,7 +127,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void CancelOfAPostedPaymentIsRefusedWithTheServersReason()
         {
-            ListView list = OpenHistory();
+            OpenHistory();
 
             Host.Tap("Cancel");
             WaitAlert(true);
@@ -161,13 +161,13 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void PrintReceiptFromTheDetailLeavesTheQROutWhenTheSettingsSaySo()
         {
-            ListView list = OpenHistory();
+            OpenHistory();
             SavePrinter();
             SSSetting.SETTING_RECEIPT_SHOULD_PRINT_QRCODE = false;
             Host.Tap("3300445566");
             WaitPage<frmBillPaymentDetail>();
 
-            Host.Tap(Descendants(Host.CurrentPage).OfType<Image>().First(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == "print.png"));
+            Host.Tap("print.png");
             WaitAlert(true);
 
             string StrReceipt = WaitReceipt();
@@ -252,14 +252,6 @@ namespace LanvitecVMSMobile.Tests
         private static IEnumerable<SSBillPaymentHistory> Payments(ListView list)
         {
             return list.ItemsSource.OfType<SSBillPaymentHistory>().Where(p => p.IsItem);
-        }
-
-        /// <summary>The cell the list shows for an item, made from its template.</summary>
-        private static Cell RowCell(ListView list, object item)
-        {
-            ITemplatedItemsList<Cell> cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
-            Tuple<int, int> at = cells.GetGroupAndIndexOfItem(item);
-            return list.IsGroupingEnabled ? cells.GetGroup(at.Item1)[at.Item2] : cells[at.Item2];
         }
     }
 }

@@ -13,11 +13,13 @@ namespace AndroidHost
     {
         /// <summary>
         /// Taps, on the page shown, the element with this x:Name, else the toolbar item with this
-        /// Name or text, else the visible element showing this text.
+        /// Name or text, else the visible element showing this text, else a row's action with this
+        /// text, else the image showing this file (an icon without a name or text).
         /// </summary>
         public static void Tap(string name)
         {
-            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name) ?? FindRowAction(name), name);
+            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name) ?? (Element)FindRowAction(name)
+                ?? Visible(CurrentPage).OfType<Image>().FirstOrDefault(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == name), name);
         }
 
         /// <summary>
@@ -117,6 +119,11 @@ namespace AndroidHost
             }
             if (item is ListView)
             {
+                // Reading the rows is scrolling them into view: each appears, as a renderer reports.
+                foreach (KeyValuePair<Cell, bool> Shown in Rows((ListView)item).ToList())
+                {
+                    ((ListView)item).SendCellAppearing(Shown.Key);
+                }
                 int Row = 0;
                 return Name + Rows((ListView)item).Aggregate("rows", (Text, r) => Text + "\n    " + (r.Value ? "" : Row++ + ": ")
                     + string.Join(" | ", new[] { r.Key }.Concat(Visible(r.Key)).Select(TextOf).Where(t => !string.IsNullOrWhiteSpace(t))));
