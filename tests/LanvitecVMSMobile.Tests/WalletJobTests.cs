@@ -25,21 +25,22 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmBankIn>();
             Assert.Equal(2, Host.Find<ListView>("lstBankIn").ItemsSource.Cast<object>().Count());
 
-            ((IMenuItemController)Host.Find<ToolbarItem>("mnuNew")).Activate();
+            Host.Tap("mnuNew");
             WaitPage<frmBankInForm>();
-            Host.Find<viewPicker>("cboBank").SelectedIndex = 1;
+            Host.Pick("cboPicker", 1);
             Host.Tap("cmdSubmit");
             Assert.Equal("Please enter valid amount", WaitAlert().Message);
 
-            Enter("txtAmount", "150.50");
-            Enter("txtReference", "CIMB555");
-            Enter("txtRemark", "Counter");
+            Host.Type("txtAmount", "150.50");
+            Host.Type("txtReference", "CIMB555");
+            Host.Type("txtRemark", "Counter");
             Host.Tap("cmdSubmit");
             Assert.Equal("Are you sure?", WaitAlert(true).Message);
             Assert.Equal("Completed", WaitAlert().Message);
             WaitPage<frmBankIn>();
 
-            TapRow("lstBankIn", 0);
+            Host.Pick("lstBankIn", 0);
+            Host.RunUntilIdle();
             WaitPage<frmBankInResult>();
             Assert.Equal("Pending Approval", Host.Find<viewNameValue>("nvStatus").Value);
             Assert.Equal("CIMB Bank (Bank-In)", Host.Find<viewNameValue>("nvPaymentMethod").Value);
@@ -56,8 +57,8 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmBankInGateway>();
             Assert.Equal("Service Fee 1.50% will be included", Host.Find<Label>("lblPercentage").Text);
 
-            Enter("txtAmount", "100");
-            Enter("txtEmail", "ali@mail.example");
+            Host.Type("txtAmount", "100");
+            Host.Type("txtEmail", "ali@mail.example");
             Host.Find<CheckBox>("chkAgree").IsChecked = true;
             Host.Tap("cmdSubmit");
             Assert.Equal("Are you sure to proceed?", WaitAlert(true).Message);
@@ -94,21 +95,22 @@ namespace LanvitecVMSMobile.Tests
         public void TransferToADownlineMovesBothBalancesAndIsListed()
         {
             OpenAccount();
-            TapTile("Dealers");
+            Host.Tap("Dealers");
             WaitPage<frmDealerList>();
             Host.Type("txtSearch", "raju");
             Host.Tap("imgSearch");
             Host.RunUntilIdle();
-            TapRow("lstDealer", 0);
+            Host.Pick("lstDealer", 0);
+            Host.RunUntilIdle();
             WaitPage<frmDealerTransfer>();
             Assert.Equal("Raju Telco", Host.Find<Label>("lblDealer").Text);
 
-            Enter("txtAmount", "500.01");
+            Host.Type("txtAmount", "500.01");
             Host.Tap("cmdSubmit");
             WaitAlert(true);
             Assert.Equal("Insufficient balance", WaitAlert().Message);
 
-            Enter("txtAmount", "120");
+            Host.Type("txtAmount", "120");
             Host.Tap("cmdSubmit");
             WaitAlert(true);
             Assert.Equal("Successful", WaitAlert().Message);
@@ -124,7 +126,7 @@ namespace LanvitecVMSMobile.Tests
         public void TransactionsListTheBalanceMovementsNewestFirstAndFilter()
         {
             OpenAccount();
-            TapTile("Transactions");
+            Host.Tap("Transactions");
             WaitPage<frmTransactionList>();
 
             SSTransaction[] rows = Rows();
@@ -151,15 +153,17 @@ namespace LanvitecVMSMobile.Tests
                 }
             }
             OpenAccount();
-            TapTile("Transactions");
+            Host.Tap("Transactions");
             WaitPage<frmTransactionList>();
-            ListView list = Host.Find<ListView>("LstRecord");
             Assert.Equal(20, Rows().Length);
 
-            list.SendCellAppearing(new TextCell { BindingContext = list.ItemsSource.Cast<object>().Last() });
-            Assert.True(Host.RunUntil(() => Rows().Length > 20));
-            Host.RunUntilIdle();
-
+            // Reading the rows scrolls the last into view, which loads the next page.
+            for (int count = 0; count != Rows().Length; )
+            {
+                count = Rows().Length;
+                Host.Show();
+                Host.RunUntilIdle();
+            }
             lock (Server.State.Sync)
             {
                 Assert.Equal(Server.State.Movements("D1001").Select(m => m.Description).Reverse(), Rows().Select(r => r.Description));
@@ -172,13 +176,13 @@ namespace LanvitecVMSMobile.Tests
             OpenAccount();
             SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE, Host.PrinterName);
             SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID, Host.PrinterAddress);
-            TapTile("Reports");
+            Host.Tap("Reports");
             WaitPage<frmReport>();
-            TapTile("Local & International Topup");
+            Host.Tap("Local & International Topup");
             WaitPage<frmReportSales>();
             Host.Find<DatePicker>("dpStart").Date = new DateTime(2024, 3, 4);
             Host.Find<DatePicker>("dpEnd").Date = new DateTime(2024, 3, 6);
-            TapText("Get Report !");
+            Host.Tap("Get Report !");
             Host.RunUntilIdle();
 
             SSSalesReport[] dealers = ((ListOfSalesReport)Host.Find<ListView>("lstRecord").ItemsSource).SelectMany(g => g).ToArray();
@@ -186,7 +190,8 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal(new[] { 60m, 0m, 5m }, dealers.Select(d => d.TotalSales));
             Assert.Equal(1.80m, dealers[0].TotalProfit);
 
-            TapRow("lstRecord", 0);
+            Host.Pick("lstRecord", 0);
+            Host.RunUntilIdle();
             WaitPage<frmReportSalesDetail>();
             long start = File.Exists(Host.PrinterFile) ? new FileInfo(Host.PrinterFile).Length : 0;
             Host.Tap("cmdPrint");
@@ -204,17 +209,17 @@ namespace LanvitecVMSMobile.Tests
         public void SalesReportAsksForTheWholeLastDayAndAtMostThirtyDays()
         {
             OpenAccount();
-            TapTile("Reports");
+            Host.Tap("Reports");
             WaitPage<frmReport>();
-            TapTile("Local & International Topup");
+            Host.Tap("Local & International Topup");
             WaitPage<frmReportSales>();
             Host.Find<DatePicker>("dpStart").Date = new DateTime(2024, 2, 1);
             Host.Find<DatePicker>("dpEnd").Date = new DateTime(2024, 3, 5);
-            TapText("Get Report !");
+            Host.Tap("Get Report !");
             Assert.Equal("Maximum 30 days", WaitAlert().Message);
 
             Host.Find<DatePicker>("dpStart").Date = new DateTime(2024, 3, 5);
-            TapText("Get Report !");
+            Host.Tap("Get Report !");
             Host.RunUntilIdle();
             SSSalesReport mine = ((ListOfSalesReport)Host.Find<ListView>("lstRecord").ItemsSource).First().First();
             Assert.Equal(30m, mine.TotalSales);
@@ -250,17 +255,6 @@ namespace LanvitecVMSMobile.Tests
             return sheet;
         }
 
-        /// <summary>Types into a viewEntry; its Text takes the entry's text when the focus leaves it.</summary>
-        private static void Enter(string StrName, string StrText)
-        {
-            Host.Find<viewEntry>(StrName).Text = StrText;
-        }
-
-        private static void TapTile(string StrText)
-        {
-            Host.Tap(Descendants(Host.CurrentPage).OfType<ViewIconButtonUpDown>().First(v => v.Text == StrText));
-        }
-
         /// <summary>The transactions listed (header rows left out).</summary>
         private static SSTransaction[] Rows()
         {
@@ -274,13 +268,6 @@ namespace LanvitecVMSMobile.Tests
                 stream.Position = IntFrom;
                 return Encoding.ASCII.GetString(new BinaryReader(stream).ReadBytes((int)(stream.Length - IntFrom)));
             }
-        }
-
-        /// <summary>Taps a row of a list as the list view's renderer reports it.</summary>
-        private static void TapRow(string StrList, int IntIndex, int IntGroup = 0)
-        {
-            Host.Find<ListView>(StrList).NotifyRowTapped(IntGroup, IntIndex);
-            Host.RunUntilIdle();
         }
     }
 }
