@@ -21,6 +21,7 @@ namespace Stubs.Server.Modules
             RegisterReload();
             RegisterBill();
             RegisterWallet();
+            RegisterLoan();
         }
 
         // Each is written in the DealerModule file of its area (account, reload, bill, wallet).
@@ -28,6 +29,7 @@ namespace Stubs.Server.Modules
         partial void RegisterReload();
         partial void RegisterBill();
         partial void RegisterWallet();
+        partial void RegisterLoan();
 
         public override string Path
         {

@@ -1,0 +1,86 @@
+using System.Linq;
+using AndroidHost;
+using Lanvitec.VMS.Mobile;
+using Xamarin.Forms;
+using Xunit;
+
+namespace LanvitecVMSMobile.Tests
+{
+    /// <summary>
+    /// The shopping, loan and customer-visit jobs of a dealer with those features on (D1060), run
+    /// from MainActivity against the server stand-in.
+    /// </summary>
+    public class ShoppingVisitJobTests : AppSession
+    {
+        [Fact]
+        public void ShoppingAddsProductVariantsToTheCart()
+        {
+            OpenMenu();
+            SSGlobal.ShoppingCart = new SSShoppingCart();
+            Host.Tap("cmdShopping");
+            WaitPage<frmShoppingMain>();
+
+            Host.Tap(((Grid)Descendants(Host.CurrentPage).OfType<Label>().First(l => l.Text == "Drinks").Parent).Children.Last());
+            Assert.True(Host.RunUntil(() => Host.Find<StackLayout>("layoutProductCol1").Children.Count > 0));
+            Host.Tap(Host.Find<StackLayout>("layoutProductCol1").Children[0]);
+            frmShoppingProductDetail detail = WaitPage<frmShoppingProductDetail>();
+            Assert.Equal("4.20 ~ 6.90", Field<Label>(detail, "lblPrice").Text);
+
+            SSListView lstDetail = Field<SSListView>(detail, "lstProductDetail");
+            TapFrame(Cell<ViewCell>(lstDetail, 1), "+");
+            TapFrame(Cell<ViewCell>(lstDetail, 1), "+");
+            TapFrame(Cell<ViewCell>(lstDetail, 0), "+");
+            Host.RunUntilIdle();
+            Assert.Equal("3", Field<Label>(detail, "lblQuantity").Text);
+            Assert.Equal("RM 18.00", Field<Label>(detail, "lblTotalPrice").Text);
+
+            StackLayout layoutImage = Field<StackLayout>(detail, "layoutImage");
+            Assert.True(Host.RunUntil(() => layoutImage.Children.Count == 2));
+            View picture = layoutImage.Children[1];
+            picture.GestureRecognizers.OfType<TapGestureRecognizer>().Single(t => t.NumberOfTapsRequired == 1).SendTapped(picture);
+            WaitPage<frmImage>();
+            Assert.EndsWith("/tea_back.png", ((UriImageSource)Host.Find<Image>("imgImage").Source).Uri.ToString());
+            Host.Tap("imgBack");
+            WaitPage<frmShoppingProductDetail>();
+            Host.Tap(Field<Image>(detail, "imgBack"));
+            WaitPage<frmShoppingMain>();
+
+            Host.Tap("cartMain");
+            WaitPage<frmShoppingCart>();
+            SSListView lstCart = Host.Find<SSListView>("lstCart");
+            Assert.Equal("RM 18.00", Host.Find<Label>("lblSubTotal").Text);
+            TapFrame(Cell<ViewCell>(lstCart, 0), "-");
+            Assert.Equal("RM 11.10", Host.Find<Label>("lblSubTotal").Text);
+            Assert.Equal("2", Host.Find<Label>("lblTotalItem").Text);
+            ((IMenuItemController)Cell<ViewCell>(lstCart, 1).ContextActions[0]).Activate();
+            WaitAlert(true);
+            Assert.Equal("RM 6.90", Host.Find<Label>("lblSubTotal").Text);
+        }
+
+        private static void OpenMenu()
+        {
+            StartApp();
+            LogIn("D1060", "pass6060");
+            WaitPage<frmMenu2021>();
+        }
+
+        /// <summary>A control of a page built in code (no XAML names), by its field name.</summary>
+        private static T Field<T>(Page page, string StrName)
+        {
+            return (T)page.GetType().GetField(StrName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
+        }
+
+        /// <summary>Taps the frame of a cell that shows this text (the plus and minus buttons).</summary>
+        private static void TapFrame(ViewCell cell, string StrText)
+        {
+            Host.Tap(Descendants(cell).OfType<Frame>().Last(f => Descendants(f).OfType<Label>().Any(l => l.Text == StrText)));
+            Host.RunUntilIdle();
+        }
+
+        /// <summary>The cell a list view shows for item i, made from its template as a phone would.</summary>
+        private static T Cell<T>(ListView list, int i) where T : Cell
+        {
+            return (T)((ITemplatedItemsView<Cell>)list).TemplatedItems[i];
+        }
+    }
+}
