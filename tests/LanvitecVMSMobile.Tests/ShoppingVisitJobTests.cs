@@ -1,6 +1,7 @@
 using System.Linq;
 using AndroidHost;
 using Lanvitec.VMS.Mobile;
+using Stubs.Server;
 using Xamarin.Forms;
 using Xunit;
 
@@ -57,11 +58,53 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal("RM 6.90", Host.Find<Label>("lblSubTotal").Text);
         }
 
+        [Fact]
+        public void LoanAdvertTakesAnApplicationAndRefusesAnEmptyName()
+        {
+            OpenMenu();
+            SSCarousel caro = Host.Find<SSCarousel>("caro2");
+            Assert.True(Host.RunUntil(() => caro.ItemsSource != null && caro.ItemsSource.Cast<SSObjectAdvertisement>().Any()));
+            View advert = (View)caro.ItemTemplate.CreateContent();
+            advert.BindingContext = caro.ItemsSource.Cast<SSObjectAdvertisement>().First(a => a.Type == "BRAVALOR");
+            advert.Parent = caro;
+            Host.Tap(Descendants(advert).OfType<SSImage>().First());
+
+            WaitPage<frmLoanOrderList>();
+            Host.Tap(Descendants(Host.Find<View>("cmdNew")).OfType<Button>().First());
+            WaitPage<frmLoanForm>();
+            TypeInto("txtMobile", "0129876543");
+            TapText("OK");
+            WaitAlert(true);
+            Assert.Equal("Please enter the applicant's name", WaitAlert().Message);
+            Assert.IsType<frmLoanForm>(Host.CurrentPage);
+
+            TypeInto("txtName", "Tan Ah Kow");
+            TapText("OK");
+            WaitAlert(true);
+            Assert.Equal("Successful Submitted", WaitAlert().Message);
+            WaitPage<frmLoanOrderList>();
+            LoanOrder order = Server.State.LoanOrdersOf("D1060").Single();
+            Assert.Equal("Tan Ah Kow", order.Name);
+            Assert.Equal("0129876543", order.MobileNumber);
+        }
+
         private static void OpenMenu()
         {
             StartApp();
             LogIn("D1060", "pass6060");
             WaitPage<frmMenu2021>();
+        }
+
+        /// <summary>
+        /// Types into the entry inside a composite view (viewEntry) of the page shown and leaves it,
+        /// as a user does: the view takes the text when its entry loses focus.
+        /// </summary>
+        private static void TypeInto(string StrName, string StrText)
+        {
+            InputView input = Descendants(Host.Find<View>(StrName)).OfType<InputView>().First();
+            ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            input.Text = StrText;
+            ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
 
         /// <summary>A control of a page built in code (no XAML names), by its field name.</summary>
