@@ -33,6 +33,8 @@ namespace Stubs.Server
             state.Shopping = Array(root, "shopping");
             state.Pages = Read<Dictionary<string, string>>(root, "pages") ?? new Dictionary<string, string>();
             state.Pages = new Dictionary<string, string>(state.Pages, StringComparer.OrdinalIgnoreCase);
+            state.Customers.AddRange(Read<List<MLCustomer>>(root, "customers") ?? new List<MLCustomer>());
+            state.Visits.AddRange(Read<List<MLVisit>>(root, "visits") ?? new List<MLVisit>());
 
             foreach (Dealer dealer in state.Dealers)
             {

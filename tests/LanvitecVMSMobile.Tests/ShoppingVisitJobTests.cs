@@ -4,6 +4,7 @@ using Lanvitec.VMS.Mobile;
 using Stubs.Server;
 using Xamarin.Forms;
 using Xunit;
+using ZXing.Net.Mobile.Forms;
 
 namespace LanvitecVMSMobile.Tests
 {
@@ -88,6 +89,80 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal("0129876543", order.MobileNumber);
         }
 
+        [Fact]
+        public void RegisteringACustomerShowsItsQR()
+        {
+            OpenVisitMenu();
+            TapFrame(Host.CurrentPage, "New Customer");
+            WaitPage<frmMLCustomerRegister>();
+            Host.Type("txtName", "Siti Aminah");
+            Host.Type("txtContact", "0171234567");
+            Host.Type("txtIC", "900101-10-1234");
+            Host.Tap("cmdSubmit");
+
+            WaitPage<frmMLCustomerRegisterImage>();
+            Host.Tap("cmdTakePhoto");
+            Assert.True(Host.RunUntil(() => Host.PendingAlerts.Count > 0));
+            Host.Answer("Take Photo");
+            Host.RunUntilIdle();
+            Host.Tap("cmdSubmit");
+
+            WaitPage<frmMLCustomerQRDisplay>();
+            MLCustomer customer = Server.State.Customers.Single(c => c.Name == "Siti Aminah");
+            Assert.Equal("900101-10-1234", customer.IC);
+            Assert.NotEqual("", customer.ImageBase64);
+            Assert.Equal(customer.CustomerGUID, ReadQR(Host.Find<Image>("imgQR").Source));
+            Host.Tap("cmdDone");
+            WaitPage<frmMLMenu>();
+        }
+
+        [Fact]
+        public void CheckInRecordsTheScannedCustomersVisitWithItsTemperature()
+        {
+            OpenVisitMenu();
+            TapFrame(Host.CurrentPage, "Customer Visit");
+            WaitPage<frmMLCustomerScan>();
+            Host.Find<ZXingScannerView>("Scanner").RaiseScanResult(new ZXing.Result("9C0A1E20-0000-4000-8000-000000000002", null, null, ZXing.BarcodeFormat.QR_CODE));
+
+            WaitPage<frmMLCustomerInfo>();
+            Assert.True(Host.RunUntil(() => Host.Find<Label>("lblName").Text == "Nurul Huda"));
+            Assert.Equal("0193334444", Host.Find<Label>("lblContact").Text);
+            Host.Find<Picker>("cboTemperature").SelectedItem = "36.6";
+            TapText("Confirm");
+
+            Assert.Equal("Visit has been recorded", WaitAlert().Message);
+            WaitPage<frmMLMenu>();
+            MLVisit visit = Server.State.VisitsTo("D1060").Last();
+            Assert.Equal("9C0A1E20-0000-4000-8000-000000000002", visit.CustomerGUID);
+            Assert.Equal(36.6m, visit.Temperature);
+        }
+
+        [Fact]
+        public void VisitRecordsOfARangeAreGroupedByDayNewestFirst()
+        {
+            OpenVisitMenu();
+            TapFrame(Host.CurrentPage, "Visit History");
+            WaitPage<frmMLCustomerVisitRecord>();
+            Host.Find<DatePicker>("dpStart").Date = new System.DateTime(2024, 3, 1);
+            Host.Find<DatePicker>("dpEnd").Date = new System.DateTime(2024, 3, 31);
+            TapText("Get Report !");
+
+            ListView lstRecord = Host.Find<ListView>("lstRecord");
+            Assert.True(Host.RunUntil(() => lstRecord.ItemsSource is ListOfVisitRecordList));
+            ListOfVisitRecordList groups = (ListOfVisitRecordList)lstRecord.ItemsSource;
+            Assert.Equal(new[] { "2024-03-05", "2024-03-04" }, groups.Select(g => g.Heading));
+            Assert.Equal(new[] { 1, 2 }, groups.Select(g => g.TotalVisits));
+            Assert.Equal("-", groups[0][0].Temperature);
+            Assert.Equal(new[] { "Nurul Huda", "Wong Kar Wai" }, groups[1].Select(r => r.Name));
+        }
+
+        private static void OpenVisitMenu()
+        {
+            OpenMenu();
+            Host.Tap("cmdVisit");
+            WaitPage<frmMLMenu>();
+        }
+
         private static void OpenMenu()
         {
             StartApp();
@@ -107,16 +182,25 @@ namespace LanvitecVMSMobile.Tests
             ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
 
+        /// <summary>The text of the QR code an image shows, read from its pixels.</summary>
+        private static string ReadQR(ImageSource source)
+        {
+            System.IO.Stream png = ((StreamImageSource)source).Stream(System.Threading.CancellationToken.None).Result;
+            StbImageSharp.ImageResult image = StbImageSharp.ImageResult.FromStream(png, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+            ZXing.LuminanceSource pixels = new ZXing.RGBLuminanceSource(image.Data, image.Width, image.Height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32);
+            return new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(pixels))).Text;
+        }
+
         /// <summary>A control of a page built in code (no XAML names), by its field name.</summary>
         private static T Field<T>(Page page, string StrName)
         {
             return (T)page.GetType().GetField(StrName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
         }
 
-        /// <summary>Taps the frame of a cell that shows this text (the plus and minus buttons).</summary>
-        private static void TapFrame(ViewCell cell, string StrText)
+        /// <summary>Taps the innermost frame that shows this text (a tile, a plus or minus button).</summary>
+        private static void TapFrame(Element root, string StrText)
         {
-            Host.Tap(Descendants(cell).OfType<Frame>().Last(f => Descendants(f).OfType<Label>().Any(l => l.Text == StrText)));
+            Host.Tap(Descendants(root).OfType<Frame>().Last(f => Descendants(f).OfType<Label>().Any(l => l.Text == StrText)));
             Host.RunUntilIdle();
         }
 
