@@ -107,7 +107,7 @@ namespace Lanvitec.VMS.Mobile
                 base.DisplayAlert("Customer", m_Web.Status, LanguageController.OK);
                 // A failed lookup closes the page, because there is no customer to record a visit
                 // for.
-                base.Navigation.PopModalAsync();
+                base.Navigation.PopAsync();
                 return;
             }
 

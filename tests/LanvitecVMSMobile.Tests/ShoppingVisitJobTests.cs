@@ -156,6 +156,97 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal(new[] { "Nurul Huda", "Wong Kar Wai" }, groups[1].Select(r => r.Name));
         }
 
+        [Fact]
+        public void ShoppingAndVisitTilesFollowTheDealersFeatures()
+        {
+            StartApp();
+            LogIn("D1001", "pass1234");
+            WaitPage<frmMenu2021>();
+            Assert.False(Host.Find<View>("cmdShopping").IsVisible);
+            Assert.False(Host.Find<View>("cmdVisit").IsVisible);
+
+            OpenMenu();
+            Assert.True(Host.Find<View>("cmdShopping").IsVisible);
+            Assert.True(Host.Find<View>("cmdVisit").IsVisible);
+        }
+
+        [Fact]
+        public void RegisterNeedsAContactAndAPhoto()
+        {
+            OpenVisitMenu();
+            TapFrame(Host.CurrentPage, "New Customer");
+            WaitPage<frmMLCustomerRegister>();
+            Host.Type("txtName", "Ali");
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Please enter customer contact", WaitAlert().Message);
+
+            Host.Type("txtContact", "0131112222");
+            Host.Tap("cmdSubmit");
+            WaitPage<frmMLCustomerRegisterImage>();
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Please take a photo of the customer's IC", WaitAlert().Message);
+            Assert.IsType<frmMLCustomerRegisterImage>(Host.CurrentPage);
+            Assert.DoesNotContain(Server.State.Customers, c => c.Name == "Ali");
+        }
+
+        [Fact]
+        public void UnknownCustomerQRIsRefusedAndTheVisitMenuShows()
+        {
+            OpenVisitMenu();
+            TapFrame(Host.CurrentPage, "Customer Visit");
+            WaitPage<frmMLCustomerScan>();
+            Host.Find<ZXingScannerView>("Scanner").RaiseScanResult(new ZXing.Result("NOT-A-CUSTOMER", null, null, ZXing.BarcodeFormat.QR_CODE));
+
+            Assert.Equal("Customer not found", WaitAlert().Message);
+            WaitPage<frmMLMenu>();
+        }
+
+        [Fact]
+        public void CartCountsLinesApartFromUnitsAndMinusStopsAtZeroKeepingTheLine()
+        {
+            SSShoppingCart cart = new SSShoppingCart();
+            SSShopping.SSShoppingProductDetail small = new SSShopping.SSShoppingProductDetail { GUID = "a", Price = 4.20m };
+            SSShopping.SSShoppingProductDetail large = new SSShopping.SSShoppingProductDetail { GUID = "B", Price = 6.90m };
+            cart.AddProduct(small);
+            cart.AddProduct(large);
+            cart.AddProduct(large);
+            Assert.Equal(2, cart.TotalQuantity);
+            Assert.Equal(3, cart.TotalItem);
+            Assert.Equal("RM 18.00", cart.TotalPriceRM);
+
+            cart.RemoveProduct("A");
+            cart.RemoveProduct("A");
+
+            Assert.Equal(0, cart.FindProductCart("a").Quantity);
+            Assert.Equal(2, cart.TotalQuantity);
+            Assert.Equal(2, cart.TotalItem);
+            Assert.Equal("RM 13.80", cart.TotalPriceRM);
+        }
+
+        [Fact]
+        public void PriceRangeIsOnePriceWhenAllVariantsCostTheSame()
+        {
+            SSShopping.SSShoppingProduct product = new SSShopping.SSShoppingProduct();
+            product.Details.Add(new SSShopping.SSShoppingProductDetail { Price = 1234.5m });
+            product.Details.Add(new SSShopping.SSShoppingProductDetail { Price = 1234.5m });
+            Assert.Equal("1,234.50", product.ProductPriceRange);
+
+            product.Details.Add(new SSShopping.SSShoppingProductDetail { Price = 0.5m });
+            Assert.Equal("0.50 ~ 1,234.50", product.ProductPriceRange);
+        }
+
+        [Fact]
+        public void VisitRecordsJoinTheFirstGroupOfTheirDayInFirstSeenOrder()
+        {
+            ListOfVisitRecordList groups = new ListOfVisitRecordList();
+            foreach (int IntDay in new[] { 5, 4, 5 })
+            {
+                groups.Add(new SSObjectVisitRecord { Time = new System.DateTime(2024, 3, IntDay, 10, 0, 0) });
+            }
+            Assert.Equal(new[] { "2024-03-05", "2024-03-04" }, groups.Select(g => g.Heading));
+            Assert.Equal(new[] { 2, 1 }, groups.Select(g => g.TotalVisits));
+        }
+
         private static void OpenVisitMenu()
         {
             OpenMenu();
