@@ -4,7 +4,6 @@ using Lanvitec.VMS.Mobile;
 using Stubs.Server;
 using Xamarin.Forms;
 using Xunit;
-using ZXing.Net.Mobile.Forms;
 
 namespace LanvitecVMSMobile.Tests
 {
@@ -24,14 +23,14 @@ namespace LanvitecVMSMobile.Tests
 
             Host.Tap(((Grid)Descendants(Host.CurrentPage).OfType<Label>().First(l => l.Text == "Drinks").Parent).Children.Last());
             Assert.True(Host.RunUntil(() => Host.Find<StackLayout>("layoutProductCol1").Children.Count > 0));
-            Host.Tap(Host.Find<StackLayout>("layoutProductCol1").Children[0]);
+            Host.Tap("Milk Tea");
             frmShoppingProductDetail detail = WaitPage<frmShoppingProductDetail>();
             Assert.Equal("4.20 ~ 6.90", Field<Label>(detail, "lblPrice").Text);
 
             SSListView lstDetail = Field<SSListView>(detail, "lstProductDetail");
-            TapFrame(Cell<ViewCell>(lstDetail, 1), "+");
-            TapFrame(Cell<ViewCell>(lstDetail, 1), "+");
-            TapFrame(Cell<ViewCell>(lstDetail, 0), "+");
+            TapInRow(lstDetail, 1, "+");
+            TapInRow(lstDetail, 1, "+");
+            Host.Tap("+");
             Host.RunUntilIdle();
             Assert.Equal("3", Field<Label>(detail, "lblQuantity").Text);
             Assert.Equal("RM 18.00", Field<Label>(detail, "lblTotalPrice").Text);
@@ -49,38 +48,33 @@ namespace LanvitecVMSMobile.Tests
 
             Host.Tap("cartMain");
             WaitPage<frmShoppingCart>();
-            SSListView lstCart = Host.Find<SSListView>("lstCart");
             Assert.Equal("RM 18.00", Host.Find<Label>("lblSubTotal").Text);
-            TapFrame(Cell<ViewCell>(lstCart, 0), "-");
+            Host.Tap("-");
             Assert.Equal("RM 11.10", Host.Find<Label>("lblSubTotal").Text);
             Assert.Equal("2", Host.Find<Label>("lblTotalItem").Text);
-            ((IMenuItemController)Cell<ViewCell>(lstCart, 1).ContextActions[0]).Activate();
+            Host.Tap("Delete");
             WaitAlert(true);
-            Assert.Equal("RM 6.90", Host.Find<Label>("lblSubTotal").Text);
+            Assert.Equal("RM 4.20", Host.Find<Label>("lblSubTotal").Text);
         }
 
         [Fact]
         public void LoanAdvertTakesAnApplicationAndRefusesAnEmptyName()
         {
             OpenMenu();
-            SSCarousel caro = Host.Find<SSCarousel>("caro2");
-            Assert.True(Host.RunUntil(() => caro.ItemsSource != null && caro.ItemsSource.Cast<SSObjectAdvertisement>().Any()));
-            View advert = (View)caro.ItemTemplate.CreateContent();
-            advert.BindingContext = caro.ItemsSource.Cast<SSObjectAdvertisement>().First(a => a.Type == "BRAVALOR");
-            advert.Parent = caro;
-            Host.Tap(Descendants(advert).OfType<SSImage>().First());
+            Assert.True(Host.RunUntil(() => Host.Find<SSCarousel>("caro2").IsVisible));
+            Host.Tap("advert_bravalor.png");
 
             WaitPage<frmLoanOrderList>();
-            Host.Tap(Descendants(Host.Find<View>("cmdNew")).OfType<Button>().First());
+            Host.Tap("Apply Now");
             WaitPage<frmLoanForm>();
-            TypeInto("txtMobile", "0129876543");
-            TapText("OK");
+            Host.Type("txtMobile", "0129876543");
+            Host.Tap("OK");
             WaitAlert(true);
             Assert.Equal("Please enter the applicant's name", WaitAlert().Message);
             Assert.IsType<frmLoanForm>(Host.CurrentPage);
 
-            TypeInto("txtName", "Tan Ah Kow");
-            TapText("OK");
+            Host.Type("txtName", "Tan Ah Kow");
+            Host.Tap("OK");
             WaitAlert(true);
             Assert.Equal("Successful Submitted", WaitAlert().Message);
             WaitPage<frmLoanOrderList>();
@@ -93,7 +87,7 @@ namespace LanvitecVMSMobile.Tests
         public void RegisteringACustomerShowsItsQR()
         {
             OpenVisitMenu();
-            TapFrame(Host.CurrentPage, "New Customer");
+            Host.Tap("New Customer");
             WaitPage<frmMLCustomerRegister>();
             Host.Type("txtName", "Siti Aminah");
             Host.Type("txtContact", "0171234567");
@@ -120,15 +114,15 @@ namespace LanvitecVMSMobile.Tests
         public void CheckInRecordsTheScannedCustomersVisitWithItsTemperature()
         {
             OpenVisitMenu();
-            TapFrame(Host.CurrentPage, "Customer Visit");
+            Host.Tap("Customer Visit");
             WaitPage<frmMLCustomerScan>();
-            Host.Find<ZXingScannerView>("Scanner").RaiseScanResult(new ZXing.Result("9C0A1E20-0000-4000-8000-000000000002", null, null, ZXing.BarcodeFormat.QR_CODE));
+            Host.Scan("9C0A1E20-0000-4000-8000-000000000002");
 
             WaitPage<frmMLCustomerInfo>();
             Assert.True(Host.RunUntil(() => Host.Find<Label>("lblName").Text == "Nurul Huda"));
             Assert.Equal("0193334444", Host.Find<Label>("lblContact").Text);
             Host.Find<Picker>("cboTemperature").SelectedItem = "36.6";
-            TapText("Confirm");
+            Host.Tap("Confirm");
 
             Assert.Equal("Visit has been recorded", WaitAlert().Message);
             WaitPage<frmMLMenu>();
@@ -141,11 +135,11 @@ namespace LanvitecVMSMobile.Tests
         public void VisitRecordsOfARangeAreGroupedByDayNewestFirst()
         {
             OpenVisitMenu();
-            TapFrame(Host.CurrentPage, "Visit History");
+            Host.Tap("Visit History");
             WaitPage<frmMLCustomerVisitRecord>();
             Host.Find<DatePicker>("dpStart").Date = new System.DateTime(2024, 3, 1);
             Host.Find<DatePicker>("dpEnd").Date = new System.DateTime(2024, 3, 31);
-            TapText("Get Report !");
+            Host.Tap("Get Report !");
 
             ListView lstRecord = Host.Find<ListView>("lstRecord");
             Assert.True(Host.RunUntil(() => lstRecord.ItemsSource is ListOfVisitRecordList));
@@ -174,7 +168,7 @@ namespace LanvitecVMSMobile.Tests
         public void RegisterNeedsAContactAndAPhoto()
         {
             OpenVisitMenu();
-            TapFrame(Host.CurrentPage, "New Customer");
+            Host.Tap("New Customer");
             WaitPage<frmMLCustomerRegister>();
             Host.Type("txtName", "Ali");
             Host.Tap("cmdSubmit");
@@ -193,9 +187,9 @@ namespace LanvitecVMSMobile.Tests
         public void UnknownCustomerQRIsRefusedAndTheVisitMenuShows()
         {
             OpenVisitMenu();
-            TapFrame(Host.CurrentPage, "Customer Visit");
+            Host.Tap("Customer Visit");
             WaitPage<frmMLCustomerScan>();
-            Host.Find<ZXingScannerView>("Scanner").RaiseScanResult(new ZXing.Result("NOT-A-CUSTOMER", null, null, ZXing.BarcodeFormat.QR_CODE));
+            Host.Scan("NOT-A-CUSTOMER");
 
             Assert.Equal("Customer not found", WaitAlert().Message);
             WaitPage<frmMLMenu>();
@@ -261,18 +255,6 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmMenu2021>();
         }
 
-        /// <summary>
-        /// Types into the entry inside a composite view (viewEntry) of the page shown and leaves it,
-        /// as a user does: the view takes the text when its entry loses focus.
-        /// </summary>
-        private static void TypeInto(string StrName, string StrText)
-        {
-            InputView input = Descendants(Host.Find<View>(StrName)).OfType<InputView>().First();
-            ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
-            input.Text = StrText;
-            ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
-        }
-
         /// <summary>The text of the QR code an image shows, read from its pixels.</summary>
         private static string ReadQR(ImageSource source)
         {
@@ -288,17 +270,10 @@ namespace LanvitecVMSMobile.Tests
             return (T)page.GetType().GetField(StrName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
         }
 
-        /// <summary>Taps the innermost frame that shows this text (a tile, a plus or minus button).</summary>
-        private static void TapFrame(Element root, string StrText)
+        /// <summary>Taps the text shown in row i of a list (the launcher's tap by text reaches the first row only).</summary>
+        private static void TapInRow(ListView list, int i, string StrText)
         {
-            Host.Tap(Descendants(root).OfType<Frame>().Last(f => Descendants(f).OfType<Label>().Any(l => l.Text == StrText)));
-            Host.RunUntilIdle();
-        }
-
-        /// <summary>The cell a list view shows for item i, made from its template as a phone would.</summary>
-        private static T Cell<T>(ListView list, int i) where T : Cell
-        {
-            return (T)((ITemplatedItemsView<Cell>)list).TemplatedItems[i];
+            Host.Tap(Descendants(((ITemplatedItemsView<Cell>)list).TemplatedItems[i]).OfType<Label>().First(l => l.Text == StrText));
         }
     }
 }

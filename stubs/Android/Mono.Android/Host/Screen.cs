@@ -167,7 +167,7 @@ namespace AndroidHost
                     continue;
                 }
                 yield return Child;
-                IEnumerable<Element> Inner = !(Child is ListView) ? Visible(Child, intoRows) : !intoRows ? Enumerable.Empty<Element>() : Rows((ListView)Child).SelectMany(r => new[] { r.Key }.Concat(Visible(r.Key)));
+                IEnumerable<Element> Inner = Child is ItemsView ? ItemViews((ItemsView)Child).SelectMany(v => new[] { v }.Concat(Visible(v, intoRows))) : !(Child is ListView) ? Visible(Child, intoRows) : !intoRows ? Enumerable.Empty<Element>() : Rows((ListView)Child).SelectMany(r => new[] { r.Key }.Concat(Visible(r.Key)));
                 foreach (Element Descendant in Inner)
                 {
                     yield return Descendant;
