@@ -21,7 +21,7 @@ namespace LanvitecVMSMobile.Tests
             Host.Tap("cmdShopping");
             WaitPage<frmShoppingMain>();
 
-            Host.Tap(((Grid)Descendants(Host.CurrentPage).OfType<Label>().First(l => l.Text == "Drinks").Parent).Children.Last());
+            Host.Tap("Drinks");
             Assert.True(Host.RunUntil(() => Host.Find<StackLayout>("layoutProductCol1").Children.Count > 0));
             Host.Tap("Milk Tea");
             frmShoppingProductDetail detail = WaitPage<frmShoppingProductDetail>();
@@ -37,8 +37,7 @@ namespace LanvitecVMSMobile.Tests
 
             StackLayout layoutImage = Field<StackLayout>(detail, "layoutImage");
             Assert.True(Host.RunUntil(() => layoutImage.Children.Count == 2));
-            View picture = layoutImage.Children[1];
-            picture.GestureRecognizers.OfType<TapGestureRecognizer>().Single(t => t.NumberOfTapsRequired == 1).SendTapped(picture);
+            Host.Tap("tea_back.png");
             WaitPage<frmImage>();
             Assert.EndsWith("/tea_back.png", ((UriImageSource)Host.Find<Image>("imgImage").Source).Uri.ToString());
             Host.Tap("imgBack");

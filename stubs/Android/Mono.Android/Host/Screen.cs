@@ -14,17 +14,20 @@ namespace AndroidHost
         /// <summary>
         /// Taps, on the page shown, the element with this x:Name, else the toolbar item with this
         /// Name or text, else the visible element showing this text, else a row's action with this
-        /// text, else the image showing this file (an icon without a name or text).
+        /// text, else the image showing this file (an icon without a name or text, or a picture
+        /// downloaded from an address ending with it).
         /// </summary>
         public static void Tap(string name)
         {
             Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name) ?? (Element)FindRowAction(name)
-                ?? Visible(CurrentPage).OfType<Image>().FirstOrDefault(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == name), name);
+                ?? Visible(CurrentPage).OfType<Image>().FirstOrDefault(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == name
+                    || i.Source is UriImageSource && ((UriImageSource)i.Source).Uri.AbsolutePath.EndsWith("/" + name)), name);
         }
 
         /// <summary>
         /// Taps an element as a finger on it would: the nearest element from it up with a click or
-        /// tap handler (a button, a tap gesture, a list row) gets it; a toolbar item is activated.
+        /// tap handler (a button, a single-tap gesture, a list row) gets it, or a view with a tap
+        /// gesture laid over it in the same grid cell; a toolbar item is activated.
         /// </summary>
         public static void Tap(object target, string name = null)
         {
@@ -40,7 +43,10 @@ namespace AndroidHost
             }
             for (Element Hit = target as Element; Hit != null; Hit = Hit.Parent)
             {
-                TapGestureRecognizer Gesture = Hit is View ? ((View)Hit).GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() : null;
+                Grid Cell = Hit.Parent as Grid;
+                Hit = (Cell == null ? null : Cell.Children.Skip(Cell.Children.IndexOf((View)Hit) + 1).LastOrDefault(v => v.IsVisible && !v.InputTransparent
+                    && Grid.GetRow(v) == Grid.GetRow(Hit) && Grid.GetColumn(v) == Grid.GetColumn(Hit) && SingleTap(v) != null)) ?? Hit;
+                TapGestureRecognizer Gesture = Hit is View ? SingleTap((View)Hit) : null;
                 if (Hit is IButtonController)
                 {
                     ((IButtonController)Hit).SendClicked();
@@ -58,6 +64,11 @@ namespace AndroidHost
                 }
             }
             throw new InvalidOperationException("Nothing to tap named " + (name ?? target?.ToString()) + " on " + CurrentPage);
+        }
+
+        private static TapGestureRecognizer SingleTap(View view)
+        {
+            return view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(g => g.NumberOfTapsRequired == 1);
         }
 
         /// <summary>Selects item index of the named Picker, or taps row index of the named list.</summary>
