@@ -136,8 +136,8 @@ namespace LanvitecVMSMobile.Tests
             OpenVisitMenu();
             Host.Tap("Visit History");
             WaitPage<frmMLCustomerVisitRecord>();
-            Host.Find<DatePicker>("dpStart").Date = new System.DateTime(2024, 3, 1);
-            Host.Find<DatePicker>("dpEnd").Date = new System.DateTime(2024, 3, 31);
+            Host.Type("dpStart", "2024-03-01");
+            Host.Type("dpEnd", "2024-03-31");
             Host.Tap("Get Report !");
 
             ListView lstRecord = Host.Find<ListView>("lstRecord");

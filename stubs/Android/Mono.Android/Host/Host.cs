@@ -343,10 +343,16 @@ namespace AndroidHost
 
         /// <summary>
         /// Sets the text of the named Entry or Editor on the page shown (or of the one inside a
-        /// named view that wraps it), between the focus in and out a finger gives it.
+        /// named view that wraps it), between the focus in and out a finger gives it; a named
+        /// DatePicker takes the date (yyyy-MM-dd) as its date dialog would set it.
         /// </summary>
         public static void Type(string name, string text)
         {
+            if (Find<DatePicker>(name) != null)
+            {
+                Find<DatePicker>(name).Date = DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                return;
+            }
             InputView Input = Find<InputView>(name) ?? FirstInput(Find<Element>(name));
             if (Input == null)
             {

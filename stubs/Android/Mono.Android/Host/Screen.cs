@@ -123,6 +123,10 @@ namespace AndroidHost
                 Picker Choice = (Picker)item;
                 return Name + (Choice.SelectedIndex < 0 ? "(" + Choice.Title + ")" : Choice.Items[Choice.SelectedIndex]) + " of " + Choice.Items.Count;
             }
+            if (item is DatePicker)
+            {
+                return Name + "[" + ((DatePicker)item).Date.ToString("yyyy-MM-dd") + "]";
+            }
             if (item is InputView || item is Switch || item is CheckBox)
             {
                 string Value = item is Switch ? (((Switch)item).IsToggled ? "on" : "off") : item is CheckBox ? (((CheckBox)item).IsChecked ? "on" : "off") : ((InputView)item).Text;
