@@ -42,7 +42,7 @@ namespace LanvitecVMSMobile.Tests
             Assert.EndsWith("/tea_back.png", ((UriImageSource)Host.Find<Image>("imgImage").Source).Uri.ToString());
             Host.Tap("imgBack");
             WaitPage<frmShoppingProductDetail>();
-            Host.Tap(Field<Image>(detail, "imgBack"));
+            Host.Tap("back.png");
             WaitPage<frmShoppingMain>();
 
             Host.Tap("cartMain");
