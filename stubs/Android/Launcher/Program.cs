@@ -3,7 +3,7 @@
 // loop and prints the page shown each time it changes, with the alerts, toasts and so on the user
 // would see. A few commands stand in for the user's fingers, one per argument, else one per line
 // on standard input (the loop keeps running while it waits):
-//   tap NAME|TEXT | type NAME TEXT | pick NAME N | answer yes|no|TEXT | wait MS | show | page | quit
+//   tap NAME|TEXT | type NAME TEXT | pick NAME N | scan TEXT | answer yes|no|TEXT | wait MS | show | page | quit
 // (tap takes an x:Name, a toolbar item's name or a text shown; quit ends the process).
 using System;
 using System.Linq;
@@ -78,6 +78,9 @@ namespace AndroidHost
                     case "tap":
                         Host.Tap(command.Trim().Substring(4).Trim());
                         break;
+                    case "scan":
+                        Host.Scan(command.Trim().Substring(5).Trim());
+                        break;
                     case "pick":
                         Host.Pick(Parts[1], int.Parse(Parts[2]));
                         break;
@@ -108,7 +111,7 @@ namespace AndroidHost
                         s_Quit = true;
                         break;
                     default:
-                        Host.Print("commands: tap NAME|TEXT | type NAME TEXT | pick NAME N | answer yes|no|TEXT | wait MS | show | page | quit");
+                        Host.Print("commands: tap NAME|TEXT | type NAME TEXT | pick NAME N | scan TEXT | answer yes|no|TEXT | wait MS | show | page | quit");
                         break;
                 }
             }
