@@ -19,7 +19,7 @@ using Xamarin.Forms.Platform.Android;
 
 namespace AndroidHost
 {
-    public static class Host
+    public static partial class Host
     {
         private sealed class HostTimer
         {
@@ -74,6 +74,7 @@ namespace AndroidHost
         private static Thread s_MainThread;
         private static object s_DialogSubscriber;
         private static List<Page> s_ShownChain = new List<Page>();
+        private static bool s_RanTimer;
 
         private static readonly List<HostAlert> s_Alerts = new List<HostAlert>();
         private static readonly List<string> s_Toasts = new List<string>();
@@ -246,8 +247,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Runs the main loop until nothing has run for quietMilliseconds (timers due later do
-        /// not count); false if timeoutMilliseconds passed first.
+        /// Runs the main loop until nothing was posted to it for quietMilliseconds (timers, such
+        /// as a ticker's animation, do not count); false if timeoutMilliseconds passed first.
         /// </summary>
         public static bool RunUntilIdle(int quietMilliseconds = 100, int timeoutMilliseconds = 30000)
         {
@@ -258,7 +259,7 @@ namespace AndroidHost
             while (Total.ElapsedMilliseconds < timeoutMilliseconds)
             {
                 int Wait = (int)Math.Max(1, quietMilliseconds - Quiet.ElapsedMilliseconds);
-                if (RunOne(Wait))
+                if (RunOne(Wait) && !s_RanTimer)
                 {
                     Quiet.Restart();
                 }
@@ -341,38 +342,26 @@ namespace AndroidHost
             return FindIn(CurrentPage, name) as T;
         }
 
-        /// <summary>Sets the text of the named Entry or Editor on the page shown.</summary>
+        /// <summary>
+        /// Sets the text of the named Entry or Editor on the page shown (or of the one inside a
+        /// named view that wraps it), between the focus in and out a finger gives it; a named
+        /// DatePicker takes the date (yyyy-MM-dd) as its date dialog would set it.
+        /// </summary>
         public static void Type(string name, string text)
         {
-            InputView Input = Find<InputView>(name);
+            if (Find<DatePicker>(name) != null)
+            {
+                Find<DatePicker>(name).Date = DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                return;
+            }
+            InputView Input = Find<InputView>(name) ?? FirstInput(Find<Element>(name));
             if (Input == null)
             {
                 throw new InvalidOperationException("No Entry or Editor named " + name + " on " + CurrentPage);
             }
+            SetFocused(Input, true);
             Input.Text = text;
-        }
-
-        /// <summary>Taps the named Button or ImageButton, or a view's tap gesture, on the page shown.</summary>
-        public static void Tap(string name)
-        {
-            Tap(Find<object>(name), name);
-        }
-
-        /// <summary>Taps a Button or ImageButton, or a view's tap gesture.</summary>
-        public static void Tap(object target, string name = null)
-        {
-            if (target is IButtonController)
-            {
-                ((IButtonController)target).SendClicked();
-                return;
-            }
-            View TargetView = target as View;
-            TapGestureRecognizer Tap = TargetView == null ? null : TargetView.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-            if (Tap == null)
-            {
-                throw new InvalidOperationException("Nothing to tap named " + (name ?? target?.ToString()) + " on " + CurrentPage);
-            }
-            Tap.SendTapped(TargetView);
+            SetFocused(Input, false);
         }
 
         /// <summary>Writes a line to Output.</summary>
@@ -567,6 +556,22 @@ namespace AndroidHost
             return null;
         }
 
+        private static InputView FirstInput(Element element)
+        {
+            if (element == null || element is InputView)
+            {
+                return (InputView)element;
+            }
+            return ((IElementController)element).LogicalChildren.Select(FirstInput).FirstOrDefault(i => i != null);
+        }
+
+        /// <summary>What a renderer does when the native field gains or loses focus.</summary>
+        private static void SetFocused(VisualElement element, bool focused)
+        {
+            BindablePropertyKey Key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+            ((IElementController)element).SetValueFromRenderer(Key, focused);
+        }
+
         private static void BindMainThread()
         {
             s_MainThread = Thread.CurrentThread;
@@ -616,6 +621,7 @@ namespace AndroidHost
         {
             lock (s_Lock)
             {
+                s_RanTimer = s_Queue.Count == 0;
                 if (s_Queue.Count > 0)
                 {
                     return s_Queue.Dequeue();
