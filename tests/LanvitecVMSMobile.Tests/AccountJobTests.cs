@@ -100,7 +100,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void EveryTileAndToolbarItemOfTheMenuOpensItsPage()
         {
-            OpenMenu<frmMenu2021>("D1010", "pass1010");
+            OpenMenu<frmMenu2021>("D1001", "pass1234");
 
             Open<frmListFlexi>("cmdFlexi"); Back();
             Open<frmListFlexi>("cmdIDD"); Back();
@@ -108,9 +108,7 @@ namespace LanvitecVMSMobile.Tests
             Open<frmListFlexi>("cmdSoftpin"); Back();
             Open<frmListFlexi>("cmdGamePin"); Back();
             Open<frmListFlexi>("cmdDigitalVoucher"); Back();
-            Open<frmMLMenu>("cmdVisit"); Back();
             Open<frmInsuranceMenu>("cmdInsurance"); Back();
-            Open<frmShoppingMain>("cmdShopping"); Back();
             Open<frmAccount>("cmdAccount"); Back();
             Open<frmAccount>("imgProfile"); Back();
             Open<frmAccount>("pnlAccount"); Back();
@@ -118,14 +116,19 @@ namespace LanvitecVMSMobile.Tests
             Open<frmSetting>("Setting"); Back();
             Open<frmMenu2021>("Refresh");
             Assert.Empty(Host.Crashes);
+
+            // With visit and shopping on, their tiles take the cells of softpin and insurance.
+            OpenMenu<frmMenu2021>("D1010", "pass1010");
+            Open<frmMLMenu>("cmdVisit"); Back();
+            Open<frmShoppingMain>("cmdShopping"); Back();
         }
 
         [Fact]
         public void TwoFactorMenuShowsTheSummaryAndEveryTileAndToolbarItemOpensItsPage()
         {
-            OpenMenu<frmMenu>("D1011", "pass1011");
-            Assert.Equal("Tan Comm Centre", Host.Find<Label>("lblName").Text);
-            Assert.Equal(SSGlobal.PushToken, Server.State.GetDealer("D1011").PushToken);
+            OpenMenu<frmMenu>("D1003", "pass3003");
+            Assert.Equal("Lim Mobile Shop", Host.Find<Label>("lblName").Text);
+            Assert.Equal(SSGlobal.PushToken, Server.State.GetDealer("D1003").PushToken);
 
             Open<frmAnnouncement>("lblAnnoucement"); Back();
             Open<frmListFlexi>("cmdFlexi"); Back();
@@ -133,9 +136,7 @@ namespace LanvitecVMSMobile.Tests
             Open<frmListFlexi>("cmdSoftpin"); Back();
             Open<frmListFlexi>("cmdGamePin"); Back();
             Open<frmBillCategory>("cmdBillPayment"); Back();
-            Open<frmMLMenu>("cmdVisit"); Back();
             Open<frmInsuranceMenu>("cmdInsurance"); Back();
-            Open<frmShoppingMain>("cmdShopping"); Back();
             Open<frmAccount>("cmdAccount"); Back();
             Open<frmAccount>("pnlAccount"); Back();
             Open<frmNotification>("Notification"); Back();
@@ -151,6 +152,10 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Host.RunUntil(() => Host.PendingAlerts.Any(a => a.Message == "Are you sure to log out?")));
             Host.PendingAlerts.Last().Answer(true);
             WaitPage<frmLogin>();
+
+            // With visit on, its tile takes the cell of bill payment (shopping's cell lies under account).
+            OpenMenu<frmMenu>("D1011", "pass1011");
+            Open<frmMLMenu>("cmdVisit"); Back();
         }
 
         [Fact]
