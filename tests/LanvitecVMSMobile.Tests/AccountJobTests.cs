@@ -36,42 +36,16 @@ namespace LanvitecVMSMobile.Tests
 
         private static T Open<T>(string StrName) where T : Page
         {
-            Page page = Host.CurrentPage;
-            ToolbarItem item = page.ToolbarItems.FirstOrDefault(t => t.Text == StrName);
-            if (item != null)
-            {
-                ((IMenuItemController)item).Activate();
-            }
-            else
-            {
-                Host.Tap(StrName);
-            }
+            Host.Tap(StrName);
             return WaitPage<T>();
-        }
-
-        /// <summary>Taps where a finger on this text lands: the nearest element around it that takes a tap.</summary>
-        private static void TapOn(string StrText)
-        {
-            Element target = Descendants(Host.CurrentPage).First(e => (e is Label && ((Label)e).Text == StrText) || (e is Button && ((Button)e).Text == StrText));
-            while (!(target is IButtonController) && !(target is View && ((View)target).GestureRecognizers.Count > 0))
-            {
-                target = target.Parent;
-            }
-            Host.Tap(target);
-        }
-
-        private static void TypePIN(string StrView, string StrPIN)
-        {
-            Host.Find<viewPIN>(StrView).FindByName<Entry>("txtPassword").Text = StrPIN;
         }
 
         /// <summary>The page's back arrow when it has one, else the phone's back button.</summary>
         private static void Back()
         {
-            object arrow = Host.Find<object>("imgBack");
-            if (arrow != null)
+            if (Host.Find<object>("imgBack") != null)
             {
-                Host.Tap(arrow);
+                Host.Tap("imgBack");
             }
             else
             {
@@ -148,7 +122,7 @@ namespace LanvitecVMSMobile.Tests
             Open<frmMenu>("Refresh");
             Assert.Empty(Host.Crashes);
 
-            ((IMenuItemController)Host.CurrentPage.ToolbarItems.Last()).Activate();
+            Host.Tap("Logout");
             Assert.True(Host.RunUntil(() => Host.PendingAlerts.Any(a => a.Message == "Are you sure to log out?")));
             Host.PendingAlerts.Last().Answer(true);
             WaitPage<frmLogin>();
@@ -167,7 +141,7 @@ namespace LanvitecVMSMobile.Tests
             SSGlobal.SSResource.OperatorJSON = "";
 
             Open<frmSetting>("Setting");
-            TapOn("Update Product");
+            Host.Tap("Update Product");
             Assert.True(Host.RunUntil(() => Host.CurrentPage is frmSplash));
 
             Assert.True(Host.RunUntil(() => Host.CurrentPage is frmSetting && SSGlobal.SSResource.ProductRates.Count > 0));
@@ -180,11 +154,11 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenMenu<frmMenu2021>("D1001", "pass1234");
             Open<frmSetting>("Setting");
-            TapOn("Update State / District");
+            Host.Tap("Update State / District");
             WaitPage<frmAreaSelection>();
 
-            Host.Find<Picker>("cboState").SelectedIndex = 1;
-            Host.Find<Picker>("cboDistrict").SelectedIndex = 1;
+            Host.Pick("cboState", 1);
+            Host.Pick("cboDistrict", 1);
             Host.Tap("cmdSubmit");
 
             Assert.Equal("Your location is set to Shah Alam, Selangor", WaitAlert().Message);
@@ -218,7 +192,7 @@ namespace LanvitecVMSMobile.Tests
                 Tuple.Create("Dealers", typeof(frmDealerList)), Tuple.Create("Bank In", typeof(frmBankIn)),
                 Tuple.Create("iPay88", typeof(frmBankInGateway)), Tuple.Create("DuitNow QR", typeof(frmJomPay)) })
             {
-                TapOn(tile.Item1);
+                Host.Tap(tile.Item1);
                 Assert.True(Host.RunUntil(() => tile.Item2.IsInstanceOfType(Host.CurrentPage)), tile.Item1);
                 Back();
                 WaitPage<frmAccount>();
@@ -230,7 +204,7 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenMenu<frmMenu2021>("D1001", "pass1234");
             Open<frmAccount>("cmdAccount");
-            TapOn("Rates");
+            Host.Tap("Rates");
 
             frmDealerPercentage page = WaitPage<frmDealerPercentage>();
 
@@ -245,16 +219,16 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenMenu<frmMenu2021>("D1001", "pass1234");
             Open<frmAccount>("cmdAccount");
-            TapOn("Change Password");
+            Host.Tap("Change Password");
             WaitPage<frmChangePassword>();
 
-            Host.Find<viewEntry>("txtPasswordCurrent").Text = "wrong1";
-            Host.Find<viewEntry>("txtPasswordNew").Text = "newpass99";
-            Host.Find<viewEntry>("txtPasswordConfirm").Text = "newpass99";
+            Host.Type("txtPasswordCurrent", "wrong1");
+            Host.Type("txtPasswordNew", "newpass99");
+            Host.Type("txtPasswordConfirm", "newpass99");
             Host.Tap("cmdSubmit");
             Assert.Equal("Current password is incorrect", WaitAlert().Message);
 
-            Host.Find<viewEntry>("txtPasswordCurrent").Text = "pass1234";
+            Host.Type("txtPasswordCurrent", "pass1234");
             Host.Tap("cmdSubmit");
             Assert.Equal("Password Changed", WaitAlert().Message);
             WaitPage<frmAccount>();
@@ -268,18 +242,18 @@ namespace LanvitecVMSMobile.Tests
             OpenPinControl();
             Assert.False(Host.Find<View>("cmdEnable").IsVisible);
 
-            SubmitPIN("cmdChangePin", "123456", "222222");
+            SubmitPIN("Change PIN", "123456", "222222");
             Assert.Equal("PIN changed", WaitAlert().Message);
             WaitPage<frmPinControl>();
             Assert.Equal("222222", Server.State.GetDealer("D1001").PIN);
 
-            SubmitPIN("cmdDisable", "222222", null);
+            SubmitPIN("Disable PIN", "222222", null);
             Assert.Equal("PIN disabled", WaitAlert().Message);
             WaitPage<frmPinControl>();
             Assert.True(Host.Find<View>("cmdEnable").IsVisible);
             Assert.False(Server.State.GetDealer("D1001").HasPIN);
 
-            SubmitPIN("cmdEnable", null, "333333");
+            SubmitPIN("Enable PIN", null, "333333");
             Assert.Equal("PIN created", WaitAlert().Message);
             WaitPage<frmPinControl>();
             Assert.Equal("333333", Server.State.GetDealer("D1001").PIN);
@@ -296,10 +270,10 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenPinControl();
 
-            SubmitPIN("cmdChangePin", "111111", "222222");
+            SubmitPIN("Change PIN", "111111", "222222");
             Assert.Equal("Incorrect PIN", WaitAlert().Message);
             Back();
-            SubmitPIN("cmdDisable", "654321", null);
+            SubmitPIN("Disable PIN", "654321", null);
             Assert.Equal("Incorrect PIN", WaitAlert().Message);
 
             Assert.Equal("123456", Server.State.GetDealer("D1001").PIN);
@@ -310,32 +284,28 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenMenu<frmMenu2021>("D1001", "pass1234");
             Open<frmSetting>("Setting");
-            TapOn("PIN Controls");
+            Host.Tap("PIN Controls");
             WaitPage<frmPinControl>();
         }
 
         /// <summary>Opens the PIN form with the button given and enters the current PIN and the new one (each null when not asked).</summary>
         private static void SubmitPIN(string StrButton, string StrPIN, string StrNewPIN)
         {
-            TapButton(StrButton);
+            Host.Tap(StrButton);
             WaitPage<frmPinForm>();
             if (StrPIN != null)
             {
-                TypePIN("viewPIN1", StrPIN);
-                TapButton("cmdSubmit");
+                Host.Type("viewPIN1", StrPIN);
+                Host.Tap("Submit");
             }
             if (StrNewPIN != null)
             {
-                TypePIN("viewPIN1", StrNewPIN);
-                TypePIN("viewPIN2", StrNewPIN);
-                TapButton("cmdSubmit");
+                Host.Type("viewPIN1", StrNewPIN);
+                Host.Type("viewPIN2", StrNewPIN);
+                Host.Tap("Submit");
             }
         }
 
-        private static void TapButton(string StrName)
-        {
-            Host.Tap(Host.Find<viewButton>(StrName).FindByName<Button>("cmdMain"));
-        }
 
         [Fact]
         public void SettingsSwitchesKeepTheirValuesAcrossARestart()
@@ -345,10 +315,10 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Host.Find<CheckBox>("chkPrintLogo").IsChecked);
             Assert.False(Host.Find<CheckBox>("chkShowPercentage").IsChecked);
 
-            Host.Find<CheckBox>("chkPrintLogo").IsChecked = false;
-            Host.Find<CheckBox>("chkPrintQR").IsChecked = false;
-            TapOn("Print Receipt Footer Text");
-            TapOn("Show rebate percentage @ product listing");
+            Host.Tap("Print Logo in Receipt");
+            Host.Tap("Print Bill QR Code in Receipt");
+            Host.Tap("Print Receipt Footer Text");
+            Host.Tap("Show rebate percentage @ product listing");
 
             OpenMenu<frmMenu2021>("D1001", "pass1234");
             Open<frmSetting>("Setting");
@@ -363,12 +333,12 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenMenu<frmMenu2021>("D1001", "pass1234");
             Open<frmSetting>("Setting");
-            TapOn("Bluetooth");
+            Host.Tap("Bluetooth");
             WaitPage<frmBluetooth>();
             ListView list = Host.Find<ListView>("lstRecord");
             Assert.Equal(Host.PrinterName, ((IEnumerable<VMSBluetoothDevice>)list.ItemsSource).Single().DeviceName);
 
-            list.NotifyRowTapped(0, null);
+            Host.Pick("lstRecord", 0);
             Host.RunUntilIdle();
 
             Assert.Equal(Host.PrinterName, Host.Find<Label>("lblSelected").Text);
