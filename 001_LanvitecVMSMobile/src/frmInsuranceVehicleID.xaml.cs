@@ -60,9 +60,9 @@ namespace Lanvitec.VMS.Mobile
             this.m_Order.VehicleNumber = strVehicleNumber;
             // 0 opens the no-claims check, 1 the own-damage quote, 2 the third-party quote; any
             // other value stores the fields but navigates nowhere.
-            if (this.m_IntModule == 0) this.Navigation.PushModalAsync(new frmInsuranceCheckNCDStatus(this.m_Order), true);
+            if (this.m_IntModule == 0) this.Navigation.PushAsync(new frmInsuranceCheckNCDStatus(this.m_Order), true);
             if (this.m_IntModule == 1) this.Navigation.PushModalAsync(new frmInsuranceVehicleModel(this.m_Order), true);
-            if (this.m_IntModule == 2) this.Navigation.PushModalAsync(new frmInsurance3rdPartyEstimate(this.m_Order), true);
+            if (this.m_IntModule == 2) this.Navigation.PushAsync(new frmInsurance3rdPartyEstimate(this.m_Order), true);
         }
         void DisplayTitle()
         {

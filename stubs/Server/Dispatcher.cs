@@ -23,6 +23,7 @@ namespace Stubs.Server
                 new LogonModule(state),
                 new MasterModule(state),
                 new DealerModule(state),
+                new InsuranceModule(state),
             };
         }
 
