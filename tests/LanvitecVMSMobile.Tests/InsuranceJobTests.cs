@@ -17,10 +17,7 @@ namespace LanvitecVMSMobile.Tests
         public void CheckNCDShowsTheRegisteredVehicleThenOKGoesBack()
         {
             OpenInsurance("Check NCD");
-            WaitPage<frmInsuranceVehicleID>();
-            Fill("txtVehicleNumber", "wxy1234");
-            Fill("txtID", "850101145678");
-            Host.Tap("cmdSubmit");
+            SubmitVehicle("wxy1234", "850101145678");
 
             WaitPage<frmInsuranceCheckNCDStatus>();
             Assert.True(Host.RunUntil(() => Host.Find<Label>("lblVehicleNumber").Text == "WXY1234"));
@@ -33,6 +30,40 @@ namespace LanvitecVMSMobile.Tests
             Assert.Empty(Host.Crashes);
         }
 
+        [Fact]
+        public void ComprehensiveQuotationWithWindscreenCoverBecomesARequestOrder()
+        {
+            OpenInsurance("Vehicle Insurance");
+            SubmitVehicle("WXY1234", "850101145678");
+            WaitPage<frmInsuranceVehicleModel>();
+            Assert.True(Host.RunUntil(() => Host.Find<viewPicker>("cboModel").SelectedItem != null));
+            Assert.Equal("PERODUA", Host.Find<viewPicker>("cboBrand").SelectedItem.ToString());
+            Fill("txtPostCode", "81200");
+            Host.Tap("cmdSubmit");
+
+            WaitPage<frmInsuranceVehiclePremium>();
+            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 854.20"));
+            TapText("Extra Cover");
+            WaitPage<frmInsuranceVehiclePremiumAddCover>();
+            SSInsuranceVehiclePremiumExtraCover windscreen = Covers().First(c => c.ExtraCoverCode == "WS");
+            windscreen.IsSelected = true;
+            windscreen.SumInsuredString = "1000";
+            Host.Tap("cmdSubmit");
+            WaitPage<frmInsuranceVehiclePremium>();
+            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 1,016.20"));
+            Assert.Equal("MYR 150.00", Host.Find<viewNameValue>("NVExtraCover").Value);
+
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Are you sure to proceed?", WaitAlert(true).Message);
+            WaitPage<frmInsuranceVehiclePremiumSummary>();
+            Assert.Equal("MYR 1,016.20", Host.Find<viewNameValue>("NVPayable").Value);
+            InsuranceRequestOrder order = Server.State.InsuranceOrdersOf("D1001")[0];
+            Assert.Equal(("WXY1234", "N", 1016.20m, 1000), (order.VehicleNumber, order.Status, order.Amount, order.ExtraCovers.Single().SumInsured));
+            Host.Tap("cmdOK");
+            WaitPage<frmInsuranceMenu>();
+            Assert.Empty(Host.Crashes);
+        }
+
         /// <summary>Logs D1001 in, opens the insurance menu and taps the tile with this text.</summary>
         private static void OpenInsurance(string StrTile)
         {
@@ -42,6 +73,20 @@ namespace LanvitecVMSMobile.Tests
             Host.Tap("cmdInsurance");
             WaitPage<frmInsuranceMenu>();
             Host.Tap(Descendants(Host.CurrentPage).OfType<ViewIconButtonUpDown>().First(b => b.Text == StrTile));
+        }
+
+        private static void SubmitVehicle(string StrNumber, string StrOwnerID)
+        {
+            WaitPage<frmInsuranceVehicleID>();
+            Fill("txtVehicleNumber", StrNumber);
+            Fill("txtID", StrOwnerID);
+            Host.Tap("cmdSubmit");
+        }
+
+        /// <summary>The extra covers listed on the add-cover page shown.</summary>
+        private static System.Collections.Generic.IList<SSInsuranceVehiclePremiumExtraCover> Covers()
+        {
+            return (System.Collections.Generic.IList<SSInsuranceVehiclePremiumExtraCover>)Host.Find<ListView>("lstExtraCover").ItemsSource;
         }
 
         private static void Fill(string StrName, string StrText)

@@ -141,7 +141,14 @@ namespace Xamarin.Forms.Platform.Android
         {
             Page Modal = m_NavModel.PopModal();
             Host.Post(Host.CheckPage);
-            return Task.FromResult(Modal);
+            if (!animated)
+            {
+                return Task.FromResult(Modal);
+            }
+            // As on Android, an animated pop completes when its animation ends, after this returns.
+            TaskCompletionSource<Page> Done = new TaskCompletionSource<Page>();
+            Host.Post(() => Done.SetResult(Modal));
+            return Done.Task;
         }
 
         public Task PushAsync(Page page)
