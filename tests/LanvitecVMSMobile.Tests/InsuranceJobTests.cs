@@ -64,6 +64,28 @@ namespace LanvitecVMSMobile.Tests
             Assert.Empty(Host.Crashes);
         }
 
+        [Fact]
+        public void ThirdPartyEstimateConfirmedGivesTheReference()
+        {
+            OpenInsurance("3rd Party Insurance");
+            SubmitVehicle("MCY3321", "920303086677");
+            WaitPage<frmInsurance3rdPartyEstimate>();
+            Assert.True(Host.RunUntil(() => "25".Equals(Host.Find<viewPicker>("cboNCD").SelectedItem)));
+            Assert.Equal("MOTORCYCLE", Host.Find<viewPicker>("cboVehicleType").SelectedItem);
+            Host.Tap("imgNext");
+
+            WaitPage<frmInsurance3rdPartyEstimateResult>();
+            Assert.Equal("MYR 49.99", Host.Find<Label>("lblFinalPrice").Text);
+            Host.Tap("cmdSubmit");
+            Assert.True(Host.RunUntil(() => Host.Find<Frame>("pnlReference").IsVisible));
+            InsuranceRequestOrder order = Server.State.InsuranceOrdersOf("D1001")[0];
+            Assert.Equal(order.ReferenceCode, Host.Find<Label>("lblReference").Text);
+            Assert.Equal(("3rd", "C", 49.99m), (order.OrderType, order.Status, order.Amount));
+            Host.Tap("cmdClose");
+            WaitPage<frmInsuranceMenu>();
+            Assert.Empty(Host.Crashes);
+        }
+
         /// <summary>Logs D1001 in, opens the insurance menu and taps the tile with this text.</summary>
         private static void OpenInsurance(string StrTile)
         {
