@@ -86,6 +86,58 @@ namespace LanvitecVMSMobile.Tests
             Assert.Empty(Host.Crashes);
         }
 
+        [Fact]
+        public void CompletedOrderOpensItsCoverNote()
+        {
+            OpenOrder("RQ261120904");
+            Assert.Equal("Completed", Host.Find<viewNameValue>("NVStatus").Value);
+            Assert.False(Host.Find<Button>("cmdCancel").IsVisible);
+
+            Host.Tap("cmdDownload");
+
+            Assert.True(Host.RunUntil(() => Host.Opened.Count > 0));
+            Assert.EndsWith("CN904.pdf (Cover Note)", Host.Opened[0]);
+            Assert.StartsWith("%PDF", System.IO.File.ReadAllText(SSSetting.GetFileLocation("CN904.pdf", "")));
+        }
+
+        [Fact]
+        public void NewRequestOrderIsCancelled()
+        {
+            OpenOrder("RQ261208902");
+            Assert.False(Host.Find<Button>("cmdDownload").IsVisible);
+
+            Host.Tap("cmdCancel");
+            Assert.Equal("Are you sure you want to cancel this order?", WaitAlert(true).Message);
+            Assert.Equal("Order Cancelled", WaitAlert().Message);
+
+            WaitPage<frmInsuranceOrderList>();
+            Assert.Equal("R", Server.State.InsuranceOrdersOf("D1001").First(o => o.ID == "IO902").Status);
+        }
+
+        [Fact]
+        public void QuotationConfirmedWithOwnerDetailsGetsTheOrderCode()
+        {
+            OpenOrder("RQ261210901");
+            Host.Tap("cmdQuotation");
+            ListView quotations = Host.Find<ListView>("lstQuotation");
+            quotations.NotifyRowTapped(1, null);
+            WaitPage<frmInsuranceOrderConfirm>();
+            Assert.Equal("Example Takaful", Host.Find<viewNameValue>("NVInsuranceCompany").Value);
+            Fill("txtName", "Wong Mei Ling");
+            Fill("txtContactNo", "0162233445");
+            Fill("txtAddressPolicy", "8 Jalan Melati, 81200 Johor Bahru");
+            Host.Find<Switch>("chkRoadTax").IsToggled = false;
+
+            TapText("Submit");
+            Assert.Equal("Are you sure to confirm this quotation?", WaitAlert(true).Message);
+            Assert.Equal("Order Submitted", WaitAlert().Message);
+
+            WaitPage<frmInsuranceOrderList>();
+            InsuranceRequestOrder order = Server.State.InsuranceOrdersOf("D1001").First(o => o.ID == "IO901");
+            Assert.Equal(("C", "IO901-2", false), (order.Status, order.Confirmation.QuotationID, order.Confirmation.WithRoadTax));
+            Assert.True(Host.RunUntil(() => Orders().Any(o => o.InsuranceOrderCode == order.Confirmation.OrderCode && o.Status == "C")));
+        }
+
         /// <summary>Logs D1001 in, opens the insurance menu and taps the tile with this text.</summary>
         private static void OpenInsurance(string StrTile)
         {
@@ -95,6 +147,23 @@ namespace LanvitecVMSMobile.Tests
             Host.Tap("cmdInsurance");
             WaitPage<frmInsuranceMenu>();
             Host.Tap(Descendants(Host.CurrentPage).OfType<ViewIconButtonUpDown>().First(b => b.Text == StrTile));
+        }
+
+        /// <summary>Opens All Orders and taps the order with this reference code.</summary>
+        private static void OpenOrder(string StrReference)
+        {
+            OpenInsurance("All Orders");
+            WaitPage<frmInsuranceOrderList>();
+            Assert.True(Host.RunUntil(() => Orders().Any(o => o.ReferenceCode == StrReference)));
+            ListView list = Host.Find<ListView>("LstRecord");
+            list.NotifyRowTapped(((System.Collections.IList)list.ItemsSource).IndexOf(Orders().First(o => o.ReferenceCode == StrReference)), null);
+            WaitPage<frmInsuranceOrderDetail>();
+        }
+
+        /// <summary>The orders the order list shows.</summary>
+        private static System.Collections.Generic.IEnumerable<SSInsuranceOrderHistory> Orders()
+        {
+            return ((System.Collections.IEnumerable)Host.Find<ListView>("LstRecord").ItemsSource).OfType<SSInsuranceOrderHistory>();
         }
 
         private static void SubmitVehicle(string StrNumber, string StrOwnerID)
