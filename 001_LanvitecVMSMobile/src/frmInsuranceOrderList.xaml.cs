@@ -92,7 +92,7 @@ namespace Lanvitec.VMS.Mobile
         {
             // Only the row whose time matches the cursor, which is the oldest one loaded, triggers
             // the next page; other rows appearing do nothing.
-            if (System.Convert.ToDateTime(((SSTopupHistory)obj).Time) == m_DtLast)
+            if (System.Convert.ToDateTime(((SSInsuranceOrderHistory)obj).DateTime) == m_DtLast)
             {
                 GetRecords();
             }

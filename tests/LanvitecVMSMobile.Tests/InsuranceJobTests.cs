@@ -138,6 +138,22 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Host.RunUntil(() => Orders().Any(o => o.InsuranceOrderCode == order.Confirmation.OrderCode && o.Status == "C")));
         }
 
+        [Fact]
+        public void OrderListLoadsTheNextPageAtItsLastRowWithInsuranceStatuses()
+        {
+            OpenInsurance("All Orders");
+            WaitPage<frmInsuranceOrderList>();
+            Assert.True(Host.RunUntil(() => Orders().Count() == 5));
+
+            ShowLastRow();
+            Assert.True(Host.RunUntil(() => Orders().Count() == 6));
+            Assert.Equal(new[] { "Quoted", "New", "Confirmed", "Completed", "Cancelled", "Completed" }, Orders().Select(o => o.StatusDescription));
+            Assert.Equal(new[] { true, true, false, false, false, false }, Orders().Select(o => o.CanCancel));
+
+            ShowLastRow();
+            Assert.Equal("No more record", WaitAlert().Message);
+        }
+
         /// <summary>Logs D1001 in, opens the insurance menu and taps the tile with this text.</summary>
         private static void OpenInsurance(string StrTile)
         {
@@ -158,6 +174,14 @@ namespace LanvitecVMSMobile.Tests
             ListView list = Host.Find<ListView>("LstRecord");
             list.NotifyRowTapped(((System.Collections.IList)list.ItemsSource).IndexOf(Orders().First(o => o.ReferenceCode == StrReference)), null);
             WaitPage<frmInsuranceOrderDetail>();
+        }
+
+        /// <summary>Scrolls the order list to its last row.</summary>
+        private static void ShowLastRow()
+        {
+            ListView list = Host.Find<ListView>("LstRecord");
+            System.Collections.IList rows = (System.Collections.IList)list.ItemsSource;
+            ((IListViewController)list).SendCellAppearing(new ViewCell { BindingContext = rows[rows.Count - 1] });
         }
 
         /// <summary>The orders the order list shows.</summary>
