@@ -65,6 +65,56 @@ namespace LanvitecVMSMobile.Tests
         }
 
         [Fact]
+        public void ExtraCoversAreCheckedPricedAndSentForThePolicyYear()
+        {
+            OpenInsurance("Vehicle Insurance");
+            SubmitVehicle("BKT5678", "900202105566");
+            WaitPage<frmInsuranceVehicleModel>();
+            Assert.True(Host.RunUntil(() => Host.Find<viewPicker>("cboModel").SelectedItem != null));
+            Fill("txtPostCode", "47301");
+            Host.Tap("cmdSubmit");
+            WaitPage<frmInsuranceVehiclePremium>();
+            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 1,184.09"));
+
+            TapText("Extra Cover");
+            WaitPage<frmInsuranceVehiclePremiumAddCover>();
+            SSInsuranceVehiclePremiumExtraCover windscreen = Covers().First(c => c.ExtraCoverCode == "WS");
+            windscreen.IsSelected = true;
+            windscreen.SumInsuredString = "250";
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Windscreen value must be multiplcation of 100. (Ex. 300, 500)", WaitAlert().Message);
+            windscreen.SumInsuredString = "300";
+            Covers().First(c => c.ExtraCoverCode == "FLOOD").IsSelected = true;
+            Host.Tap("cmdSubmit");
+
+            WaitPage<frmInsuranceVehiclePremium>();
+            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 1,475.69"));
+            Assert.Equal("MYR 270.00", Host.Find<viewNameValue>("NVExtraCover").Value);
+            Host.Tap("cmdSubmit");
+            WaitAlert(true);
+            WaitPage<frmInsuranceVehiclePremiumSummary>();
+            System.DateTime start = System.DateTime.Today;
+            Assert.Equal(new[] { ("WS", 300, start, start.AddYears(1).AddDays(-1)), ("FLOOD", 0, start, start.AddYears(1).AddDays(-1)) },
+                Server.State.InsuranceOrdersOf("D1001")[0].ExtraCovers.Select(c => (c.Code, c.SumInsured, c.EffectiveDate, c.ExpiryDate)));
+        }
+
+        [Fact]
+        public void VehiclePageRefusesAnEmptyNumberThenAnEmptyID()
+        {
+            OpenInsurance("Vehicle Insurance");
+            WaitPage<frmInsuranceVehicleID>();
+            Fill("txtID", "900202105566");
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Please enter your vehicle number", WaitAlert().Message);
+
+            Fill("txtVehicleNumber", "BKT5678");
+            Fill("txtID", " ");
+            Host.Tap("cmdSubmit");
+            Assert.Equal("Please enter your ID", WaitAlert().Message);
+            Assert.IsType<frmInsuranceVehicleID>(Host.CurrentPage);
+        }
+
+        [Fact]
         public void ThirdPartyEstimateConfirmedGivesTheReference()
         {
             OpenInsurance("3rd Party Insurance");
