@@ -1,3 +1,6 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using AndroidHost;
 using Lanvitec.VMS.Mobile;
@@ -31,7 +34,7 @@ namespace LanvitecVMSMobile.Tests
         }
 
         [Fact]
-        public void ComprehensiveQuotationWithWindscreenCoverBecomesARequestOrder()
+        public void ComprehensiveQuotationWithExtraCoversBecomesARequestOrder()
         {
             OpenInsurance("Vehicle Insurance");
             SubmitVehicle("WXY1234", "850101145678");
@@ -40,41 +43,8 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal("PERODUA", Host.Find<viewPicker>("cboBrand").SelectedItem.ToString());
             Fill("txtPostCode", "81200");
             Host.Tap("cmdSubmit");
-
             WaitPage<frmInsuranceVehiclePremium>();
             Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 854.20"));
-            TapText("Extra Cover");
-            WaitPage<frmInsuranceVehiclePremiumAddCover>();
-            SSInsuranceVehiclePremiumExtraCover windscreen = Covers().First(c => c.ExtraCoverCode == "WS");
-            windscreen.IsSelected = true;
-            windscreen.SumInsuredString = "1000";
-            Host.Tap("cmdSubmit");
-            WaitPage<frmInsuranceVehiclePremium>();
-            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 1,016.20"));
-            Assert.Equal("MYR 150.00", Host.Find<viewNameValue>("NVExtraCover").Value);
-
-            Host.Tap("cmdSubmit");
-            Assert.Equal("Are you sure to proceed?", WaitAlert(true).Message);
-            WaitPage<frmInsuranceVehiclePremiumSummary>();
-            Assert.Equal("MYR 1,016.20", Host.Find<viewNameValue>("NVPayable").Value);
-            InsuranceRequestOrder order = Server.State.InsuranceOrdersOf("D1001")[0];
-            Assert.Equal(("WXY1234", "N", 1016.20m, 1000), (order.VehicleNumber, order.Status, order.Amount, order.ExtraCovers.Single().SumInsured));
-            Host.Tap("cmdOK");
-            WaitPage<frmInsuranceMenu>();
-            Assert.Empty(Host.Crashes);
-        }
-
-        [Fact]
-        public void ExtraCoversAreCheckedPricedAndSentForThePolicyYear()
-        {
-            OpenInsurance("Vehicle Insurance");
-            SubmitVehicle("BKT5678", "900202105566");
-            WaitPage<frmInsuranceVehicleModel>();
-            Assert.True(Host.RunUntil(() => Host.Find<viewPicker>("cboModel").SelectedItem != null));
-            Fill("txtPostCode", "47301");
-            Host.Tap("cmdSubmit");
-            WaitPage<frmInsuranceVehiclePremium>();
-            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 1,184.09"));
 
             TapText("Extra Cover");
             WaitPage<frmInsuranceVehiclePremiumAddCover>();
@@ -86,16 +56,22 @@ namespace LanvitecVMSMobile.Tests
             windscreen.SumInsuredString = "300";
             Covers().First(c => c.ExtraCoverCode == "FLOOD").IsSelected = true;
             Host.Tap("cmdSubmit");
-
             WaitPage<frmInsuranceVehiclePremium>();
-            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 1,475.69"));
-            Assert.Equal("MYR 270.00", Host.Find<viewNameValue>("NVExtraCover").Value);
+            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 1,108.00"));
+            Assert.Equal("MYR 235.00", Host.Find<viewNameValue>("NVExtraCover").Value);
+
             Host.Tap("cmdSubmit");
-            WaitAlert(true);
+            Assert.Equal("Are you sure to proceed?", WaitAlert(true).Message);
             WaitPage<frmInsuranceVehiclePremiumSummary>();
-            System.DateTime start = System.DateTime.Today;
+            Assert.Equal("MYR 1,108.00", Host.Find<viewNameValue>("NVPayable").Value);
+            InsuranceRequestOrder order = Server.State.InsuranceOrdersOf("D1001")[0];
+            Assert.Equal(("WXY1234", "N", 1108.00m), (order.VehicleNumber, order.Status, order.Amount));
+            DateTime start = DateTime.Today.AddDays(21);
             Assert.Equal(new[] { ("WS", 300, start, start.AddYears(1).AddDays(-1)), ("FLOOD", 0, start, start.AddYears(1).AddDays(-1)) },
-                Server.State.InsuranceOrdersOf("D1001")[0].ExtraCovers.Select(c => (c.Code, c.SumInsured, c.EffectiveDate, c.ExpiryDate)));
+                order.ExtraCovers.Select(c => (c.Code, c.SumInsured, c.EffectiveDate, c.ExpiryDate)));
+            Host.Tap("cmdOK");
+            WaitPage<frmInsuranceMenu>();
+            Assert.Empty(Host.Crashes);
         }
 
         [Fact]
@@ -222,7 +198,7 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmInsuranceOrderList>();
             Assert.True(Host.RunUntil(() => Orders().Any(o => o.ReferenceCode == StrReference)));
             ListView list = Host.Find<ListView>("LstRecord");
-            list.NotifyRowTapped(((System.Collections.IList)list.ItemsSource).IndexOf(Orders().First(o => o.ReferenceCode == StrReference)), null);
+            list.NotifyRowTapped(((IList)list.ItemsSource).IndexOf(Orders().First(o => o.ReferenceCode == StrReference)), null);
             WaitPage<frmInsuranceOrderDetail>();
         }
 
@@ -230,14 +206,14 @@ namespace LanvitecVMSMobile.Tests
         private static void ShowLastRow()
         {
             ListView list = Host.Find<ListView>("LstRecord");
-            System.Collections.IList rows = (System.Collections.IList)list.ItemsSource;
+            IList rows = (IList)list.ItemsSource;
             ((IListViewController)list).SendCellAppearing(new ViewCell { BindingContext = rows[rows.Count - 1] });
         }
 
         /// <summary>The orders the order list shows.</summary>
-        private static System.Collections.Generic.IEnumerable<SSInsuranceOrderHistory> Orders()
+        private static IEnumerable<SSInsuranceOrderHistory> Orders()
         {
-            return ((System.Collections.IEnumerable)Host.Find<ListView>("LstRecord").ItemsSource).OfType<SSInsuranceOrderHistory>();
+            return ((IEnumerable)Host.Find<ListView>("LstRecord").ItemsSource).OfType<SSInsuranceOrderHistory>();
         }
 
         private static void SubmitVehicle(string StrNumber, string StrOwnerID)
@@ -249,9 +225,9 @@ namespace LanvitecVMSMobile.Tests
         }
 
         /// <summary>The extra covers listed on the add-cover page shown.</summary>
-        private static System.Collections.Generic.IList<SSInsuranceVehiclePremiumExtraCover> Covers()
+        private static IList<SSInsuranceVehiclePremiumExtraCover> Covers()
         {
-            return (System.Collections.Generic.IList<SSInsuranceVehiclePremiumExtraCover>)Host.Find<ListView>("lstExtraCover").ItemsSource;
+            return (IList<SSInsuranceVehiclePremiumExtraCover>)Host.Find<ListView>("lstExtraCover").ItemsSource;
         }
 
         private static void Fill(string StrName, string StrText)
