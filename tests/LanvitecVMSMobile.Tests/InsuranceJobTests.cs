@@ -41,7 +41,7 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmInsuranceVehicleModel>();
             Assert.True(Host.RunUntil(() => Host.Find<viewPicker>("cboModel").SelectedItem != null));
             Assert.Equal("PERODUA", Host.Find<viewPicker>("cboBrand").SelectedItem.ToString());
-            Fill("txtPostCode", "81200");
+            Host.Type("txtPostCode", "81200");
             Host.Tap("cmdSubmit");
             WaitPage<frmInsuranceVehiclePremium>();
             Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 854.20"));
@@ -79,12 +79,12 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenInsurance("Vehicle Insurance");
             WaitPage<frmInsuranceVehicleID>();
-            Fill("txtID", "900202105566");
+            Host.Type("txtID", "900202105566");
             Host.Tap("cmdSubmit");
             Assert.Equal("Please enter your vehicle number", WaitAlert().Message);
 
-            Fill("txtVehicleNumber", "BKT5678");
-            Fill("txtID", " ");
+            Host.Type("txtVehicleNumber", "BKT5678");
+            Host.Type("txtID", " ");
             Host.Tap("cmdSubmit");
             Assert.Equal("Please enter your ID", WaitAlert().Message);
             Assert.IsType<frmInsuranceVehicleID>(Host.CurrentPage);
@@ -149,9 +149,9 @@ namespace LanvitecVMSMobile.Tests
             quotations.NotifyRowTapped(1, null);
             WaitPage<frmInsuranceOrderConfirm>();
             Assert.Equal("Example Takaful", Host.Find<viewNameValue>("NVInsuranceCompany").Value);
-            Fill("txtName", "Wong Mei Ling");
-            Fill("txtContactNo", "0162233445");
-            Fill("txtAddressPolicy", "8 Jalan Melati, 81200 Johor Bahru");
+            Host.Type("txtName", "Wong Mei Ling");
+            Host.Type("txtContactNo", "0162233445");
+            Host.Type("txtAddressPolicy", "8 Jalan Melati, 81200 Johor Bahru");
             Host.Find<Switch>("chkRoadTax").IsToggled = false;
 
             TapText("Submit");
@@ -180,7 +180,10 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal("No more record", WaitAlert().Message);
         }
 
-        /// <summary>Logs D1001 in, opens the insurance menu and taps the tile with this text.</summary>
+        /// <summary>
+        /// Logs D1001 in, opens the insurance menu and taps the tile with this text (the Check NCD
+        /// and 3rd Party tiles are hidden in the menu's XAML; the tap lands on them all the same).
+        /// </summary>
         private static void OpenInsurance(string StrTile)
         {
             StartApp();
@@ -219,8 +222,8 @@ namespace LanvitecVMSMobile.Tests
         private static void SubmitVehicle(string StrNumber, string StrOwnerID)
         {
             WaitPage<frmInsuranceVehicleID>();
-            Fill("txtVehicleNumber", StrNumber);
-            Fill("txtID", StrOwnerID);
+            Host.Type("txtVehicleNumber", StrNumber);
+            Host.Type("txtID", StrOwnerID);
             Host.Tap("cmdSubmit");
         }
 
@@ -228,11 +231,6 @@ namespace LanvitecVMSMobile.Tests
         private static IList<SSInsuranceVehiclePremiumExtraCover> Covers()
         {
             return (IList<SSInsuranceVehiclePremiumExtraCover>)Host.Find<ListView>("lstExtraCover").ItemsSource;
-        }
-
-        private static void Fill(string StrName, string StrText)
-        {
-            Host.Find<viewEntry>(StrName).Text = StrText;
         }
     }
 }

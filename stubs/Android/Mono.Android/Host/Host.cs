@@ -341,15 +341,21 @@ namespace AndroidHost
             return FindIn(CurrentPage, name) as T;
         }
 
-        /// <summary>Sets the text of the named Entry or Editor on the page shown.</summary>
+        /// <summary>
+        /// Sets the text of the named Entry or Editor on the page shown, or of the one inside the
+        /// named view, then leaves the field as the keyboard's Done does (Focused, Unfocused).
+        /// </summary>
         public static void Type(string name, string text)
         {
-            InputView Input = Find<InputView>(name);
+            object Named = Find<object>(name);
+            InputView Input = Named as InputView ?? Visible(Named as Element).OfType<InputView>().FirstOrDefault();
             if (Input == null)
             {
                 throw new InvalidOperationException("No Entry or Editor named " + name + " on " + CurrentPage);
             }
             Input.Text = text;
+            ((IElementController)Input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            ((IElementController)Input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
 
         /// <summary>Writes a line to Output.</summary>
