@@ -342,12 +342,13 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Sets the text of the named Entry or Editor on the page shown, or of the one inside the
-        /// named view, then leaves the field as the keyboard's Done does (Focused, Unfocused).
+        /// Sets the text of the named Entry or Editor on the page shown (in a list row, the first
+        /// such row's), or of the one inside the named view, then leaves the field as the
+        /// keyboard's Done does (Focused, Unfocused).
         /// </summary>
         public static void Type(string name, string text)
         {
-            object Named = Find<object>(name);
+            object Named = Find<object>(name) ?? Visible(CurrentPage).FirstOrDefault(e => e.StyleId == name);
             InputView Input = Named as InputView ?? Visible(Named as Element).OfType<InputView>().FirstOrDefault();
             if (Input == null)
             {

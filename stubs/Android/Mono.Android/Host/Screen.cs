@@ -13,11 +13,12 @@ namespace AndroidHost
     {
         /// <summary>
         /// Taps, on the page shown, the element with this x:Name, else the toolbar item with this
-        /// Name or text, else the visible element showing this text.
+        /// Name or text, else the visible element showing this text or, in a list row (the first
+        /// such row), carrying this x:Name.
         /// </summary>
         public static void Tap(string name)
         {
-            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name), name);
+            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name || e.StyleId == name), name);
         }
 
         /// <summary>
@@ -37,6 +38,11 @@ namespace AndroidHost
                 if (Hit is IButtonController)
                 {
                     ((IButtonController)Hit).SendClicked();
+                    return;
+                }
+                if (Hit is Switch)
+                {
+                    ((Switch)Hit).IsToggled = !((Switch)Hit).IsToggled;
                     return;
                 }
                 if (Gesture != null)
