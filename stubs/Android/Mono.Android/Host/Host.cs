@@ -342,21 +342,20 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Sets the text of the named Entry or Editor on the page shown (in a list row, the first
-        /// such row's), or of the one inside the named view, then leaves the field as the
-        /// keyboard's Done does (Focused, Unfocused).
+        /// Sets the text of the named Entry or Editor on the page shown (or of the one inside a
+        /// named view that wraps it; in a list row, the first such row's), between the focus in and
+        /// out a finger gives it.
         /// </summary>
         public static void Type(string name, string text)
         {
-            object Named = Find<object>(name) ?? Visible(CurrentPage).FirstOrDefault(e => e.StyleId == name);
-            InputView Input = Named as InputView ?? Visible(Named as Element).OfType<InputView>().FirstOrDefault();
+            InputView Input = Find<InputView>(name) ?? FirstInput(Find<Element>(name) ?? Visible(CurrentPage).FirstOrDefault(e => e.StyleId == name));
             if (Input == null)
             {
                 throw new InvalidOperationException("No Entry or Editor named " + name + " on " + CurrentPage);
             }
+            SetFocused(Input, true);
             Input.Text = text;
-            ((IElementController)Input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
-            ((IElementController)Input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            SetFocused(Input, false);
         }
 
         /// <summary>Writes a line to Output.</summary>
@@ -549,6 +548,22 @@ namespace AndroidHost
                 }
             }
             return null;
+        }
+
+        private static InputView FirstInput(Element element)
+        {
+            if (element == null || element is InputView)
+            {
+                return (InputView)element;
+            }
+            return ((IElementController)element).LogicalChildren.Select(FirstInput).FirstOrDefault(i => i != null);
+        }
+
+        /// <summary>What a renderer does when the native field gains or loses focus.</summary>
+        private static void SetFocused(VisualElement element, bool focused)
+        {
+            BindablePropertyKey Key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+            ((IElementController)element).SetValueFromRenderer(Key, focused);
         }
 
         private static void BindMainThread()

@@ -13,12 +13,15 @@ namespace AndroidHost
     {
         /// <summary>
         /// Taps, on the page shown, the element with this x:Name, else the toolbar item with this
-        /// Name or text, else the visible element showing this text or, in a list row (the first
-        /// such row), carrying this x:Name.
+        /// Name or text, else the visible element showing this text, else a row's action with this
+        /// text, else the image showing this file (an icon without a name or text), else the
+        /// element with this x:Name in a list row (the first such row).
         /// </summary>
         public static void Tap(string name)
         {
-            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name || e.StyleId == name), name);
+            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name) ?? (Element)FindRowAction(name)
+                ?? Visible(CurrentPage).OfType<Image>().FirstOrDefault(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == name)
+                ?? Visible(CurrentPage).FirstOrDefault(e => e.StyleId == name), name);
         }
 
         /// <summary>
@@ -27,6 +30,11 @@ namespace AndroidHost
         /// </summary>
         public static void Tap(object target, string name = null)
         {
+            if (target is ISwipeItem)
+            {
+                ((ISwipeItem)target).OnInvoked();
+                return;
+            }
             if (target is MenuItem)
             {
                 ((IMenuItemController)target).Activate();
@@ -118,6 +126,11 @@ namespace AndroidHost
             }
             if (item is ListView)
             {
+                // Reading the rows is scrolling them into view: each appears, as a renderer reports.
+                foreach (KeyValuePair<Cell, bool> Shown in Rows((ListView)item).ToList())
+                {
+                    ((ListView)item).SendCellAppearing(Shown.Key);
+                }
                 int Row = 0;
                 return Name + Rows((ListView)item).Aggregate("rows", (Text, r) => Text + "\n    " + (r.Value ? "" : Row++ + ": ")
                     + string.Join(" | ", new[] { r.Key }.Concat(Visible(r.Key)).Select(TextOf).Where(t => !string.IsNullOrWhiteSpace(t))));
@@ -199,6 +212,17 @@ namespace AndroidHost
             }
             Tuple<int, int> Place = Items.GetGroupAndIndexOfItem(row.BindingContext);
             list.NotifyRowTapped(Place.Item1, Place.Item2, row);
+        }
+
+        /// <summary>
+        /// The long-press (context) or swipe action with this text of the first list row that
+        /// offers it, as a finger holding or swiping that row reaches it.
+        /// </summary>
+        private static MenuItem FindRowAction(string name)
+        {
+            return Visible(CurrentPage).OfType<Cell>().SelectMany(c => c.ContextActions.Concat(c is ViewCell && ((ViewCell)c).View is SwipeView
+                ? new[] { ((SwipeView)((ViewCell)c).View).LeftItems, ((SwipeView)((ViewCell)c).View).RightItems }.SelectMany(i => i.OfType<MenuItem>())
+                : Enumerable.Empty<MenuItem>())).FirstOrDefault(m => m.Text == name && !(m is SwipeItem && !((SwipeItem)m).IsVisible));
         }
 
         private static ToolbarItem FindToolbarItem(string name)

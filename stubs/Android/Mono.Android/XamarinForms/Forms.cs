@@ -145,7 +145,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 return Task.FromResult(Modal);
             }
-            // As on Android, an animated pop completes when its animation ends, after this returns.
+            // Android ends an animated pop when the slide-out ends, a later turn of the main loop.
             TaskCompletionSource<Page> Done = new TaskCompletionSource<Page>();
             Host.Post(() => Done.SetResult(Modal));
             return Done.Task;
