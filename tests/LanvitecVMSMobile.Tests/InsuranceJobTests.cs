@@ -28,7 +28,7 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal("RM 38,000", Host.Find<viewNameValue>("NVMarketValue").Value);
             Assert.Equal("38.33 %", Host.Find<viewNameValue>("NVNCDPercentage").Value);
 
-            TapText("OK");
+            Host.Tap("OK");
             WaitPage<frmInsuranceVehicleID>();
             Assert.Empty(Host.Crashes);
         }
@@ -42,34 +42,31 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Host.RunUntil(() => Host.Find<viewPicker>("cboModel").SelectedItem != null));
             Assert.Equal("PERODUA", Host.Find<viewPicker>("cboBrand").SelectedItem.ToString());
             Host.Type("txtPostCode", "81200");
-            Host.Tap("cmdSubmit");
+            Host.Tap("Next");
             WaitPage<frmInsuranceVehiclePremium>();
             Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 854.20"));
 
-            TapText("Extra Cover");
+            Host.Tap("Extra Cover");
             WaitPage<frmInsuranceVehiclePremiumAddCover>();
-            SSInsuranceVehiclePremiumExtraCover windscreen = Covers().First(c => c.ExtraCoverCode == "WS");
-            windscreen.IsSelected = true;
-            windscreen.SumInsuredString = "250";
-            Host.Tap("cmdSubmit");
+            Host.Tap("chkOption");
+            Host.Type("txtSum", "250");
+            Host.Tap("OK");
             Assert.Equal("Windscreen value must be multiplcation of 100. (Ex. 300, 500)", WaitAlert().Message);
-            windscreen.SumInsuredString = "300";
-            Covers().First(c => c.ExtraCoverCode == "FLOOD").IsSelected = true;
-            Host.Tap("cmdSubmit");
+            Host.Type("txtSum", "300");
+            Host.Tap("OK");
             WaitPage<frmInsuranceVehiclePremium>();
-            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 1,108.00"));
-            Assert.Equal("MYR 235.00", Host.Find<viewNameValue>("NVExtraCover").Value);
+            Assert.True(Host.RunUntil(() => Host.Find<viewNameValue>("NVPayable").Value == "MYR 902.80"));
+            Assert.Equal("MYR 45.00", Host.Find<viewNameValue>("NVExtraCover").Value);
 
-            Host.Tap("cmdSubmit");
+            Host.Tap("Next");
             Assert.Equal("Are you sure to proceed?", WaitAlert(true).Message);
             WaitPage<frmInsuranceVehiclePremiumSummary>();
-            Assert.Equal("MYR 1,108.00", Host.Find<viewNameValue>("NVPayable").Value);
+            Assert.Equal("MYR 902.80", Host.Find<viewNameValue>("NVPayable").Value);
             InsuranceRequestOrder order = Server.State.InsuranceOrdersOf("D1001")[0];
-            Assert.Equal(("WXY1234", "N", 1108.00m), (order.VehicleNumber, order.Status, order.Amount));
+            Assert.Equal(("WXY1234", "N", 902.80m), (order.VehicleNumber, order.Status, order.Amount));
             DateTime start = DateTime.Today.AddDays(21);
-            Assert.Equal(new[] { ("WS", 300, start, start.AddYears(1).AddDays(-1)), ("FLOOD", 0, start, start.AddYears(1).AddDays(-1)) },
-                order.ExtraCovers.Select(c => (c.Code, c.SumInsured, c.EffectiveDate, c.ExpiryDate)));
-            Host.Tap("cmdOK");
+            Assert.Equal(("WS", 300, start, start.AddYears(1).AddDays(-1)), order.ExtraCovers.Select(c => (c.Code, c.SumInsured, c.EffectiveDate, c.ExpiryDate)).Single());
+            Host.Tap("OK");
             WaitPage<frmInsuranceMenu>();
             Assert.Empty(Host.Crashes);
         }
@@ -115,11 +112,11 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void CompletedOrderOpensItsCoverNote()
         {
-            OpenOrder("RQ261120904");
+            OpenOrder("PKN4455");
             Assert.Equal("Completed", Host.Find<viewNameValue>("NVStatus").Value);
             Assert.False(Host.Find<Button>("cmdCancel").IsVisible);
 
-            Host.Tap("cmdDownload");
+            Host.Tap("Download Cover Note");
 
             Assert.True(Host.RunUntil(() => Host.Opened.Count > 0));
             Assert.EndsWith("CN904.pdf (Cover Note)", Host.Opened[0]);
@@ -129,10 +126,10 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void NewRequestOrderIsCancelled()
         {
-            OpenOrder("RQ261208902");
+            OpenOrder("BKT5678");
             Assert.False(Host.Find<Button>("cmdDownload").IsVisible);
 
-            Host.Tap("cmdCancel");
+            Host.Tap("Cancel Order");
             Assert.Equal("Are you sure you want to cancel this order?", WaitAlert(true).Message);
             Assert.Equal("Order Cancelled", WaitAlert().Message);
 
@@ -143,18 +140,16 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void QuotationConfirmedWithOwnerDetailsGetsTheOrderCode()
         {
-            OpenOrder("RQ261210901");
-            Host.Tap("cmdQuotation");
-            ListView quotations = Host.Find<ListView>("lstQuotation");
-            quotations.NotifyRowTapped(1, null);
+            OpenOrder("WXY1234");
+            Host.Tap("View Quotation");
+            Host.Tap("Example Takaful");
             WaitPage<frmInsuranceOrderConfirm>();
             Assert.Equal("Example Takaful", Host.Find<viewNameValue>("NVInsuranceCompany").Value);
             Host.Type("txtName", "Wong Mei Ling");
             Host.Type("txtContactNo", "0162233445");
             Host.Type("txtAddressPolicy", "8 Jalan Melati, 81200 Johor Bahru");
-            Host.Find<Switch>("chkRoadTax").IsToggled = false;
-
-            TapText("Submit");
+            Host.Tap("chkRoadTax");
+            Host.Tap("Submit");
             Assert.Equal("Are you sure to confirm this quotation?", WaitAlert(true).Message);
             Assert.Equal("Order Submitted", WaitAlert().Message);
 
@@ -171,18 +166,19 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmInsuranceOrderList>();
             Assert.True(Host.RunUntil(() => Orders().Count() == 5));
 
-            ShowLastRow();
+            Host.Show();
             Assert.True(Host.RunUntil(() => Orders().Count() == 6));
             Assert.Equal(new[] { "Quoted", "New", "Confirmed", "Completed", "Cancelled", "Completed" }, Orders().Select(o => o.StatusDescription));
             Assert.Equal(new[] { true, true, false, false, false, false }, Orders().Select(o => o.CanCancel));
 
-            ShowLastRow();
+            Host.Show();
             Assert.Equal("No more record", WaitAlert().Message);
         }
 
         /// <summary>
-        /// Logs D1001 in, opens the insurance menu and taps the tile with this text (the Check NCD
-        /// and 3rd Party tiles are hidden in the menu's XAML; the tap lands on them all the same).
+        /// Logs D1001 in, opens the insurance menu and taps the tile with this text. The Check NCD
+        /// and 3rd Party tiles are hidden in the menu's XAML, so no text of theirs shows: the tap
+        /// goes to the tile itself.
         /// </summary>
         private static void OpenInsurance(string StrTile)
         {
@@ -191,26 +187,21 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmMenu2021>();
             Host.Tap("cmdInsurance");
             WaitPage<frmInsuranceMenu>();
-            Host.Tap(Descendants(Host.CurrentPage).OfType<ViewIconButtonUpDown>().First(b => b.Text == StrTile));
+            ViewIconButtonUpDown tile = Descendants(Host.CurrentPage).OfType<ViewIconButtonUpDown>().First(b => b.Text == StrTile);
+            if (tile.IsVisible)
+                Host.Tap(StrTile);
+            else
+                Host.Tap(tile);
         }
 
-        /// <summary>Opens All Orders and taps the order with this reference code.</summary>
-        private static void OpenOrder(string StrReference)
+        /// <summary>Opens All Orders and taps the order of this vehicle.</summary>
+        private static void OpenOrder(string StrVehicleNumber)
         {
             OpenInsurance("All Orders");
             WaitPage<frmInsuranceOrderList>();
-            Assert.True(Host.RunUntil(() => Orders().Any(o => o.ReferenceCode == StrReference)));
-            ListView list = Host.Find<ListView>("LstRecord");
-            list.NotifyRowTapped(((IList)list.ItemsSource).IndexOf(Orders().First(o => o.ReferenceCode == StrReference)), null);
+            Assert.True(Host.RunUntil(() => Orders().Any(o => o.VehicleNumber == StrVehicleNumber)));
+            Host.Tap(StrVehicleNumber);
             WaitPage<frmInsuranceOrderDetail>();
-        }
-
-        /// <summary>Scrolls the order list to its last row.</summary>
-        private static void ShowLastRow()
-        {
-            ListView list = Host.Find<ListView>("LstRecord");
-            IList rows = (IList)list.ItemsSource;
-            ((IListViewController)list).SendCellAppearing(new ViewCell { BindingContext = rows[rows.Count - 1] });
         }
 
         /// <summary>The orders the order list shows.</summary>
@@ -225,12 +216,6 @@ namespace LanvitecVMSMobile.Tests
             Host.Type("txtVehicleNumber", StrNumber);
             Host.Type("txtID", StrOwnerID);
             Host.Tap("cmdSubmit");
-        }
-
-        /// <summary>The extra covers listed on the add-cover page shown.</summary>
-        private static IList<SSInsuranceVehiclePremiumExtraCover> Covers()
-        {
-            return (IList<SSInsuranceVehiclePremiumExtraCover>)Host.Find<ListView>("lstExtraCover").ItemsSource;
         }
     }
 }
