@@ -34,7 +34,7 @@ namespace LanvitecVMSMobile.Tests
         }
 
         [Fact]
-        public void ComprehensiveQuotationWithExtraCoversBecomesARequestOrder()
+        public void ComprehensiveQuotationWithExtraCoverBecomesARequestOrder()
         {
             OpenInsurance("Vehicle Insurance");
             SubmitVehicle("WXY1234", "850101145678");
