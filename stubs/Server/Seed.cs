@@ -31,6 +31,10 @@ namespace Stubs.Server
             }
             state.BillAccounts.AddRange(Read<List<BillAccount>>(root, "billAccounts") ?? new List<BillAccount>());
             state.States.AddRange(Read<List<StateInfo>>(root, "states") ?? new List<StateInfo>());
+            state.Dealers.AddRange(Read<List<Dealer>>(root, "walletDealers") ?? new List<Dealer>());
+            state.Transactions.AddRange(Read<List<Transaction>>(root, "walletSales") ?? new List<Transaction>());
+            state.BankIns.AddRange(Read<List<BankIn>>(root, "bankIns") ?? new List<BankIn>());
+            state.GatewayFees.AddRange(Read<List<GatewayFee>>(root, "gatewayFees") ?? new List<GatewayFee>());
             state.Operators = Array(root, "operators");
             state.BillPayees = Array(root, "billPayees");
             state.Banks = Array(root, "banks");
@@ -38,6 +42,8 @@ namespace Stubs.Server
             state.Shopping = Array(root, "shopping");
             state.Pages = Read<Dictionary<string, string>>(root, "pages") ?? new Dictionary<string, string>();
             state.Pages = new Dictionary<string, string>(state.Pages, StringComparer.OrdinalIgnoreCase);
+            state.Customers.AddRange(Read<List<MLCustomer>>(root, "customers") ?? new List<MLCustomer>());
+            state.Visits.AddRange(Read<List<MLVisit>>(root, "visits") ?? new List<MLVisit>());
             state.Insurance = Read<InsuranceData>(root, "insurance") ?? new InsuranceData();
 
             foreach (Dealer dealer in state.Dealers)
