@@ -78,10 +78,18 @@ namespace AndroidHost
             return view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(g => g.NumberOfTapsRequired == 1);
         }
 
-        /// <summary>Selects item index of the named Picker, or taps row index of the named list.</summary>
+        /// <summary>
+        /// Selects item index of the named Picker (or of the one a named view wraps), or taps row
+        /// index of the named list.
+        /// </summary>
         public static void Pick(string name, int index)
         {
             object Target = Find<object>(name);
+            if (!(Target is ListView))
+            {
+                // A named view that wraps a Picker: the finger lands on its picker.
+                Target = FirstPicker(Target as Element) ?? Target;
+            }
             if (Target is Picker)
             {
                 ((Picker)Target).SelectedIndex = index;
@@ -238,6 +246,15 @@ namespace AndroidHost
             return Visible(CurrentPage).OfType<Cell>().SelectMany(c => c.ContextActions.Concat(c is ViewCell && ((ViewCell)c).View is SwipeView
                 ? new[] { ((SwipeView)((ViewCell)c).View).LeftItems, ((SwipeView)((ViewCell)c).View).RightItems }.SelectMany(i => i.OfType<MenuItem>())
                 : Enumerable.Empty<MenuItem>())).FirstOrDefault(m => m.Text == name && !(m is SwipeItem && !((SwipeItem)m).IsVisible));
+        }
+
+        private static Picker FirstPicker(Element element)
+        {
+            if (element == null || element is Picker)
+            {
+                return (Picker)element;
+            }
+            return ((IElementController)element).LogicalChildren.Select(FirstPicker).FirstOrDefault(p => p != null);
         }
 
         private static ToolbarItem FindToolbarItem(string name)
