@@ -24,6 +24,7 @@ namespace Stubs.Server
                 new MasterModule(state),
                 new DealerModule(state),
                 new MerchantModule(state),
+                new InsuranceModule(state),
             };
         }
 

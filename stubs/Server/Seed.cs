@@ -44,6 +44,7 @@ namespace Stubs.Server
             state.Pages = new Dictionary<string, string>(state.Pages, StringComparer.OrdinalIgnoreCase);
             state.Customers.AddRange(Read<List<MLCustomer>>(root, "customers") ?? new List<MLCustomer>());
             state.Visits.AddRange(Read<List<MLVisit>>(root, "visits") ?? new List<MLVisit>());
+            state.Insurance = Read<InsuranceData>(root, "insurance") ?? new InsuranceData();
 
             foreach (Dealer dealer in state.Dealers)
             {

@@ -343,8 +343,9 @@ namespace AndroidHost
 
         /// <summary>
         /// Sets the text of the named Entry or Editor on the page shown (or of the one inside a
-        /// named view that wraps it), between the focus in and out a finger gives it; a named
-        /// DatePicker takes the date (yyyy-MM-dd) as its date dialog would set it.
+        /// named view that wraps it; in a list row, the first such row's), between the focus in and
+        /// out a finger gives it; a named DatePicker takes the date (yyyy-MM-dd) as its date dialog
+        /// would set it.
         /// </summary>
         public static void Type(string name, string text)
         {
@@ -353,7 +354,7 @@ namespace AndroidHost
                 Find<DatePicker>(name).Date = DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                 return;
             }
-            InputView Input = Find<InputView>(name) ?? FirstInput(Find<Element>(name));
+            InputView Input = Find<InputView>(name) ?? FirstInput(Find<Element>(name) ?? Visible(CurrentPage).FirstOrDefault(e => e.StyleId == name));
             if (Input == null)
             {
                 throw new InvalidOperationException("No Entry or Editor named " + name + " on " + CurrentPage);
