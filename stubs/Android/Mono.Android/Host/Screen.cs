@@ -15,13 +15,15 @@ namespace AndroidHost
         /// Taps, on the page shown, the element with this x:Name, else the toolbar item with this
         /// Name or text, else the visible element showing this text, else a row's action with this
         /// text, else the image showing this file (an icon without a name or text, or a picture
-        /// downloaded from an address ending with it).
+        /// downloaded from an address ending with it), else the element with this x:Name in a list
+        /// row (the first such row).
         /// </summary>
         public static void Tap(string name)
         {
             Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name) ?? (Element)FindRowAction(name)
                 ?? Visible(CurrentPage).OfType<Image>().FirstOrDefault(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == name
-                    || i.Source is UriImageSource && ((UriImageSource)i.Source).Uri.AbsolutePath.EndsWith("/" + name)), name);
+                    || i.Source is UriImageSource && ((UriImageSource)i.Source).Uri.AbsolutePath.EndsWith("/" + name))
+                ?? Visible(CurrentPage).FirstOrDefault(e => e.StyleId == name), name);
         }
 
         /// <summary>
@@ -52,6 +54,11 @@ namespace AndroidHost
                     ((IButtonController)Hit).SendClicked();
                     return;
                 }
+                if (Hit is Switch)
+                {
+                    ((Switch)Hit).IsToggled = !((Switch)Hit).IsToggled;
+                    return;
+                }
                 if (Gesture != null)
                 {
                     Gesture.SendTapped((View)Hit);
@@ -71,10 +78,18 @@ namespace AndroidHost
             return view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(g => g.NumberOfTapsRequired == 1);
         }
 
-        /// <summary>Selects item index of the named Picker, or taps row index of the named list.</summary>
+        /// <summary>
+        /// Selects item index of the named Picker (or of the one a named view wraps), or taps row
+        /// index of the named list.
+        /// </summary>
         public static void Pick(string name, int index)
         {
             object Target = Find<object>(name);
+            if (!(Target is ListView))
+            {
+                // A named view that wraps a Picker: the finger lands on its picker.
+                Target = FirstPicker(Target as Element) ?? Target;
+            }
             if (Target is Picker)
             {
                 ((Picker)Target).SelectedIndex = index;
@@ -231,6 +246,15 @@ namespace AndroidHost
             return Visible(CurrentPage).OfType<Cell>().SelectMany(c => c.ContextActions.Concat(c is ViewCell && ((ViewCell)c).View is SwipeView
                 ? new[] { ((SwipeView)((ViewCell)c).View).LeftItems, ((SwipeView)((ViewCell)c).View).RightItems }.SelectMany(i => i.OfType<MenuItem>())
                 : Enumerable.Empty<MenuItem>())).FirstOrDefault(m => m.Text == name && !(m is SwipeItem && !((SwipeItem)m).IsVisible));
+        }
+
+        private static Picker FirstPicker(Element element)
+        {
+            if (element == null || element is Picker)
+            {
+                return (Picker)element;
+            }
+            return ((IElementController)element).LogicalChildren.Select(FirstPicker).FirstOrDefault(p => p != null);
         }
 
         private static ToolbarItem FindToolbarItem(string name)
