@@ -49,7 +49,7 @@ namespace Stubs.Server
             {
                 lock (m_State.Sync)
                 {
-                    file = StaticContent.Find(m_State, path);
+                    file = StaticContent.Find(m_State, path, context.Request.Scheme + "://" + context.Request.Host);
                 }
             }
             file ??= new StaticFile { StatusCode = 404, Body = Encoding.UTF8.GetBytes("Not found") };

@@ -26,17 +26,21 @@ namespace Stubs.Server
         private static readonly byte[] TinyPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGNoAAAAggCBd81ytgAAAABJRU5ErkJggg==");
 
-        /// <summary>The file for a GET path, or null when there is none (answered 404).</summary>
-        public static StaticFile? Find(ServerState state, string path)
+        /// <summary>
+        /// The file for a GET path, or null when there is none (answered 404). An operator's or
+        /// payee's image named by its file alone is listed at origin (the server's address as the
+        /// app reached it) + "/vms/image/", since the rates page loads it as an address.
+        /// </summary>
+        public static StaticFile? Find(ServerState state, string path, string origin = "")
         {
             string lower = path.ToLowerInvariant();
             if (lower.EndsWith("/text/operator_list.txt"))
             {
-                return Json(new JsonObject { ["payees"] = new JsonObject { ["payee"] = state.Operators.DeepClone() } });
+                return Json(new JsonObject { ["payees"] = new JsonObject { ["payee"] = WithImageAddresses(state.Operators, origin) } });
             }
             if (lower.EndsWith("/text/billpay_list.txt"))
             {
-                return Json(new JsonObject { ["payees"] = new JsonObject { ["payee"] = state.BillPayees.DeepClone() } });
+                return Json(new JsonObject { ["payees"] = new JsonObject { ["payee"] = WithImageAddresses(state.BillPayees, origin) } });
             }
             if (lower.EndsWith("/text/bank_list.txt"))
             {
@@ -76,6 +80,20 @@ namespace Stubs.Server
                 }
             }
             return null;
+        }
+
+        private static JsonNode WithImageAddresses(JsonArray list, string origin)
+        {
+            JsonArray copy = (JsonArray)list.DeepClone();
+            foreach (JsonObject entry in copy.OfType<JsonObject>())
+            {
+                string image = entry["image"]?.GetValue<string>() ?? "";
+                if (origin.Length > 0 && image.Length > 0 && !image.Contains("://"))
+                {
+                    entry["image"] = origin + "/vms/image/" + image;
+                }
+            }
+            return copy;
         }
 
         private static StaticFile Json(JsonObject body)

@@ -209,9 +209,9 @@ namespace LanvitecVMSMobile.Tests
             frmDealerPercentage page = WaitPage<frmDealerPercentage>();
 
             Assert.Equal(new[] { "BILL PAYMENTS", "FLEXI TOPUP", "INTERNATIONAL", "SOFTPIN" }, page.Items.Select(g => g.Heading));
-            SSDealerPercentage maxis = page.Items.SelectMany(g => g).Single(r => r.Code == "MAXIS");
-            Assert.Equal("3.50 %", maxis.RateDescription);
-            Assert.Equal("RM 0.30", page.Items[0].First(r => r.Code == "TNB").RateDescription);
+            string StrShown = string.Join("\n", Host.Show());
+            Assert.Contains("4: Maxis | 3.50 %", StrShown);
+            Assert.Contains("2: Tenaga Nasional | RM 0.30", StrShown);
         }
 
         [Fact]
