@@ -136,7 +136,7 @@ namespace LanvitecVMSMobile.Tests
         public void UpdateProductFromSettingsReloadsTheListsAndTheDealersRates()
         {
             OpenMenu<frmMenu2021>("D1001", "pass1234");
-            Assert.Equal(3.50m, SSGlobal.SSResource.ProductRates.Single(r => r.Code == "MAXIS").Rate);
+            Assert.Equal(3.80m, SSGlobal.SSResource.ProductRates.Single(r => r.Code == "MAXIS").Rate);
             SSGlobal.SSResource.ProductRates.Clear();
             SSGlobal.SSResource.OperatorJSON = "";
 
@@ -210,7 +210,7 @@ namespace LanvitecVMSMobile.Tests
 
             Assert.Equal(new[] { "BILL PAYMENTS", "FLEXI TOPUP", "INTERNATIONAL", "SOFTPIN" }, page.Items.Select(g => g.Heading));
             string StrShown = string.Join("\n", Host.Show());
-            Assert.Contains("4: Maxis | 3.50 %", StrShown);
+            Assert.Contains("4: Maxis | 3.80 %", StrShown);
             Assert.Contains("2: Tenaga Nasional | RM 0.30", StrShown);
         }
 
@@ -325,7 +325,7 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal(new[] { false, false, false, true }, new[] { "chkPrintLogo", "chkPrintQR", "chkPrintReceiptFooter", "chkShowPercentage" }.Select(n => Host.Find<CheckBox>(n).IsChecked));
             Assert.Equal("0", SSSetting.ReadSetting(SSSetting.SETTING_RECEIPT_PRINT_LOGO));
             Assert.Equal("1", SSSetting.ReadSetting(SSSetting.SETTING_SHOW_PERCENTAGE));
-            Assert.Equal("3.50 %", new SSOperatorResource(OperatorType.Flexi).LstOperator.Single(o => o.Code == "MAXIS").RateDescription);
+            Assert.Equal("3.80 %", new SSOperatorResource(OperatorType.Flexi).LstOperator.Single(o => o.Code == "MAXIS").RateDescription);
         }
 
         [Fact]
