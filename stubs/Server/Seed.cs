@@ -33,6 +33,7 @@ namespace Stubs.Server
             state.Shopping = Array(root, "shopping");
             state.Pages = Read<Dictionary<string, string>>(root, "pages") ?? new Dictionary<string, string>();
             state.Pages = new Dictionary<string, string>(state.Pages, StringComparer.OrdinalIgnoreCase);
+            state.SeedReload(root);
 
             foreach (Dealer dealer in state.Dealers)
             {

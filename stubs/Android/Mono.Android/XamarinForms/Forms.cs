@@ -137,11 +137,22 @@ namespace Xamarin.Forms.Platform.Android
             return PopModalAsync(true);
         }
 
+        /// <summary>
+        /// The page leaves the modal stack at once; as on Android, an animated pop completes only
+        /// when its slide-out ends (here: the next turn of the main loop), and until then the page
+        /// keeps its parent and its Navigation.
+        /// </summary>
         public Task<Page> PopModalAsync(bool animated)
         {
             Page Modal = m_NavModel.PopModal();
             Host.Post(Host.CheckPage);
-            return Task.FromResult(Modal);
+            if (!animated)
+            {
+                return Task.FromResult(Modal);
+            }
+            TaskCompletionSource<Page> Popped = new TaskCompletionSource<Page>();
+            Host.Post(() => Popped.SetResult(Modal));
+            return Popped.Task;
         }
 
         public Task PushAsync(Page page)
