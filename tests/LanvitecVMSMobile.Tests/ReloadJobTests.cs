@@ -20,7 +20,6 @@ namespace LanvitecVMSMobile.Tests
         /// <summary>Logs in and waits until the menu shows with its start-up pages closed.</summary>
         private static frmMenu2021 OpenMenu(string StrID, string StrPassword)
         {
-            Host.Output = Console.Out; // DEBUG
             StartApp();
             LogIn(StrID, StrPassword);
             frmMenu2021 menu = WaitPage<frmMenu2021>();
@@ -53,8 +52,55 @@ namespace LanvitecVMSMobile.Tests
             Host.RunUntilIdle();
         }
 
+        /// <summary>Answers the waiting dialog with a button's text or a prompt's text; returns its message.</summary>
+        private static string AnswerWith(string StrText)
+        {
+            Assert.True(Host.RunUntil(() => Host.PendingAlerts.Count > 0), "no dialog on " + Host.CurrentPage);
+            string StrMessage = Host.PendingAlerts[0].Message;
+            Host.Answer(StrText);
+            Host.RunUntilIdle();
+            return StrMessage;
+        }
+
+        private static void TapImage(string StrFile)
+        {
+            Host.Tap(Descendants(Host.CurrentPage).OfType<Image>().First(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == StrFile));
+            Host.RunUntilIdle();
+        }
+
+        /// <summary>Saves the stand-in's paired printer as frmBluetooth saves the one tapped (same keys), with a fresh printer file.</summary>
+        private static void SavePrinter()
+        {
+            Host.PrinterFile = Path.Combine(Path.GetTempPath(), "vms-printer-" + Guid.NewGuid().ToString("N") + ".bin");
+            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE, Host.PrinterName);
+            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID, Host.PrinterAddress);
+        }
+
+        /// <summary>The bytes the printer received, once the receipt's last line (the footer) is in.</summary>
+        private static byte[] Printed()
+        {
+            Assert.True(Host.RunUntil(() => File.Exists(Host.PrinterFile) && Text(File.ReadAllBytes(Host.PrinterFile)).Contains("Thank you very much!"), 15000), "nothing printed");
+            Host.RunFor(200);
+            return File.ReadAllBytes(Host.PrinterFile);
+        }
+
+        private static string Text(byte[] bytes)
+        {
+            return System.Text.Encoding.ASCII.GetString(bytes);
+        }
+
+        private static bool Holds(byte[] bytes, byte[] part)
+        {
+            return Text(bytes).Contains(Text(part));
+        }
+
+        private static string Value(string StrName)
+        {
+            return Host.Find<viewNameValue>(StrName).Value;
+        }
+
         [Fact]
-        public void FlexiTopupAsksForThePinChargesTheRateAndEndsSuccessful()
+        public void FlexiTopupAsksForThePinChargesTheRateAndTheDetailFollowsItToSuccessful()
         {
             OpenMenu("D1001", "pass1234");
             Host.Tap("cmdFlexi");
@@ -65,12 +111,18 @@ namespace LanvitecVMSMobile.Tests
             TypeIn("txtNumber", "0171234567");
             Press("cmdSubmit");
 
-            Assert.True(Host.RunUntil(() => Host.PendingAlerts.Count > 0));
-            Host.Answer("123456");
+            Assert.Equal("Are you sure you want to topup RM10 to 0171234567", AnswerWith("123456"));
             Assert.Equal("Successfully submitted", WaitAlert().Message);
+            Assert.Equal(490.30m, Server.State.GetDealer("D1001").Balance);
 
             WaitPage<frmTopupHistory>();
-            Assert.Equal(490.30m, Server.State.GetDealer("D1001").Balance);
+            Assert.True(Host.RunUntil(() => Host.Find<ListView>("LstRecord").ItemsSource.OfType<SSTopupHistory>().Any(t => t.IsItem)));
+            TapRow("LstRecord", o => (o as SSTopupHistory)?.Number == "0171234567");
+            WaitPage<frmFlexiDetail>();
+            WaitAlert();
+            Assert.Equal("In Progress", Value("NVStatus"));
+            Assert.True(Host.RunUntil(() => Value("NVStatus") == "Successful", 10000));
+            Assert.Equal("RM 10.00", Value("NVAmountRM"));
         }
     }
 }
