@@ -124,5 +124,237 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Host.RunUntil(() => Value("NVStatus") == "Successful", 10000));
             Assert.Equal("RM 10.00", Value("NVAmountRM"));
         }
+    
+        [Fact]
+        public void InternationalTopupOfADealerWithoutPinIsConfirmedAndListedAsInternational()
+        {
+            OpenMenu("D1020", "pass2020");
+            Host.Tap("cmdIDD");
+            WaitPage<frmListFlexi>();
+            TapRow("listOperator", o => ((SSOperator)o).Code == "INDOSAT");
+            WaitPage<frmListFlexiDenom>();
+            TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "INDOSAT25K");
+            TypeIn("txtNumber", "6281234567890");
+            Press("cmdSubmit");
+
+            Assert.Equal("Are you sure you want to topup IDR 25,000 to 6281234567890", AnswerWith("Yes"));
+            Assert.Equal("Successfully submitted", WaitAlert().Message);
+            frmTopupHistory history = WaitPage<frmTopupHistory>();
+            Assert.Equal("Topup History (International)", history.Title);
+            Assert.True(Host.RunUntil(() => Host.Find<ListView>("LstRecord").ItemsSource.OfType<SSTopupHistory>().Any(t => t.IsItem && t.IsInternational)));
+            Assert.Equal(6.67m, Server.State.GetDealer("D1020").Balance);
+        }
+
+        [Fact]
+        public void TopupIsRefusedForAShortPinAWrongPinAndTooLowABalance()
+        {
+            OpenMenu("D1001", "pass1234");
+            Host.Tap("cmdFlexi");
+            WaitPage<frmListFlexi>();
+            TapRow("listOperator", o => ((SSOperator)o).Code == "DIGI");
+            WaitPage<frmListFlexiDenom>();
+            TapRow("listOperator", o => ((SSOperatorDenom)o).Name == "Other Amount");
+            TypeIn("txtNumber", "0161234567");
+            TypeIn("txtAmount", "600");
+
+            Press("cmdSubmit");
+            AnswerWith("12345");
+            Assert.Equal("PIN must be 6 digits", WaitAlert().Message);
+            Press("cmdSubmit");
+            AnswerWith("000000");
+            Assert.Equal("Invalid PIN", WaitAlert().Message);
+            Press("cmdSubmit");
+            AnswerWith("123456");
+            Assert.Equal("Insufficient balance", WaitAlert().Message);
+
+            Assert.IsType<frmListFlexiDenom>(Host.CurrentPage);
+            Assert.Equal(500m, Server.State.GetDealer("D1001").Balance);
+        }
+
+        [Fact]
+        public void TopupHistoryPagesOlderRecordsUntilAnEmptyPageAndAFailedRecordIsNotPolled()
+        {
+            OpenMenu("D1021", "pass2121");
+            Host.Tap("cmdFlexi");
+            WaitPage<frmListFlexi>();
+            Host.Tap("imgHistory");
+            WaitPage<frmTopupHistory>();
+            ListView list = Host.Find<ListView>("LstRecord");
+            Func<System.Collections.Generic.List<SSTopupHistory>> records = () => list.ItemsSource.OfType<SSTopupHistory>().Where(t => t.IsItem).ToList();
+            Assert.True(Host.RunUntil(() => records().Count == 10));
+            Assert.Equal("0161110012", records()[0].Number);
+
+            list.SendCellAppearing(new TextCell { BindingContext = records().Last() });
+            Assert.True(Host.RunUntil(() => records().Count == 12));
+            Assert.Equal("0171110001", records().Last().Number);
+            list.SendCellAppearing(new TextCell { BindingContext = records().Last() });
+            Host.RunFor(500);
+            list.SendCellAppearing(new TextCell { BindingContext = records().Last() });
+            Host.RunFor(500);
+            Assert.Equal(12, records().Count);
+            Assert.DoesNotContain(records(), t => t.IsInternational);
+
+            TapRow("LstRecord", o => (o as SSTopupHistory)?.Number == "01711");
+            WaitPage<frmFlexiDetail>();
+            WaitAlert();
+            Host.RunFor(2500);
+            Assert.Equal("Failed", Value("NVStatus"));
+            Assert.Equal("Invalid number 01711", Value("NVError"));
+        }
+
+        [Fact]
+        public void SoftpinPurchaseShowsThePinsAndCopiesSharesAndPrintsThem()
+        {
+            OpenMenu("D1001", "pass1234");
+            SavePrinter();
+            Host.Tap("cmdSoftpin");
+            WaitPage<frmListFlexi>();
+            TapRow("listOperator", o => ((SSOperator)o).Code == "CELCOMPIN");
+            WaitPage<frmListFlexiDenom>();
+            TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "CELCOMPIN10");
+            WaitPage<frmSoftpinForm>();
+            Host.Tap(Host.Find<Label>("lblQuantity").Parent.LogicalChildren.OfType<View>().Last(v => v.GestureRecognizers.Count > 0));
+            Assert.Equal("2", Host.Find<Label>("lblQuantity").Text);
+            Press("cmdSubmit");
+            Assert.Equal("Are you sure you want to purchase?", AnswerWith("123456"));
+
+            Assert.Equal("Do you want to print this softpin (1/2)?", AnswerWith("OK"));
+            System.Collections.Generic.List<SSSoftpin> pins = Host.Find<ListView>("listSoftpin").ItemsSource.Cast<SSSoftpin>().ToList();
+            Assert.Equal(2, pins.Count);
+            Assert.Equal(480.80m, Server.State.GetDealer("D1001").Balance);
+            byte[] printed = Printed();
+            Assert.Contains(string.Join(" ", Enumerable.Range(0, 4).Select(i => pins[0].Pin.Substring(i * 4, 4))), Text(printed));
+            Assert.Contains(" Serial : " + pins[0].Serial, Text(printed));
+            Assert.Equal("Do you want to print this softpin (2/2)?", AnswerWith("Cancel"));
+
+            TapImage("copy.png");
+            Assert.Contains("PIN: " + pins[1].Pin, Host.ClipboardText);
+            TapImage("share.png");
+            Assert.Contains("Serial: " + pins[1].Serial, Host.Shared.Last());
+        }
+
+        [Fact]
+        public void GamePinAndVoucherAreBoughtFromTheirTilesAndAVoucherPinOpensItsAddress()
+        {
+            OpenMenu("D1021", "pass2121");
+            Host.Tap("cmdGamePin");
+            WaitPage<frmListFlexi>();
+            TapRow("listOperator", o => ((SSOperator)o).Code == "GARENA");
+            WaitPage<frmListFlexiDenom>();
+            TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "GARENA10");
+            WaitPage<frmSoftpinForm>();
+            Press("cmdSubmit");
+            AnswerWith("Yes");
+            AnswerWith("OK");
+            Assert.Equal("Printer is not setup. Please go to app setup to select printer.", WaitAlert().Message);
+            Assert.Single(Host.Find<ListView>("listSoftpin").ItemsSource.Cast<SSSoftpin>());
+
+            Host.Tap("imgBack");
+            Host.Tap("imgBack");
+            Host.Tap("imgBack");
+            WaitPage<frmMenu2021>();
+            Host.Tap("cmdDigitalVoucher");
+            WaitPage<frmListFlexi>();
+            TapRow("listOperator", o => ((SSOperator)o).Code == "GIFTV");
+            WaitPage<frmListFlexiDenom>();
+            TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "GIFTV20");
+            WaitPage<frmSoftpinForm>();
+            Press("cmdSubmit");
+            AnswerWith("Yes");
+            AnswerWith("Cancel");
+            SSSoftpin voucher = Host.Find<ListView>("listSoftpin").ItemsSource.Cast<SSSoftpin>().Single();
+            Assert.StartsWith("https://voucher.portal.example/redeem/", voucher.Pin);
+            TapRow("listSoftpin", o => o == voucher);
+            Assert.Equal(voucher.Pin, Host.Opened.Last());
+            Assert.Equal(200m - 9.50m - 19.60m, Server.State.GetDealer("D1021").Balance);
+        }
+
+        [Fact]
+        public void SoftpinHistoryDetailShowsThePinSerialAndQRAndPrintsWithoutLogoAndFooterWhenSwitchedOff()
+        {
+            OpenMenu("D1021", "pass2121");
+            SavePrinter();
+            SSSetting.SETTING_RECEIPT_SHOULD_PRINT_LOGO = false;
+            SSSetting.SETTING_RECEIPT_SHOULD_PRINT_FOOTER = false;
+            Host.Tap("cmdSoftpin");
+            WaitPage<frmListFlexi>();
+            Host.Tap("imgHistory");
+            WaitPage<frmSoftpinHistory>();
+            Assert.True(Host.RunUntil(() => Host.Find<ListView>("LstRecord").ItemsSource.OfType<SSSoftpin>().Count(s => s.IsItem) == 2));
+            TapRow("LstRecord", o => (o as SSSoftpin)?.Code == "GIFTV");
+
+            WaitPage<frmSoftpinDetail>();
+            string StrPin = Value("NVNumber");
+            Assert.StartsWith("https://voucher.portal.example/redeem/", StrPin);
+            Assert.Equal("GIFTV000502", Value("NVSerial"));
+            Assert.Equal(StrPin, ReadQR(Host.Find<Image>("imgQR").Source));
+            Host.Tap("cmdCopyPin");
+            Assert.Equal(StrPin, Host.ClipboardText);
+
+            TapImage("print.png");
+            AnswerWith("OK");
+            byte[] printed = Printed();
+            Assert.Contains(" Serial : GIFTV000502", Text(printed));
+            Assert.False(Holds(printed, StaticContent.LogoData("SAMPLECO")));
+            Assert.DoesNotContain(Server.State.Branding.ReceiptAnnouncement, Text(printed));
+        }
+
+        private static string ReadQR(ImageSource source)
+        {
+            Android.Graphics.Bitmap bitmap = Android.Graphics.BitmapFactory.DecodeStream(((StreamImageSource)source).Stream(System.Threading.CancellationToken.None).Result);
+            byte[] gray = new byte[bitmap.Width * bitmap.Height];
+            for (int i = 0; i < gray.Length; i++)
+            {
+                gray[i] = (byte)(bitmap.GetPixel(i % bitmap.Width, i / bitmap.Width) & 0xFF);
+            }
+            ZXing.LuminanceSource luminance = new ZXing.RGBLuminanceSource(gray, bitmap.Width, bitmap.Height, ZXing.RGBLuminanceSource.BitmapFormat.Gray8);
+            return new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(luminance))).Text;
+        }
+
+        [Fact]
+        public void AdvertNamingAProductOpensItsDenominations()
+        {
+            frmMenu2021 menu = OpenMenu("D1001", "pass1234");
+            SSCarousel adverts = Host.Find<SSCarousel>("caro2");
+            Assert.True(Host.RunUntil(() => adverts.ItemsSource != null && adverts.ItemsSource.Cast<SSObjectAdvertisement>().Any()));
+            View slide = (View)adverts.ItemTemplate.CreateContent();
+            slide.BindingContext = adverts.ItemsSource.Cast<SSObjectAdvertisement>().Single(a => a.Type == "TUNEPIN");
+            slide.Parent = adverts;
+
+            Host.Tap(Descendants(slide).OfType<SSImage>().Single());
+
+            WaitPage<frmListFlexiDenom>();
+            Assert.Equal("Tune Talk", Host.Find<viewContentTop>("viewTop").Title);
+            Assert.Equal("TUNEPIN5", Host.Find<ListView>("listOperator").ItemsSource.Cast<SSOperatorDenom>().Single().Code);
+        }
+
+        [Fact]
+        public void TopupReceiptAsksForAPrinterUntilOneIsSavedThenPrintsWithLogoAndFooter()
+        {
+            OpenMenu("D1021", "pass2121");
+            Host.Tap("cmdFlexi");
+            WaitPage<frmListFlexi>();
+            Host.Tap("imgHistory");
+            WaitPage<frmTopupHistory>();
+            Assert.True(Host.RunUntil(() => Host.Find<ListView>("LstRecord").ItemsSource.OfType<SSTopupHistory>().Any()));
+            TapRow("LstRecord", o => (o as SSTopupHistory)?.Number == "0171110011");
+            WaitPage<frmFlexiDetail>();
+            WaitAlert();
+
+            TapImage("print.png");
+            AnswerWith("OK");
+            Assert.Equal("Printer is not setup. Please go to app setup to select printer.", WaitAlert().Message);
+
+            SavePrinter();
+            TapImage("print.png");
+            AnswerWith("OK");
+            byte[] printed = Printed();
+            Assert.Contains("Flexi Receipt", Text(printed));
+            Assert.Contains("0171110011", Text(printed));
+            Assert.Contains("Amount: RM 10\r\n", Text(printed));
+            Assert.True(Holds(printed, StaticContent.LogoData("SAMPLECO")));
+            Assert.True(Holds(printed, StaticContent.LogoData("MAXIS")));
+            Assert.Contains(Server.State.Branding.ReceiptAnnouncement, Text(printed));
+        }
     }
 }
