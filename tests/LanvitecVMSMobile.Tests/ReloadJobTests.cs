@@ -38,20 +38,6 @@ namespace LanvitecVMSMobile.Tests
             Host.RunUntilIdle();
         }
 
-        /// <summary>Types into an Entry or into the app's viewEntry that wraps one.</summary>
-        private static void TypeIn(string StrName, string StrText)
-        {
-            Host.Find<Element>(StrName).SetValue(Host.Find<Element>(StrName) is viewEntry ? viewEntry.TextProperty : Entry.TextProperty, StrText);
-        }
-
-        /// <summary>Taps a named view: its own button or tap gesture, else the first button inside it (viewButton).</summary>
-        private static void Press(string StrName)
-        {
-            Element target = Host.Find<Element>(StrName);
-            Host.Tap(target is ContentView ? Descendants(target).OfType<Button>().First() : target);
-            Host.RunUntilIdle();
-        }
-
         /// <summary>Answers the waiting dialog with a button's text or a prompt's text; returns its message.</summary>
         private static string AnswerWith(string StrText)
         {
@@ -108,8 +94,8 @@ namespace LanvitecVMSMobile.Tests
             TapRow("listOperator", o => ((SSOperator)o).Code == "MAXIS");
             WaitPage<frmListFlexiDenom>();
             TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "MAXIS10");
-            TypeIn("txtNumber", "0171234567");
-            Press("cmdSubmit");
+            Host.Type("txtNumber", "0171234567");
+            Host.Tap("Submit");
 
             Assert.Equal("Are you sure you want to topup RM10 to 0171234567", AnswerWith("123456"));
             Assert.Equal("Successfully submitted", WaitAlert().Message);
@@ -134,8 +120,8 @@ namespace LanvitecVMSMobile.Tests
             TapRow("listOperator", o => ((SSOperator)o).Code == "INDOSAT");
             WaitPage<frmListFlexiDenom>();
             TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "INDOSAT25K");
-            TypeIn("txtNumber", "6281234567890");
-            Press("cmdSubmit");
+            Host.Type("txtNumber", "6281234567890");
+            Host.Tap("Submit");
 
             Assert.Equal("Are you sure you want to topup IDR 25,000 to 6281234567890", AnswerWith("Yes"));
             Assert.Equal("Successfully submitted", WaitAlert().Message);
@@ -154,16 +140,16 @@ namespace LanvitecVMSMobile.Tests
             TapRow("listOperator", o => ((SSOperator)o).Code == "DIGI");
             WaitPage<frmListFlexiDenom>();
             TapRow("listOperator", o => ((SSOperatorDenom)o).Name == "Other Amount");
-            TypeIn("txtNumber", "0161234567");
-            TypeIn("txtAmount", "600");
+            Host.Type("txtNumber", "0161234567");
+            Host.Type("txtAmount", "600");
 
-            Press("cmdSubmit");
+            Host.Tap("Submit");
             AnswerWith("12345");
             Assert.Equal("PIN must be 6 digits", WaitAlert().Message);
-            Press("cmdSubmit");
+            Host.Tap("Submit");
             AnswerWith("000000");
             Assert.Equal("Invalid PIN", WaitAlert().Message);
-            Press("cmdSubmit");
+            Host.Tap("Submit");
             AnswerWith("123456");
             Assert.Equal("Insufficient balance", WaitAlert().Message);
 
@@ -215,7 +201,7 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmSoftpinForm>();
             Host.Tap(Host.Find<Label>("lblQuantity").Parent.LogicalChildren.OfType<View>().Last(v => v.GestureRecognizers.Count > 0));
             Assert.Equal("2", Host.Find<Label>("lblQuantity").Text);
-            Press("cmdSubmit");
+            Host.Tap("cmdSubmit");
             Assert.Equal("Are you sure you want to purchase?", AnswerWith("123456"));
 
             Assert.Equal("Do you want to print this softpin (1/2)?", AnswerWith("OK"));
@@ -243,7 +229,7 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmListFlexiDenom>();
             TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "GARENA10");
             WaitPage<frmSoftpinForm>();
-            Press("cmdSubmit");
+            Host.Tap("cmdSubmit");
             AnswerWith("Yes");
             AnswerWith("OK");
             Assert.Equal("Printer is not setup. Please go to app setup to select printer.", WaitAlert().Message);
@@ -259,7 +245,7 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmListFlexiDenom>();
             TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "GIFTV20");
             WaitPage<frmSoftpinForm>();
-            Press("cmdSubmit");
+            Host.Tap("cmdSubmit");
             AnswerWith("Yes");
             AnswerWith("Cancel");
             SSSoftpin voucher = Host.Find<ListView>("listSoftpin").ItemsSource.Cast<SSSoftpin>().Single();

@@ -344,12 +344,18 @@ namespace AndroidHost
         /// <summary>Sets the text of the named Entry or Editor on the page shown.</summary>
         public static void Type(string name, string text)
         {
-            InputView Input = Find<InputView>(name);
+            // A named view that wraps an Entry (such as the app's viewEntry) takes the text in it.
+            object Found = Find<object>(name);
+            InputView Input = Found as InputView ?? Visible(Found as Element).OfType<InputView>().FirstOrDefault();
             if (Input == null)
             {
                 throw new InvalidOperationException("No Entry or Editor named " + name + " on " + CurrentPage);
             }
+            // As a finger does: the field takes the focus, gets the text, and loses the focus
+            // when the user moves on (what a wrapper such as viewEntry waits for to take it).
+            ((IVisualElementController)Input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             Input.Text = text;
+            ((IVisualElementController)Input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
 
         /// <summary>Writes a line to Output.</summary>
