@@ -48,12 +48,6 @@ namespace LanvitecVMSMobile.Tests
             return StrMessage;
         }
 
-        private static void TapImage(string StrFile)
-        {
-            Host.Tap(Descendants(Host.CurrentPage).OfType<Image>().First(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == StrFile));
-            Host.RunUntilIdle();
-        }
-
         /// <summary>Saves the stand-in's paired printer as frmBluetooth saves the one tapped (same keys), with a fresh printer file.</summary>
         private static void SavePrinter()
         {
@@ -213,9 +207,11 @@ namespace LanvitecVMSMobile.Tests
             Assert.Contains(" Serial : " + pins[0].Serial, Text(printed));
             Assert.Equal("Do you want to print this softpin (2/2)?", AnswerWith("Cancel"));
 
-            TapImage("copy.png");
+            Host.Tap("copy.png");
+            Host.RunUntilIdle();
             Assert.Contains("PIN: " + pins[1].Pin, Host.ClipboardText);
-            TapImage("share.png");
+            Host.Tap("share.png");
+            Host.RunUntilIdle();
             Assert.Contains("Serial: " + pins[1].Serial, Host.Shared.Last());
         }
 
@@ -277,7 +273,7 @@ namespace LanvitecVMSMobile.Tests
             Host.Tap("cmdCopyPin");
             Assert.Equal(StrPin, Host.ClipboardText);
 
-            TapImage("print.png");
+            Host.Tap("print.png");
             AnswerWith("OK");
             byte[] printed = Printed();
             Assert.Contains(" Serial : GIFTV000502", Text(printed));
@@ -327,12 +323,12 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmFlexiDetail>();
             WaitAlert();
 
-            TapImage("print.png");
+            Host.Tap("print.png");
             AnswerWith("OK");
             Assert.Equal("Printer is not setup. Please go to app setup to select printer.", WaitAlert().Message);
 
             SavePrinter();
-            TapImage("print.png");
+            Host.Tap("print.png");
             AnswerWith("OK");
             byte[] printed = Printed();
             Assert.Contains("Flexi Receipt", Text(printed));

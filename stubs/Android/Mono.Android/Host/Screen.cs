@@ -13,11 +13,13 @@ namespace AndroidHost
     {
         /// <summary>
         /// Taps, on the page shown, the element with this x:Name, else the toolbar item with this
-        /// Name or text, else the visible element showing this text.
+        /// Name or text, else the visible element showing this text, else the visible image of
+        /// this file (an icon such as "print.png").
         /// </summary>
         public static void Tap(string name)
         {
-            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name), name);
+            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name)
+                ?? Visible(CurrentPage).FirstOrDefault(e => e is Image && ((Image)e).Source is FileImageSource && ((FileImageSource)((Image)e).Source).File == name), name);
         }
 
         /// <summary>
