@@ -164,12 +164,12 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Host.RunUntil(() => records().Count == 10));
             Assert.Equal("0161110012", records()[0].Number);
 
-            list.SendCellAppearing(new TextCell { BindingContext = records().Last() });
+            Host.Show();
             Assert.True(Host.RunUntil(() => records().Count == 12));
             Assert.Equal("0171110001", records().Last().Number);
-            list.SendCellAppearing(new TextCell { BindingContext = records().Last() });
+            Host.Show();
             Host.RunFor(500);
-            list.SendCellAppearing(new TextCell { BindingContext = records().Last() });
+            Host.Show();
             Host.RunFor(500);
             Assert.Equal(12, records().Count);
             Assert.DoesNotContain(records(), t => t.IsInternational);

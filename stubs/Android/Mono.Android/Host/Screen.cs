@@ -91,6 +91,15 @@ namespace AndroidHost
                     Lines.Add("  " + Line);
                 }
             }
+            // The rows read out are on the screen, so each appears as its cell would (a list that
+            // pages loads its next page when its last row appears).
+            foreach (ListView List in Visible(Shown, false).OfType<ListView>().ToList())
+            {
+                foreach (KeyValuePair<Cell, bool> Row in Rows(List).ToList())
+                {
+                    List.SendCellAppearing(Row.Key);
+                }
+            }
             IEnumerable<ToolbarItem> Toolbar = GetShownChain().SelectMany(p => p.ToolbarItems);
             if (Toolbar.Any())
             {
