@@ -296,14 +296,9 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void AdvertNamingAProductOpensItsDenominations()
         {
-            frmMenu2021 menu = OpenMenu("D1001", "pass1234");
-            SSCarousel adverts = Host.Find<SSCarousel>("caro2");
-            Assert.True(Host.RunUntil(() => adverts.ItemsSource != null && adverts.ItemsSource.Cast<SSObjectAdvertisement>().Any()));
-            View slide = (View)adverts.ItemTemplate.CreateContent();
-            slide.BindingContext = adverts.ItemsSource.Cast<SSObjectAdvertisement>().Single(a => a.Type == "TUNEPIN");
-            slide.Parent = adverts;
+            OpenMenu("D1001", "pass1234");
 
-            Host.Tap(Descendants(slide).OfType<SSImage>().Single());
+            Host.Tap("tunetalk_ad.png");
 
             WaitPage<frmListFlexiDenom>();
             Assert.Equal("Tune Talk", Host.Find<viewContentTop>("viewTop").Title);

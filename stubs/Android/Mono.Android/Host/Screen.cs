@@ -166,7 +166,8 @@ namespace AndroidHost
                     continue;
                 }
                 yield return Child;
-                IEnumerable<Element> Inner = !(Child is ListView) ? Visible(Child, intoRows) : !intoRows ? Enumerable.Empty<Element>() : Rows((ListView)Child).SelectMany(r => new[] { r.Key }.Concat(Visible(r.Key)));
+                IEnumerable<Element> Inner = Child is CarouselView ? Slides((CarouselView)Child).SelectMany(v => new[] { v }.Concat(Visible(v, intoRows)))
+                    : !(Child is ListView) ? Visible(Child, intoRows) : !intoRows ? Enumerable.Empty<Element>() : Rows((ListView)Child).SelectMany(r => new[] { r.Key }.Concat(Visible(r.Key)));
                 foreach (Element Descendant in Inner)
                 {
                     yield return Descendant;
@@ -191,6 +192,22 @@ namespace AndroidHost
                 {
                     yield return new KeyValuePair<Cell, bool>(Group[j], false);
                 }
+            }
+        }
+
+        /// <summary>The item views of a carousel, as its renderer would make them from its template.</summary>
+        private static IEnumerable<Element> Slides(CarouselView carousel)
+        {
+            if (carousel.ItemTemplate == null || carousel.ItemsSource == null)
+            {
+                yield break;
+            }
+            foreach (object Item in carousel.ItemsSource.Cast<object>().ToList())
+            {
+                View Slide = (View)carousel.ItemTemplate.CreateContent();
+                Slide.BindingContext = Item;
+                Slide.Parent = carousel;
+                yield return Slide;
             }
         }
 
