@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using AndroidHost;
@@ -18,14 +17,13 @@ namespace LanvitecVMSMobile.Tests
     public class ReloadJobTests : AppSession
     {
         /// <summary>Logs in and waits until the menu shows with its start-up pages closed.</summary>
-        private static frmMenu2021 OpenMenu(string StrID, string StrPassword)
+        private static void OpenMenu(string StrID, string StrPassword)
         {
             StartApp();
             LogIn(StrID, StrPassword);
             frmMenu2021 menu = WaitPage<frmMenu2021>();
             Assert.True(Host.RunUntil(() => Host.CurrentPage == menu && SSGlobal.SSResource.OperatorJSON.Length > 0, 15000));
             Host.RunUntilIdle();
-            return menu;
         }
 
         /// <summary>Taps a list row as a finger would: the row becomes the selection, then ItemTapped.</summary>
