@@ -331,5 +331,30 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Holds(printed, StaticContent.LogoData("MAXIS")));
             Assert.Contains(Server.State.Branding.ReceiptAnnouncement, Text(printed));
         }
+    
+        [Fact]
+        public void QRForAReceiptIsItsCodeAsEscStarRasterLinesAfterTheLeftPadding()
+        {
+            StartApp();
+            const string StrUrl = "https://www.vms-portal.example/vms/integration/callback_checkstatus.aspx?type=BILL&id=42";
+
+            byte[] raster = DependencyService.Get<VMSInterfaceQRCode>().GetQRPrinterImage(BarcodeFormat.QR, StrUrl, new Size(200, 200), 100).ToArray();
+
+            Assert.Equal(new byte[] { 0x1B, 0x40, 0x1B, 0x33, 24 }, raster.Take(5).ToArray());
+            int dots = raster[8] | raster[9] << 8, line = 5 + dots * 3 + 1, padding = 96;
+            Assert.Equal(200 + padding, dots);
+            Assert.Equal(0, (raster.Length - 5) % line);
+            byte[] gray = new byte[200 * 200];
+            for (int y = 0; y < 200; y++)
+            {
+                for (int x = 0; x < 200; x++)
+                {
+                    byte slice = raster[5 + (y / 24) * line + 5 + (padding + x) * 3 + (y % 24) / 8];
+                    gray[y * 200 + x] = (byte)((slice >> (7 - y % 8) & 1) == 1 ? 0 : 255);
+                }
+            }
+            ZXing.LuminanceSource luminance = new ZXing.RGBLuminanceSource(gray, 200, 200, ZXing.RGBLuminanceSource.BitmapFormat.Gray8);
+            Assert.Equal(StrUrl, new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(luminance))).Text);
+        }
     }
 }
