@@ -341,21 +341,20 @@ namespace AndroidHost
             return FindIn(CurrentPage, name) as T;
         }
 
-        /// <summary>Sets the text of the named Entry or Editor on the page shown.</summary>
+        /// <summary>
+        /// Sets the text of the named Entry or Editor on the page shown (or of the one inside a
+        /// named view that wraps it), between the focus in and out a finger gives it.
+        /// </summary>
         public static void Type(string name, string text)
         {
-            // A named view that wraps an Entry (such as the app's viewEntry) takes the text in it.
-            object Found = Find<object>(name);
-            InputView Input = Found as InputView ?? Visible(Found as Element).OfType<InputView>().FirstOrDefault();
+            InputView Input = Find<InputView>(name) ?? FirstInput(Find<Element>(name));
             if (Input == null)
             {
                 throw new InvalidOperationException("No Entry or Editor named " + name + " on " + CurrentPage);
             }
-            // As a finger does: the field takes the focus, gets the text, and loses the focus
-            // when the user moves on (what a wrapper such as viewEntry waits for to take it).
-            ((IVisualElementController)Input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            SetFocused(Input, true);
             Input.Text = text;
-            ((IVisualElementController)Input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            SetFocused(Input, false);
         }
 
         /// <summary>Writes a line to Output.</summary>
@@ -548,6 +547,22 @@ namespace AndroidHost
                 }
             }
             return null;
+        }
+
+        private static InputView FirstInput(Element element)
+        {
+            if (element == null || element is InputView)
+            {
+                return (InputView)element;
+            }
+            return ((IElementController)element).LogicalChildren.Select(FirstInput).FirstOrDefault(i => i != null);
+        }
+
+        /// <summary>What a renderer does when the native field gains or loses focus.</summary>
+        private static void SetFocused(VisualElement element, bool focused)
+        {
+            BindablePropertyKey Key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+            ((IElementController)element).SetValueFromRenderer(Key, focused);
         }
 
         private static void BindMainThread()

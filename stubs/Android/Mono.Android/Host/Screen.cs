@@ -13,13 +13,13 @@ namespace AndroidHost
     {
         /// <summary>
         /// Taps, on the page shown, the element with this x:Name, else the toolbar item with this
-        /// Name or text, else the visible element showing this text, else the visible image of
-        /// this file (an icon such as "print.png").
+        /// Name or text, else the visible element showing this text, else a row's action with this
+        /// text, else the image showing this file (an icon without a name or text).
         /// </summary>
         public static void Tap(string name)
         {
-            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name)
-                ?? Visible(CurrentPage).FirstOrDefault(e => e is Image && ((Image)e).Source is FileImageSource && ((FileImageSource)((Image)e).Source).File == name), name);
+            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name) ?? (Element)FindRowAction(name)
+                ?? Visible(CurrentPage).OfType<Image>().FirstOrDefault(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == name), name);
         }
 
         /// <summary>
@@ -28,6 +28,11 @@ namespace AndroidHost
         /// </summary>
         public static void Tap(object target, string name = null)
         {
+            if (target is ISwipeItem)
+            {
+                ((ISwipeItem)target).OnInvoked();
+                return;
+            }
             if (target is MenuItem)
             {
                 ((IMenuItemController)target).Activate();
@@ -91,15 +96,6 @@ namespace AndroidHost
                     Lines.Add("  " + Line);
                 }
             }
-            // The rows read out are on the screen, so each appears as its cell would (a list that
-            // pages loads its next page when its last row appears).
-            foreach (ListView List in Visible(Shown, false).OfType<ListView>().ToList())
-            {
-                foreach (KeyValuePair<Cell, bool> Row in Rows(List).ToList())
-                {
-                    List.SendCellAppearing(Row.Key);
-                }
-            }
             IEnumerable<ToolbarItem> Toolbar = GetShownChain().SelectMany(p => p.ToolbarItems);
             if (Toolbar.Any())
             {
@@ -123,6 +119,11 @@ namespace AndroidHost
             }
             if (item is ListView)
             {
+                // Reading the rows is scrolling them into view: each appears, as a renderer reports.
+                foreach (KeyValuePair<Cell, bool> Shown in Rows((ListView)item).ToList())
+                {
+                    ((ListView)item).SendCellAppearing(Shown.Key);
+                }
                 int Row = 0;
                 return Name + Rows((ListView)item).Aggregate("rows", (Text, r) => Text + "\n    " + (r.Value ? "" : Row++ + ": ")
                     + string.Join(" | ", new[] { r.Key }.Concat(Visible(r.Key)).Select(TextOf).Where(t => !string.IsNullOrWhiteSpace(t))));
@@ -221,6 +222,17 @@ namespace AndroidHost
             }
             Tuple<int, int> Place = Items.GetGroupAndIndexOfItem(row.BindingContext);
             list.NotifyRowTapped(Place.Item1, Place.Item2, row);
+        }
+
+        /// <summary>
+        /// The long-press (context) or swipe action with this text of the first list row that
+        /// offers it, as a finger holding or swiping that row reaches it.
+        /// </summary>
+        private static MenuItem FindRowAction(string name)
+        {
+            return Visible(CurrentPage).OfType<Cell>().SelectMany(c => c.ContextActions.Concat(c is ViewCell && ((ViewCell)c).View is SwipeView
+                ? new[] { ((SwipeView)((ViewCell)c).View).LeftItems, ((SwipeView)((ViewCell)c).View).RightItems }.SelectMany(i => i.OfType<MenuItem>())
+                : Enumerable.Empty<MenuItem>())).FirstOrDefault(m => m.Text == name && !(m is SwipeItem && !((SwipeItem)m).IsVisible));
         }
 
         private static ToolbarItem FindToolbarItem(string name)

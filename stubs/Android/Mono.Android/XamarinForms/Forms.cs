@@ -137,11 +137,6 @@ namespace Xamarin.Forms.Platform.Android
             return PopModalAsync(true);
         }
 
-        /// <summary>
-        /// The page leaves the modal stack at once; as on Android, an animated pop completes only
-        /// when its slide-out ends (here: the next turn of the main loop), and until then the page
-        /// keeps its parent and its Navigation.
-        /// </summary>
         public Task<Page> PopModalAsync(bool animated)
         {
             Page Modal = m_NavModel.PopModal();
@@ -150,9 +145,10 @@ namespace Xamarin.Forms.Platform.Android
             {
                 return Task.FromResult(Modal);
             }
-            TaskCompletionSource<Page> Popped = new TaskCompletionSource<Page>();
-            Host.Post(() => Popped.SetResult(Modal));
-            return Popped.Task;
+            // Android ends an animated pop when the slide-out ends, a later turn of the main loop.
+            TaskCompletionSource<Page> Done = new TaskCompletionSource<Page>();
+            Host.Post(() => Done.SetResult(Modal));
+            return Done.Task;
         }
 
         public Task PushAsync(Page page)
