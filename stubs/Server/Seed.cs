@@ -31,6 +31,10 @@ namespace Stubs.Server
             }
             state.BillAccounts.AddRange(Read<List<BillAccount>>(root, "billAccounts") ?? new List<BillAccount>());
             state.States.AddRange(Read<List<StateInfo>>(root, "states") ?? new List<StateInfo>());
+            state.Dealers.AddRange(Read<List<Dealer>>(root, "walletDealers") ?? new List<Dealer>());
+            state.Transactions.AddRange(Read<List<Transaction>>(root, "walletSales") ?? new List<Transaction>());
+            state.BankIns.AddRange(Read<List<BankIn>>(root, "bankIns") ?? new List<BankIn>());
+            state.GatewayFees.AddRange(Read<List<GatewayFee>>(root, "gatewayFees") ?? new List<GatewayFee>());
             state.Operators = Array(root, "operators");
             state.BillPayees = Array(root, "billPayees");
             state.Banks = Array(root, "banks");
@@ -39,6 +43,8 @@ namespace Stubs.Server
             state.Pages = Read<Dictionary<string, string>>(root, "pages") ?? new Dictionary<string, string>();
             state.Pages = new Dictionary<string, string>(state.Pages, StringComparer.OrdinalIgnoreCase);
             state.SeedReload(root);
+            state.Customers.AddRange(Read<List<MLCustomer>>(root, "customers") ?? new List<MLCustomer>());
+            state.Visits.AddRange(Read<List<MLVisit>>(root, "visits") ?? new List<MLVisit>());
 
             foreach (Dealer dealer in state.Dealers)
             {
