@@ -42,6 +42,7 @@ namespace Stubs.Server
             state.Shopping = Array(root, "shopping");
             state.Pages = Read<Dictionary<string, string>>(root, "pages") ?? new Dictionary<string, string>();
             state.Pages = new Dictionary<string, string>(state.Pages, StringComparer.OrdinalIgnoreCase);
+            state.SeedReload(root);
             state.Customers.AddRange(Read<List<MLCustomer>>(root, "customers") ?? new List<MLCustomer>());
             state.Visits.AddRange(Read<List<MLVisit>>(root, "visits") ?? new List<MLVisit>());
             state.Insurance = Read<InsuranceData>(root, "insurance") ?? new InsuranceData();
