@@ -1,5 +1,6 @@
-// Part of the backend server stand-in: the dealers' commission rates that GetDealerPercentage lists
-// (dealer.asmx), seeded from the "rates" key of data/seed.json.
+// Part of the backend server stand-in: the dealers' rates that GetDealerPercentage (dealer.asmx)
+// lists besides the operators' reloadRates (State.Reload.cs): the bill payees' ones, seeded from the
+// "rates" key of data/seed.json.
 namespace Stubs.Server
 {
     /// <summary>

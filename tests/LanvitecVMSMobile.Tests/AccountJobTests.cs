@@ -34,6 +34,12 @@ namespace LanvitecVMSMobile.Tests
             return menu;
         }
 
+        /// <summary>Runs the app until what a server reply fills in is there.</summary>
+        private static void Until(Func<bool> condition)
+        {
+            Assert.True(Host.RunUntil(condition));
+        }
+
         private static T Open<T>(string StrName) where T : Page
         {
             Host.Tap(StrName);
@@ -59,14 +65,13 @@ namespace LanvitecVMSMobile.Tests
         {
             frmMenu2021 menu = OpenMenu<frmMenu2021>("D1001", "pass1234");
 
-            Assert.Equal("Ahmad Trading", Host.Find<Label>("lblName").Text);
+            Until(() => Host.Find<Label>("lblName").Text == "Ahmad Trading" && Host.Find<Label>("lblAnnoucement").Text.Contains("Maintenance on 10 March"));
             Assert.StartsWith("500.00", Host.Find<Label>("lblBalance").Text);
-            Assert.Contains("Maintenance on 10 March", Host.Find<Label>("lblAnnoucement").Text);
             Assert.True(menu.AnnoucementDialog.IsVisible);
             Assert.Equal("Maintenance on 10 March from 1am to 3am.", menu.AnnoucementDialog.FindByName<Label>("lblMessage").Text);
             Assert.True(SSGlobal.HasPIN);
             Assert.NotEqual("", SSGlobal.PushToken);
-            Assert.Equal(SSGlobal.PushToken, Server.State.GetDealer("D1001").PushToken);
+            Until(() => Server.State.GetDealer("D1001").PushToken == SSGlobal.PushToken);
 
             Open<frmAnnouncement>("lblAnnoucement");
         }
@@ -101,8 +106,7 @@ namespace LanvitecVMSMobile.Tests
         public void TwoFactorMenuShowsTheSummaryAndEveryTileAndToolbarItemOpensItsPage()
         {
             OpenMenu<frmMenu>("D1003", "pass3003");
-            Assert.Equal("Lim Mobile Shop", Host.Find<Label>("lblName").Text);
-            Assert.Equal(SSGlobal.PushToken, Server.State.GetDealer("D1003").PushToken);
+            Until(() => Host.Find<Label>("lblName").Text == "Lim Mobile Shop" && Server.State.GetDealer("D1003").PushToken == SSGlobal.PushToken);
 
             Open<frmAnnouncement>("lblAnnoucement"); Back();
             Open<frmListFlexi>("cmdFlexi"); Back();
@@ -136,7 +140,7 @@ namespace LanvitecVMSMobile.Tests
         public void UpdateProductFromSettingsReloadsTheListsAndTheDealersRates()
         {
             OpenMenu<frmMenu2021>("D1001", "pass1234");
-            Assert.Equal(3.80m, SSGlobal.SSResource.ProductRates.Single(r => r.Code == "MAXIS").Rate);
+            Assert.Equal(0.80m, SSGlobal.SSResource.ProductRates.Single(r => r.Code == "ASTRO").Rate);
             SSGlobal.SSResource.ProductRates.Clear();
             SSGlobal.SSResource.OperatorJSON = "";
 
@@ -146,7 +150,7 @@ namespace LanvitecVMSMobile.Tests
 
             Assert.True(Host.RunUntil(() => Host.CurrentPage is frmSetting && SSGlobal.SSResource.ProductRates.Count > 0));
             Assert.Contains("MAXIS", SSGlobal.SSResource.OperatorJSON);
-            Assert.Equal(8, SSGlobal.SSResource.ProductRates.Count);
+            Assert.Equal(10, SSGlobal.SSResource.ProductRates.Count);
         }
 
         [Fact]
@@ -156,6 +160,7 @@ namespace LanvitecVMSMobile.Tests
             Open<frmSetting>("Setting");
             Host.Tap("Update State / District");
             WaitPage<frmAreaSelection>();
+            Until(() => Host.Find<Picker>("cboState").Items.Count > 0);
 
             Host.Pick("cboState", 1);
             Host.Pick("cboDistrict", 1);
@@ -172,6 +177,7 @@ namespace LanvitecVMSMobile.Tests
             OpenMenu<frmMenu2021>("D1001", "pass1234");
 
             frmNotification page = Open<frmNotification>("Notification");
+            Until(() => page.Items.Count > 0);
 
             Assert.Equal(new[] { "Your bank-in of 100.00 was approved.", "Welcome to the new app." }, page.Items.SelectMany(g => g).Select(n => n.Message));
         }
@@ -182,7 +188,7 @@ namespace LanvitecVMSMobile.Tests
             OpenMenu<frmMenu2021>("D1010", "pass1010");
             Open<frmAccount>("cmdAccount");
 
-            Assert.Equal("Kedai Serba Ada", Host.Find<viewNameValue>("NVName").Value);
+            Until(() => Host.Find<viewNameValue>("NVName").Value == "Kedai Serba Ada");
             Assert.StartsWith("250.00", Host.Find<viewNameValue>("NVBalance").Value);
             Assert.Contains("0123456710", Host.Find<viewNameValue>("NVNumber").Value);
             Assert.IsType<StreamImageSource>(Host.Find<Image>("imgQR").Source);
@@ -207,11 +213,13 @@ namespace LanvitecVMSMobile.Tests
             Host.Tap("Rates");
 
             frmDealerPercentage page = WaitPage<frmDealerPercentage>();
+            Until(() => page.Items.Count > 0);
 
             Assert.Equal(new[] { "BILL PAYMENTS", "FLEXI TOPUP", "INTERNATIONAL", "SOFTPIN" }, page.Items.Select(g => g.Heading));
             string StrShown = string.Join("\n", Host.Show());
-            Assert.Contains("4: Maxis | 3.80 %", StrShown);
+            Assert.Contains("1: Astro | RM 0.80", StrShown);
             Assert.Contains("2: Tenaga Nasional | RM 0.30", StrShown);
+            Assert.Contains("4: Maxis | 3 %", StrShown);
         }
 
         [Fact]
@@ -283,6 +291,7 @@ namespace LanvitecVMSMobile.Tests
         private void OpenPinControl()
         {
             OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Until(() => SSGlobal.HasPIN);
             Open<frmSetting>("Setting");
             Host.Tap("PIN Controls");
             WaitPage<frmPinControl>();
@@ -325,7 +334,7 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal(new[] { false, false, false, true }, new[] { "chkPrintLogo", "chkPrintQR", "chkPrintReceiptFooter", "chkShowPercentage" }.Select(n => Host.Find<CheckBox>(n).IsChecked));
             Assert.Equal("0", SSSetting.ReadSetting(SSSetting.SETTING_RECEIPT_PRINT_LOGO));
             Assert.Equal("1", SSSetting.ReadSetting(SSSetting.SETTING_SHOW_PERCENTAGE));
-            Assert.Equal("3.80 %", new SSOperatorResource(OperatorType.Flexi).LstOperator.Single(o => o.Code == "MAXIS").RateDescription);
+            Assert.Equal("3.00 %", new SSOperatorResource(OperatorType.Flexi).LstOperator.Single(o => o.Code == "MAXIS").RateDescription);
         }
 
         [Fact]

@@ -47,12 +47,29 @@ namespace Stubs.Server.Modules
 
         /// <summary>
         /// No fields. Data.Percentages [{OperatorCode, OperatorName, Name, ProductType, RateType s,
-        /// Rate d}]: the dealer's rates, named after the operator or payee of that code.
+        /// Rate d}]: the dealer's discount on each operator's products (reloadRates, the one a
+        /// top-up is charged with; its own before every dealer's), in the app's rate table of the
+        /// operator ("International", "Flexi Topup" or "Softpin"), then the other rates (rates:
+        /// bill payees), each named after the operator or payee of its code.
         /// </summary>
         private Reply GetDealerPercentage(FormData form, Dealer dealer)
         {
+            List<DealerRate> rates = new List<DealerRate>();
+            foreach (JsonObject op in State.Operators.OfType<JsonObject>())
+            {
+                string code = op["code"]?.GetValue<string>() ?? "";
+                ReloadRate? rate = State.ReloadRates.FirstOrDefault(r => string.Equals(r.UserID, dealer.UserID, StringComparison.OrdinalIgnoreCase) && string.Equals(r.Product, code, StringComparison.OrdinalIgnoreCase))
+                    ?? State.ReloadRates.FirstOrDefault(r => r.UserID.Length == 0 && string.Equals(r.Product, code, StringComparison.OrdinalIgnoreCase));
+                if (rate != null)
+                {
+                    string type = Flag(op, "idd") ? "International" : Flag(op, "flexi") ? "Flexi Topup" : "Softpin";
+                    rates.Add(new DealerRate { ProductType = type, OperatorCode = code, RateType = "R", Rate = rate.Rate });
+                }
+            }
+            rates.AddRange(State.RatesOf(dealer));
+
             JsonArray list = new JsonArray();
-            foreach (DealerRate rate in State.RatesOf(dealer).OrderBy(r => r.ProductType).ThenBy(r => r.OperatorCode))
+            foreach (DealerRate rate in rates.OrderBy(r => r.ProductType).ThenBy(r => r.OperatorCode))
             {
                 JsonNode? product = State.Operators.Concat(State.BillPayees).FirstOrDefault(p =>
                     string.Equals(p?["code"]?.GetValue<string>(), rate.OperatorCode, StringComparison.OrdinalIgnoreCase));
@@ -69,6 +86,12 @@ namespace Stubs.Server.Modules
                 });
             }
             return Reply.Ok(new JsonObject { ["Percentages"] = list });
+        }
+
+        private static bool Flag(JsonObject entry, string key)
+        {
+            JsonNode? node = entry[key];
+            return node != null && node.GetValueKind() == System.Text.Json.JsonValueKind.Number && node.GetValue<int>() == 1;
         }
 
         /// <summary>
