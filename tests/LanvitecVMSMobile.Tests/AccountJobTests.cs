@@ -21,6 +21,7 @@ namespace LanvitecVMSMobile.Tests
         private T OpenMenu<T>(string StrID, string StrPassword) where T : Page
         {
             StartApp();
+            SSGlobal.SSResource.ProductRates = new List<SSDealerPercentage>();
             LogIn(StrID, StrPassword);
             if (typeof(T) == typeof(frmMenu))
             {
@@ -28,10 +29,10 @@ namespace LanvitecVMSMobile.Tests
                 Host.Type("txtPIN", Server.State.TwoFactorCode(StrID));
                 Host.Tap("cmdSubmit");
             }
-            T menu = WaitPage<T>();
-            Assert.True(Host.RunUntil(() => Host.CurrentPage == menu && SSGlobal.SSResource.ProductRates.Count > 0, 15000));
+            // The splash the menu opens has loaded the dealer's rates and closed.
+            Assert.True(Host.RunUntil(() => Host.CurrentPage is T && SSGlobal.SSResource.ProductRates.Count > 0, 15000));
             Host.RunUntilIdle();
-            return menu;
+            return (T)Host.CurrentPage;
         }
 
         /// <summary>Runs the app until what a server reply fills in is there.</summary>
