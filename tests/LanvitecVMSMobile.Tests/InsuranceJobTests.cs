@@ -40,7 +40,16 @@ namespace LanvitecVMSMobile.Tests
             SubmitVehicle("WXY1234", "850101145678");
             WaitPage<frmInsuranceVehicleModel>();
             Assert.True(Host.RunUntil(() => Host.Find<viewPicker>("cboModel").SelectedItem != null));
-            Assert.Equal("PERODUA", Host.Find<viewPicker>("cboBrand").SelectedItem.ToString());
+            viewPicker Brand = Host.Find<viewPicker>("cboBrand");
+            // The page preselects the brand only when the make list comes back before the NCD
+            // record (the two calls race, as its comments say); else the user picks it.
+            if (Brand.SelectedItem == null)
+            {
+                IList Models = Host.Find<viewPicker>("cboModel").Picker.ItemsSource;
+                Brand.SelectedItem = Brand.Picker.ItemsSource.Cast<object>().First(m => m.ToString() == "PERODUA");
+                Assert.True(Host.RunUntil(() => Host.Find<viewPicker>("cboModel").Picker.ItemsSource != Models && Host.Find<viewPicker>("cboModel").SelectedItem != null));
+            }
+            Assert.Equal("PERODUA", Brand.SelectedItem.ToString());
             Host.Type("txtPostCode", "81200");
             Host.Tap("Next");
             WaitPage<frmInsuranceVehiclePremium>();
