@@ -16,7 +16,7 @@ namespace Firebase.Messaging
 
     public class FirebaseMessagingService : Android.App.Service
     {
-        public const string MessagingEvent = "com.google.firebase.MESSAGING_EVENT";
+        private const string MessagingEvent = "com.google.firebase.MESSAGING_EVENT";
 
         public virtual void OnMessageReceived(RemoteMessage message)
         {
@@ -31,7 +31,7 @@ namespace Firebase.Messaging
         /// appDataFolder, making one first if there is none; returns the token, or null when the
         /// app has no such service.
         /// </summary>
-        public static string DeliverToken(Assembly app, string appDataFolder)
+        internal static string DeliverToken(Assembly app, string appDataFolder)
         {
             Type Receiver = app.GetTypes().FirstOrDefault(t => typeof(FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract
                 && t.GetCustomAttributes<Android.App.IntentFilterAttribute>().Any(f => f.Actions.Contains(MessagingEvent)));
