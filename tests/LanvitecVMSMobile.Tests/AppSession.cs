@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using AndroidHost;
+using Lanvitec.VMS.Mobile;
 using Lanvitec.VMS.Mobile.Droid;
 using Stubs.Server;
 using Xamarin.Forms;
@@ -33,9 +34,9 @@ namespace LanvitecVMSMobile.Tests
 
         protected AppSession()
         {
-            Server = VMSServer.Start(s_Url);
             Host.Output = null;
             Host.ClearAppData();
+            Server = VMSServer.Start(s_Url);
         }
 
         public void Dispose()
@@ -56,8 +57,36 @@ namespace LanvitecVMSMobile.Tests
         protected static void StartApp()
         {
             Host.Start(typeof(MainActivity));
-            Lanvitec.VMS.Mobile.SSGlobal.ClearCredential();
-            WaitPage<Lanvitec.VMS.Mobile.frmLogin>();
+            SSGlobal.ClearCredential();
+            WaitPage<frmLogin>();
+        }
+
+        /// <summary>Logs in and waits until the menu shows with the splash's product lists loaded and closed.</summary>
+        protected static frmMenu2021 OpenMenu(string StrID = "D1001", string StrPassword = "pass1234")
+        {
+            StartApp();
+            LogIn(StrID, StrPassword);
+            frmMenu2021 menu = WaitPage<frmMenu2021>();
+            Assert.True(Host.RunUntil(() => Host.CurrentPage == menu && SSGlobal.SSResource.OperatorJSON.Length > 0, 15000));
+            Host.RunUntilIdle();
+            return menu;
+        }
+
+        /// <summary>Saves the stand-in's paired printer as frmBluetooth saves the one tapped (same keys), with a fresh printer file.</summary>
+        protected static void SavePrinter()
+        {
+            Host.PrinterFile = Path.Combine(Path.GetTempPath(), "vms-printer-" + Guid.NewGuid().ToString("N") + ".bin");
+            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE, Host.PrinterName);
+            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID, Host.PrinterAddress);
+        }
+
+        /// <summary>The text of the QR code an image shows, read from its pixels.</summary>
+        protected static string ReadQR(ImageSource source)
+        {
+            Stream png = ((StreamImageSource)source).Stream(System.Threading.CancellationToken.None).Result;
+            StbImageSharp.ImageResult image = StbImageSharp.ImageResult.FromStream(png, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+            ZXing.LuminanceSource pixels = new ZXing.RGBLuminanceSource(image.Data, image.Width, image.Height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32);
+            return new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(pixels))).Text;
         }
 
         protected static T WaitPage<T>() where T : Page

@@ -178,17 +178,6 @@ namespace LanvitecVMSMobile.Tests
 
         // ---- helpers ----
 
-        /// <summary>
-        /// Saves the stand-in printer as the chosen one, under the keys frmBluetooth saves it with,
-        /// and gives it an empty file.
-        /// </summary>
-        private static void SavePrinter()
-        {
-            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE, Host.PrinterName);
-            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID, Host.PrinterAddress);
-            Host.PrinterFile = Path.Combine(Path.GetTempPath(), "vms-bill-" + Guid.NewGuid().ToString("N") + ".bin");
-        }
-
         /// <summary>What the printer received, once it has received something.</summary>
         private static string WaitReceipt()
         {

@@ -16,16 +16,6 @@ namespace LanvitecVMSMobile.Tests
     /// </summary>
     public class ReloadJobTests : AppSession
     {
-        /// <summary>Logs in and waits until the menu shows with its start-up pages closed.</summary>
-        private static void OpenMenu(string StrID, string StrPassword)
-        {
-            StartApp();
-            LogIn(StrID, StrPassword);
-            frmMenu2021 menu = WaitPage<frmMenu2021>();
-            Assert.True(Host.RunUntil(() => Host.CurrentPage == menu && SSGlobal.SSResource.OperatorJSON.Length > 0, 15000));
-            Host.RunUntilIdle();
-        }
-
         /// <summary>Taps a list row as a finger would: the row becomes the selection, then ItemTapped.</summary>
         private static void TapRow(string StrList, Func<object, bool> match)
         {
@@ -44,14 +34,6 @@ namespace LanvitecVMSMobile.Tests
             Host.Answer(StrText);
             Host.RunUntilIdle();
             return StrMessage;
-        }
-
-        /// <summary>Saves the stand-in's paired printer as frmBluetooth saves the one tapped (same keys), with a fresh printer file.</summary>
-        private static void SavePrinter()
-        {
-            Host.PrinterFile = Path.Combine(Path.GetTempPath(), "vms-printer-" + Guid.NewGuid().ToString("N") + ".bin");
-            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE, Host.PrinterName);
-            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID, Host.PrinterAddress);
         }
 
         /// <summary>The bytes the printer received, once the receipt's last line (the footer) is in.</summary>
@@ -277,18 +259,6 @@ namespace LanvitecVMSMobile.Tests
             Assert.Contains(" Serial : GIFTV000502", Text(printed));
             Assert.False(Holds(printed, StaticContent.LogoData("SAMPLECO")));
             Assert.DoesNotContain(Server.State.Branding.ReceiptAnnouncement, Text(printed));
-        }
-
-        private static string ReadQR(ImageSource source)
-        {
-            Android.Graphics.Bitmap bitmap = Android.Graphics.BitmapFactory.DecodeStream(((StreamImageSource)source).Stream(System.Threading.CancellationToken.None).Result);
-            byte[] gray = new byte[bitmap.Width * bitmap.Height];
-            for (int i = 0; i < gray.Length; i++)
-            {
-                gray[i] = (byte)(bitmap.GetPixel(i % bitmap.Width, i / bitmap.Width) & 0xFF);
-            }
-            ZXing.LuminanceSource luminance = new ZXing.RGBLuminanceSource(gray, bitmap.Width, bitmap.Height, ZXing.RGBLuminanceSource.BitmapFormat.Gray8);
-            return new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(luminance))).Text;
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void ShoppingAddsProductVariantsToTheCart()
         {
-            OpenMenu();
+            OpenMenu("D1060", "pass6060");
             SSGlobal.ShoppingCart = new SSShoppingCart();
             Host.Tap("cmdShopping");
             WaitPage<frmShoppingMain>();
@@ -59,7 +59,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void LoanAdvertTakesAnApplicationAndRefusesAnEmptyName()
         {
-            OpenMenu();
+            OpenMenu("D1060", "pass6060");
             Assert.True(Host.RunUntil(() => Host.Find<SSCarousel>("caro2").IsVisible));
             Host.Tap("advert_bravalor.png");
 
@@ -158,7 +158,7 @@ namespace LanvitecVMSMobile.Tests
             Assert.False(Host.Find<View>("cmdShopping").IsVisible);
             Assert.False(Host.Find<View>("cmdVisit").IsVisible);
 
-            OpenMenu();
+            OpenMenu("D1060", "pass6060");
             Assert.True(Host.Find<View>("cmdShopping").IsVisible);
             Assert.True(Host.Find<View>("cmdVisit").IsVisible);
         }
@@ -242,25 +242,9 @@ namespace LanvitecVMSMobile.Tests
 
         private static void OpenVisitMenu()
         {
-            OpenMenu();
+            OpenMenu("D1060", "pass6060");
             Host.Tap("cmdVisit");
             WaitPage<frmMLMenu>();
-        }
-
-        private static void OpenMenu()
-        {
-            StartApp();
-            LogIn("D1060", "pass6060");
-            WaitPage<frmMenu2021>();
-        }
-
-        /// <summary>The text of the QR code an image shows, read from its pixels.</summary>
-        private static string ReadQR(ImageSource source)
-        {
-            System.IO.Stream png = ((StreamImageSource)source).Stream(System.Threading.CancellationToken.None).Result;
-            StbImageSharp.ImageResult image = StbImageSharp.ImageResult.FromStream(png, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
-            ZXing.LuminanceSource pixels = new ZXing.RGBLuminanceSource(image.Data, image.Width, image.Height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32);
-            return new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(pixels))).Text;
         }
 
         /// <summary>A control of a page built in code (no XAML names), by its field name.</summary>

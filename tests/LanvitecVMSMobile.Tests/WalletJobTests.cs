@@ -174,8 +174,7 @@ namespace LanvitecVMSMobile.Tests
         public void FlexiSalesReportTotalsPerDealerAndPrints()
         {
             OpenAccount();
-            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE, Host.PrinterName);
-            SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID, Host.PrinterAddress);
+            SavePrinter();
             Host.Tap("Reports");
             WaitPage<frmReport>();
             Host.Tap("Local & International Topup");
@@ -224,18 +223,6 @@ namespace LanvitecVMSMobile.Tests
             SSSalesReport mine = ((ListOfSalesReport)Host.Find<ListView>("lstRecord").ItemsSource).First().First();
             Assert.Equal(30m, mine.TotalSales);
             Assert.Equal(new DateTime(2024, 3, 6), mine.DateTo);
-        }
-
-        /// <summary>
-        /// Opens the menu of D1001 once the lists have loaded (the splash has closed).
-        /// </summary>
-        private static frmMenu2021 OpenMenu()
-        {
-            StartApp();
-            LogIn("D1001", "pass1234");
-            WaitPage<frmMenu2021>();
-            Host.RunUntil(() => Host.CurrentPage is frmSplash, 2000);
-            return WaitPage<frmMenu2021>();
         }
 
         private static frmAccount OpenAccount()

@@ -240,9 +240,17 @@ namespace AndroidHost
         /// </summary>
         public static void ClearAppData()
         {
-            if (Directory.Exists(AppDataFolder))
+            // A thread of the app may still be writing a file there; the delete is tried again.
+            for (int Attempt = 0; Directory.Exists(AppDataFolder); Attempt++)
             {
-                Directory.Delete(AppDataFolder, true);
+                try
+                {
+                    Directory.Delete(AppDataFolder, true);
+                }
+                catch (IOException) when (Attempt < 20)
+                {
+                    Thread.Sleep(100);
+                }
             }
         }
 
