@@ -106,18 +106,21 @@ namespace LanvitecVMSMobile.Tests
             return alert;
         }
 
+        /// <summary>The oldest unanswered alert, action sheet or prompt, once it shows; it is answered with this button or text.</summary>
+        protected static HostAlert WaitAlert(string StrAnswer)
+        {
+            Assert.True(Host.RunUntil(() => Host.PendingAlerts.Count > 0, 15000), "no dialog on " + Host.CurrentPage);
+            HostAlert alert = Host.PendingAlerts[0];
+            alert.Answer(StrAnswer);
+            Host.RunUntilIdle();
+            return alert;
+        }
+
         protected static void LogIn(string StrID, string StrPassword)
         {
             Host.Type("txtID", StrID);
             Host.Type("txtPassword", StrPassword);
             Host.Tap("cmdLogin");
-        }
-
-        /// <summary>Taps the button or tappable view on the page shown that carries this text.</summary>
-        protected static void TapText(string StrText)
-        {
-            Host.Tap(Descendants(Host.CurrentPage).First(e =>
-                (e is Button && ((Button)e).Text == StrText) || (e is Label && ((Label)e).Text == StrText)));
         }
 
         protected static IEnumerable<Element> Descendants(Element root)

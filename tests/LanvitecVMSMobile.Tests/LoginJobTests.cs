@@ -87,7 +87,7 @@ namespace LanvitecVMSMobile.Tests
             LogIn("D1002", "pass2002");
             WaitPage<frm2FactorIntroduction>();
 
-            TapText("Proceed");
+            Host.Tap("Proceed");
 
             WaitPage<frm2FactorRequestSetupCode>();
             Assert.Equal(Server.State.GetDealer("D1002").TwoFactorSecret, Host.Find<Label>("lblSetupCode").Text);
@@ -133,7 +133,7 @@ namespace LanvitecVMSMobile.Tests
         public void ForgotPasswordSendsANewPasswordThatLogsIn()
         {
             StartApp();
-            TapText("Forgot Password");
+            Host.Tap("Forgot Password");
             WaitPage<frmForgotPassword>();
 
             Host.Type("txtNumber", "0123456704");
@@ -153,7 +153,7 @@ namespace LanvitecVMSMobile.Tests
         public void SignUpWithIntroducerScanAndPhotosRegistersThePendingDealer()
         {
             StartApp();
-            TapText("Signup");
+            Host.Tap("Signup");
             WaitPage<frmSignup1>();
 
             Host.Type("txtName", "Lim Mobile");
@@ -164,7 +164,7 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmSignup1>();
             Assert.Equal("Ahmad Trading", Host.Find<Label>("lblQRDealer").Text);
 
-            TapText("Next");
+            Host.Tap("Next");
             for (int i = 0; i < 3; i++)
             {
                 WaitPage<frmSignup2>();

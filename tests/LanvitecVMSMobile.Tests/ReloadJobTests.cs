@@ -26,16 +26,6 @@ namespace LanvitecVMSMobile.Tests
             Host.RunUntilIdle();
         }
 
-        /// <summary>Answers the waiting dialog with a button's text or a prompt's text; returns its message.</summary>
-        private static string AnswerWith(string StrText)
-        {
-            Assert.True(Host.RunUntil(() => Host.PendingAlerts.Count > 0), "no dialog on " + Host.CurrentPage);
-            string StrMessage = Host.PendingAlerts[0].Message;
-            Host.Answer(StrText);
-            Host.RunUntilIdle();
-            return StrMessage;
-        }
-
         /// <summary>The bytes the printer received, once the receipt's last line (the footer) is in.</summary>
         private static byte[] Printed()
         {
@@ -71,7 +61,7 @@ namespace LanvitecVMSMobile.Tests
             Host.Type("txtNumber", "0171234567");
             Host.Tap("Submit");
 
-            Assert.Equal("Are you sure you want to topup RM10 to 0171234567", AnswerWith("123456"));
+            Assert.Equal("Are you sure you want to topup RM10 to 0171234567", WaitAlert("123456").Message);
             Assert.Equal("Successfully submitted", WaitAlert().Message);
             Assert.Equal(490.30m, Server.State.GetDealer("D1001").Balance);
 
@@ -97,7 +87,7 @@ namespace LanvitecVMSMobile.Tests
             Host.Type("txtNumber", "6281234567890");
             Host.Tap("Submit");
 
-            Assert.Equal("Are you sure you want to topup IDR 25,000 to 6281234567890", AnswerWith("Yes"));
+            Assert.Equal("Are you sure you want to topup IDR 25,000 to 6281234567890", WaitAlert("Yes").Message);
             Assert.Equal("Successfully submitted", WaitAlert().Message);
             frmTopupHistory history = WaitPage<frmTopupHistory>();
             Assert.Equal("Topup History (International)", history.Title);
@@ -118,13 +108,13 @@ namespace LanvitecVMSMobile.Tests
             Host.Type("txtAmount", "600");
 
             Host.Tap("Submit");
-            AnswerWith("12345");
+            WaitAlert("12345");
             Assert.Equal("PIN must be 6 digits", WaitAlert().Message);
             Host.Tap("Submit");
-            AnswerWith("000000");
+            WaitAlert("000000");
             Assert.Equal("Invalid PIN", WaitAlert().Message);
             Host.Tap("Submit");
-            AnswerWith("123456");
+            WaitAlert("123456");
             Assert.Equal("Insufficient balance", WaitAlert().Message);
 
             Assert.IsType<frmListFlexiDenom>(Host.CurrentPage);
@@ -176,16 +166,16 @@ namespace LanvitecVMSMobile.Tests
             Host.Tap(Host.Find<Label>("lblQuantity").Parent.LogicalChildren.OfType<View>().Last(v => v.GestureRecognizers.Count > 0));
             Assert.Equal("2", Host.Find<Label>("lblQuantity").Text);
             Host.Tap("cmdSubmit");
-            Assert.Equal("Are you sure you want to purchase?", AnswerWith("123456"));
+            Assert.Equal("Are you sure you want to purchase?", WaitAlert("123456").Message);
 
-            Assert.Equal("Do you want to print this softpin (1/2)?", AnswerWith("OK"));
+            Assert.Equal("Do you want to print this softpin (1/2)?", WaitAlert("OK").Message);
             System.Collections.Generic.List<SSSoftpin> pins = Host.Find<ListView>("listSoftpin").ItemsSource.Cast<SSSoftpin>().ToList();
             Assert.Equal(2, pins.Count);
             Assert.Equal(480.80m, Server.State.GetDealer("D1001").Balance);
             byte[] printed = Printed();
             Assert.Contains(string.Join(" ", Enumerable.Range(0, 4).Select(i => pins[0].Pin.Substring(i * 4, 4))), Text(printed));
             Assert.Contains(" Serial : " + pins[0].Serial, Text(printed));
-            Assert.Equal("Do you want to print this softpin (2/2)?", AnswerWith("Cancel"));
+            Assert.Equal("Do you want to print this softpin (2/2)?", WaitAlert("Cancel").Message);
 
             Host.Tap("copy.png");
             Host.RunUntilIdle();
@@ -206,8 +196,8 @@ namespace LanvitecVMSMobile.Tests
             TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "GARENA10");
             WaitPage<frmSoftpinForm>();
             Host.Tap("cmdSubmit");
-            AnswerWith("Yes");
-            AnswerWith("OK");
+            WaitAlert("Yes");
+            WaitAlert("OK");
             Assert.Equal("Printer is not setup. Please go to app setup to select printer.", WaitAlert().Message);
             Assert.Single(Host.Find<ListView>("listSoftpin").ItemsSource.Cast<SSSoftpin>());
 
@@ -222,8 +212,8 @@ namespace LanvitecVMSMobile.Tests
             TapRow("listOperator", o => ((SSOperatorDenom)o).Code == "GIFTV20");
             WaitPage<frmSoftpinForm>();
             Host.Tap("cmdSubmit");
-            AnswerWith("Yes");
-            AnswerWith("Cancel");
+            WaitAlert("Yes");
+            WaitAlert("Cancel");
             SSSoftpin voucher = Host.Find<ListView>("listSoftpin").ItemsSource.Cast<SSSoftpin>().Single();
             Assert.StartsWith("https://voucher.portal.example/redeem/", voucher.Pin);
             TapRow("listSoftpin", o => o == voucher);
@@ -254,7 +244,7 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal(StrPin, Host.ClipboardText);
 
             Host.Tap("print.png");
-            AnswerWith("OK");
+            WaitAlert("OK");
             byte[] printed = Printed();
             Assert.Contains(" Serial : GIFTV000502", Text(printed));
             Assert.False(Holds(printed, StaticContent.LogoData("SAMPLECO")));
@@ -287,12 +277,12 @@ namespace LanvitecVMSMobile.Tests
             WaitAlert();
 
             Host.Tap("print.png");
-            AnswerWith("OK");
+            WaitAlert("OK");
             Assert.Equal("Printer is not setup. Please go to app setup to select printer.", WaitAlert().Message);
 
             SavePrinter();
             Host.Tap("print.png");
-            AnswerWith("OK");
+            WaitAlert("OK");
             byte[] printed = Printed();
             Assert.Contains("Flexi Receipt", Text(printed));
             Assert.Contains("0171110011", Text(printed));

@@ -44,7 +44,7 @@ namespace LanvitecVMSMobile.Tests
         public void UnreachableServerShowsTheTransportErrorAndStays()
         {
             StartApp();
-            TapText("Forgot Password");
+            Host.Tap("Forgot Password");
             WaitPage<frmForgotPassword>();
             Server.Dispose();
 

@@ -21,7 +21,7 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenMenu();
             Host.Tap("imgTopup");
-            Assert.Equal("Select Topup Method", WaitSheet("Bank-In").Title);
+            Assert.Equal("Select Topup Method", WaitAlert("Bank-In").Title);
             WaitPage<frmBankIn>();
             Assert.Equal(2, Host.Find<ListView>("lstBankIn").ItemsSource.Cast<object>().Count());
 
@@ -53,7 +53,7 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenMenu();
             Host.Tap("imgTopup");
-            WaitSheet("iPay88");
+            WaitAlert("iPay88");
             WaitPage<frmBankInGateway>();
             Assert.Equal("Service Fee 1.50% will be included", Host.Find<Label>("lblPercentage").Text);
 
@@ -81,7 +81,7 @@ namespace LanvitecVMSMobile.Tests
         {
             OpenMenu();
             Host.Tap("imgTopup");
-            WaitSheet("DuitNow QR");
+            WaitAlert("DuitNow QR");
 
             WaitPage<frmJomPay>();
             Assert.True(Host.Find<StackLayout>("layoutQR").IsVisible);
@@ -230,16 +230,6 @@ namespace LanvitecVMSMobile.Tests
             OpenMenu();
             Host.Tap("cmdAccount");
             return WaitPage<frmAccount>();
-        }
-
-        /// <summary>Answers the action sheet with one of its buttons once it shows.</summary>
-        private static HostAlert WaitSheet(string StrButton)
-        {
-            Assert.True(Host.RunUntil(() => Host.PendingAlerts.Count > 0, 15000), "no action sheet on " + Host.CurrentPage);
-            HostAlert sheet = Host.PendingAlerts[0];
-            sheet.Answer(StrButton);
-            Host.RunUntilIdle();
-            return sheet;
         }
 
         /// <summary>The transactions listed (header rows left out).</summary>

@@ -56,7 +56,7 @@ namespace Stubs.Server.Modules
             {
                 return Reply.Fail("Invalid reference");
             }
-            if (!decimal.TryParse(form.Get("Amount").Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal amount) || amount <= 0)
+            if (!TryParseAmount(form.Get("Amount"), out decimal amount))
             {
                 return Reply.Fail("Invalid amount");
             }

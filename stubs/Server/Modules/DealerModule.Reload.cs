@@ -52,7 +52,7 @@ namespace Stubs.Server.Modules
             decimal amount = product.Price;
             if (product.IsOtherAmount || product.IsPayment)
             {
-                if (!decimal.TryParse(form.Get("Amount").Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out amount) || amount <= 0)
+                if (!TryParseAmount(form.Get("Amount"), out amount))
                 {
                     return Reply.Fail("Invalid amount");
                 }

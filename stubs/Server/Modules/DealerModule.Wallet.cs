@@ -232,14 +232,6 @@ namespace Stubs.Server.Modules
             };
         }
 
-        private static bool TryParseAmount(string text, out decimal amount)
-        {
-            bool valid = decimal.TryParse(text.Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out amount) && amount > 0;
-            // Kept with two decimals, as money is: 120 becomes 120.00.
-            amount += 0.00m;
-            return valid;
-        }
-
         private static DateTime Seconds(DateTime time)
         {
             return new DateTime(time.Ticks - time.Ticks % TimeSpan.TicksPerSecond);

@@ -151,6 +151,14 @@ namespace Stubs.Server.Modules
             return Reply.Ok(new JsonObject { ["Dealer"] = list });
         }
 
+        /// <summary>A positive amount, kept with two decimals as money is: 120 becomes 120.00.</summary>
+        private static bool TryParseAmount(string text, out decimal amount)
+        {
+            bool valid = decimal.TryParse(text.Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out amount) && amount > 0;
+            amount += 0.00m;
+            return valid;
+        }
+
         private static bool TryParseDate(string text, out DateTime date)
         {
             return DateTime.TryParseExact(text.Trim(), new[] { "yyyy-MM-dd", "yyyy-MM-dd HH:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
