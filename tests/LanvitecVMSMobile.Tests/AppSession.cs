@@ -91,8 +91,14 @@ namespace LanvitecVMSMobile.Tests
 
         protected static T WaitPage<T>() where T : Page
         {
-            Assert.True(Host.RunUntil(() => Host.CurrentPage is T, 15000), "expected " + typeof(T).Name + " but " + Host.CurrentPage + " is shown");
-            Host.RunUntilIdle();
+            // A page may open another on its first appearance (the menus open the splash): T is
+            // waited for again until it is still shown once the app is idle.
+            do
+            {
+                Assert.True(Host.RunUntil(() => Host.CurrentPage is T, 15000), "expected " + typeof(T).Name + " but " + Host.CurrentPage + " is shown");
+                Host.RunUntilIdle();
+            }
+            while (!(Host.CurrentPage is T));
             return (T)Host.CurrentPage;
         }
 

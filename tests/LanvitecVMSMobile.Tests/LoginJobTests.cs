@@ -34,6 +34,7 @@ namespace LanvitecVMSMobile.Tests
             LogIn("D1004", "pass4004");
             Assert.Equal("Please choose your state and district.", WaitAlert().Message);
             WaitPage<frmAreaSelection>();
+            Assert.True(Host.RunUntil(() => Host.Find<Picker>("cboState").Items.Count > 0), "no states listed");
 
             Host.Find<Picker>("cboState").SelectedIndex = 0;
             Host.Find<Picker>("cboDistrict").SelectedIndex = 1;

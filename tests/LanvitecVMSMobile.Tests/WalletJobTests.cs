@@ -23,7 +23,7 @@ namespace LanvitecVMSMobile.Tests
             Host.Tap("imgTopup");
             Assert.Equal("Select Topup Method", WaitAlert("Bank-In").Title);
             WaitPage<frmBankIn>();
-            Assert.Equal(2, Host.Find<ListView>("lstBankIn").ItemsSource.Cast<object>().Count());
+            Assert.True(BankInsListed(2));
 
             Host.Tap("mnuNew");
             WaitPage<frmBankInForm>();
@@ -38,6 +38,7 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal("Are you sure?", WaitAlert(true).Message);
             Assert.Equal("Completed", WaitAlert().Message);
             WaitPage<frmBankIn>();
+            Assert.True(BankInsListed(3));
 
             Host.Pick("lstBankIn", 0);
             Host.RunUntilIdle();
@@ -97,6 +98,7 @@ namespace LanvitecVMSMobile.Tests
             OpenAccount();
             Host.Tap("Dealers");
             WaitPage<frmDealerList>();
+            Assert.True(Host.RunUntil(() => Host.Find<ListView>("lstDealer").ItemsSource != null), "no downline listed");
             Host.Type("txtSearch", "raju");
             Host.Tap("imgSearch");
             Host.RunUntilIdle();
@@ -182,9 +184,8 @@ namespace LanvitecVMSMobile.Tests
             Host.Find<DatePicker>("dpStart").Date = new DateTime(2024, 3, 4);
             Host.Find<DatePicker>("dpEnd").Date = new DateTime(2024, 3, 6);
             Host.Tap("Get Report !");
-            Host.RunUntilIdle();
 
-            SSSalesReport[] dealers = ((ListOfSalesReport)Host.Find<ListView>("lstRecord").ItemsSource).SelectMany(g => g).ToArray();
+            SSSalesReport[] dealers = ReportRows();
             Assert.Equal(new[] { "Ahmad Trading", "Kedai Telefon Ali", "Raju Telco" }, dealers.Select(d => d.Name));
             Assert.Equal(new[] { 60m, 0m, 5m }, dealers.Select(d => d.TotalSales));
             Assert.Equal(1.80m, dealers[0].TotalProfit);
@@ -219,8 +220,7 @@ namespace LanvitecVMSMobile.Tests
 
             Host.Find<DatePicker>("dpStart").Date = new DateTime(2024, 3, 5);
             Host.Tap("Get Report !");
-            Host.RunUntilIdle();
-            SSSalesReport mine = ((ListOfSalesReport)Host.Find<ListView>("lstRecord").ItemsSource).First().First();
+            SSSalesReport mine = ReportRows()[0];
             Assert.Equal(30m, mine.TotalSales);
             Assert.Equal(new DateTime(2024, 3, 6), mine.DateTo);
         }
@@ -232,10 +232,26 @@ namespace LanvitecVMSMobile.Tests
             return WaitPage<frmAccount>();
         }
 
-        /// <summary>The transactions listed (header rows left out).</summary>
+        /// <summary>The transactions listed (header rows left out), once the first page is in.</summary>
         private static SSTransaction[] Rows()
         {
-            return Host.Find<ListView>("LstRecord").ItemsSource.OfType<SSTransaction>().ToArray();
+            ListView list = Host.Find<ListView>("LstRecord");
+            Assert.True(Host.RunUntil(() => list.ItemsSource.OfType<SSTransaction>().Any()), "no transactions listed");
+            return list.ItemsSource.OfType<SSTransaction>().ToArray();
+        }
+
+        /// <summary>The report's dealers, once the page has the server's reply.</summary>
+        private static SSSalesReport[] ReportRows()
+        {
+            ListView list = Host.Find<ListView>("lstRecord");
+            Assert.True(Host.RunUntil(() => list.ItemsSource != null), "no report listed");
+            return ((ListOfSalesReport)list.ItemsSource).SelectMany(g => g).ToArray();
+        }
+
+        /// <summary>Whether the bank-in history lists this many records once the page's reply is in.</summary>
+        private static bool BankInsListed(int IntCount)
+        {
+            return Host.RunUntil(() => Host.Find<ListView>("lstBankIn").ItemsSource?.Cast<object>().Count() == IntCount);
         }
 
         private static string Printed(long IntFrom)
