@@ -23,7 +23,18 @@ namespace LanvitecVMSMobile.Tests
 
             Assert.NotEqual(StrFirst, StrSecond);
             Assert.Equal("123456", aes.Decrypt(StrSecond, "KEY", "pass1234ref"));
-            Assert.ThrowsAny<CryptographicException>(() => aes.Decrypt(StrFirst, "KEY", "otherref"));
+            // Another postfix is another key: the padding check refuses it, except about once in
+            // 256 tries when the wrong bytes happen to end in valid padding.
+            string StrWrong;
+            try
+            {
+                StrWrong = aes.Decrypt(StrFirst, "KEY", "otherref");
+            }
+            catch (CryptographicException)
+            {
+                StrWrong = null;
+            }
+            Assert.NotEqual("123456", StrWrong);
         }
 
         [Fact]
