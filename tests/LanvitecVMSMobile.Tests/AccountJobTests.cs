@@ -66,7 +66,9 @@ namespace LanvitecVMSMobile.Tests
         {
             frmMenu2021 menu = OpenMenu<frmMenu2021>("D1001", "pass1234");
 
-            Until(() => Host.Find<Label>("lblName").Text == "Ahmad Trading" && Host.Find<Label>("lblAnnoucement").Text.Contains("Maintenance on 10 March"));
+            // Each appearance of the menu loads the summary again, showing "- pts" until it is in.
+            Until(() => Host.Find<Label>("lblName").Text == "Ahmad Trading" && Host.Find<Label>("lblBalance").Text != "- pts"
+                && Host.Find<Label>("lblAnnoucement").Text.Contains("Maintenance on 10 March"));
             Assert.StartsWith("500.00", Host.Find<Label>("lblBalance").Text);
             Assert.True(menu.AnnoucementDialog.IsVisible);
             Assert.Equal("Maintenance on 10 March from 1am to 3am.", menu.AnnoucementDialog.FindByName<Label>("lblMessage").Text);
