@@ -76,6 +76,13 @@ namespace LanvitecVMSMobile.Tests
             Assert.NotEqual("", SSGlobal.PushToken);
             Until(() => Server.State.GetDealer("D1001").PushToken == SSGlobal.PushToken);
 
+            // Ticked "Don't show this again", the announcement stays away at the next start.
+            Host.Tap("chkDontShowAgain");
+            Host.Tap("Close");
+            menu = OpenMenu<frmMenu2021>("D1001", "pass1234");
+            Until(() => Host.Find<Label>("lblAnnoucement").Text.Contains("Maintenance on 10 March"));
+            Assert.False(menu.AnnoucementDialog.IsVisible);
+
             Open<frmAnnouncement>("lblAnnoucement");
         }
 

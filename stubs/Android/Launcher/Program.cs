@@ -4,7 +4,8 @@
 // would see. A few commands stand in for the user's fingers, one per argument, else one per line
 // on standard input (the loop keeps running while it waits):
 //   tap NAME|TEXT | type NAME TEXT | pick NAME N | scan TEXT | answer yes|no|TEXT | wait MS | show | page | quit
-// (tap takes an x:Name, a toolbar item's name or a text shown; quit ends the process).
+// (tap takes an x:Name, a toolbar item's name or a text shown, NAME@N or TEXT@N in list row N;
+// at quit or the end of the commands the user leaves the app, and the process ends).
 using System;
 using System.Linq;
 using System.Threading;
@@ -43,6 +44,7 @@ namespace AndroidHost
                 Reader.Start();
                 Host.RunUntil(() => s_Quit, int.MaxValue);
             }
+            Host.Leave();
             // The app's own threads (timers, web calls) would keep the process up.
             Environment.Exit(0);
             return 0;

@@ -9,7 +9,8 @@ using AndroidHost;
 namespace Android.App
 {
     /// <summary>
-    /// The lifecycle methods are called by the Host, in Android's order (create, start, resume).
+    /// The lifecycle methods are called by the Host, in Android's order (create, start, resume;
+    /// pause when the user leaves the app).
     /// </summary>
     public class Activity : ContextWrapper
     {
@@ -22,6 +23,10 @@ namespace Android.App
         }
 
         protected virtual void OnResume()
+        {
+        }
+
+        protected virtual void OnPause()
         {
         }
 
@@ -42,6 +47,11 @@ namespace Android.App
         internal void PerformResume()
         {
             OnResume();
+        }
+
+        internal void PerformPause()
+        {
+            OnPause();
         }
     }
 

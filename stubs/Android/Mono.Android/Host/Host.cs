@@ -235,6 +235,16 @@ namespace AndroidHost
         }
 
         /// <summary>
+        /// The user leaves the app (as before closing it): the activity pauses, and the main loop
+        /// runs until idle.
+        /// </summary>
+        public static void Leave()
+        {
+            Activity.PerformPause();
+            RunUntilIdle();
+        }
+
+        /// <summary>
         /// Deletes the app's private storage, as "Clear storage" does on a phone. Settings the
         /// app already read into static fields stay until the process ends.
         /// </summary>
@@ -351,22 +361,25 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Sets the text of the named Entry or Editor on the page shown (or of the one inside a
-        /// named view that wraps it; in a list row, the first such row's), between the focus in and
-        /// out a finger gives it; a named DatePicker takes the date (yyyy-MM-dd) as its date dialog
-        /// would set it.
+        /// Sets the text of the named Entry or Editor shown on the page (or of the one inside a
+        /// named view that wraps it; in a list row, the first such row's; NAME@N, list row N's),
+        /// between the focus in and out a finger gives it; a named DatePicker takes the date
+        /// (yyyy-MM-dd) as its date dialog would set it.
         /// </summary>
         public static void Type(string name, string text)
         {
-            if (Find<DatePicker>(name) != null)
+            int Row = RowOf(ref name);
+            Element Target = Row >= 0 ? RowAt(Row).Select(c => Visible(c).FirstOrDefault(e => e.StyleId == name)).FirstOrDefault(e => e != null)
+                : Find<Element>(name) ?? Visible(CurrentPage).FirstOrDefault(e => e.StyleId == name);
+            if (Target is DatePicker && IsShown(Target))
             {
-                Find<DatePicker>(name).Date = DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                ((DatePicker)Target).Date = DateTime.ParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                 return;
             }
-            InputView Input = Find<InputView>(name) ?? FirstInput(Find<Element>(name) ?? Visible(CurrentPage).FirstOrDefault(e => e.StyleId == name));
-            if (Input == null)
+            InputView Input = FirstInput(Target);
+            if (Input == null || !IsShown(Input))
             {
-                throw new InvalidOperationException("No Entry or Editor named " + name + " on " + CurrentPage);
+                throw new InvalidOperationException("No Entry or Editor shown named " + name + " on " + CurrentPage);
             }
             SetFocused(Input, true);
             Input.Text = text;
@@ -477,6 +490,7 @@ namespace AndroidHost
             foreach (Page Shown in Chain)
             {
                 ((IPageController)Shown).SendAppearing();
+                RenderWebViews(Shown);
             }
             Action<Page> Handler = PageChanged;
             if (Handler != null)

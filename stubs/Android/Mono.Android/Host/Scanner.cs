@@ -1,8 +1,10 @@
 // Part of the stand-in Android host (the camera behind ZXing.Net.Mobile's scanner): a barcode held
 // up to the scanner shown is decoded and delivered through its RaiseScanResult, as the library's
-// Android camera code does.
+// Android camera code does; a QR code on the page shown is read as such a camera reads it.
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Xamarin.Forms;
 
 namespace AndroidHost
@@ -18,6 +20,26 @@ namespace AndroidHost
                 throw new System.InvalidOperationException("No scanner on " + CurrentPage);
             }
             Scanner.GetType().GetMethod("RaiseScanResult").Invoke(Scanner, new object[] { new ZXing.Result(text, null, null, ZXing.BarcodeFormat.QR_CODE) });
+        }
+
+        /// <summary>The text of the QR code a picture shows; null for another picture.</summary>
+        private static string ReadQR(StreamImageSource picture)
+        {
+            try
+            {
+                using (Stream Png = picture.Stream(CancellationToken.None).Result)
+                {
+                    StbImageSharp.ImageResult Image = StbImageSharp.ImageResult.FromStream(Png, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+                    ZXing.LuminanceSource Pixels = new ZXing.RGBLuminanceSource(Image.Data, Image.Width, Image.Height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32);
+                    ZXing.Result Read = new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(Pixels)));
+                    return Read == null ? null : Read.Text;
+                }
+            }
+            catch (System.Exception)
+            {
+                // Not a picture the camera can read.
+                return null;
+            }
         }
     }
 }

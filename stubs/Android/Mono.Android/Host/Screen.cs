@@ -1,6 +1,7 @@
 // Part of the stand-in Android host (no Android counterpart): the user's eyes and fingers on the
 // page shown. Tap lands where a finger on a name, toolbar item or visible text would land; Pick
-// chooses a picker item or a list row; Show reads out the texts the page shows.
+// chooses a picker item or a list row; Show reads out the texts the page shows (and what its QR
+// codes hold).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,14 +17,60 @@ namespace AndroidHost
         /// Name or text, else the visible element showing this text, else a row's action with this
         /// text, else the image showing this file (an icon without a name or text, or a picture
         /// downloaded from an address ending with it), else the element with this x:Name in a list
-        /// row (the first such row).
+        /// row (the first such row). NAME@N looks in list row N alone (numbered as Show numbers them).
         /// </summary>
         public static void Tap(string name)
         {
-            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? Visible(CurrentPage).FirstOrDefault(e => TextOf(e) == name) ?? (Element)FindRowAction(name)
-                ?? Visible(CurrentPage).OfType<Image>().FirstOrDefault(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == name
+            int Row = RowOf(ref name);
+            if (Row >= 0)
+            {
+                Tap(RowAt(Row).Select(c => FindShown(new[] { c }.Concat(Visible(c)), name)).FirstOrDefault(e => e != null), name);
+                return;
+            }
+            Tap(Find<object>(name) ?? FindToolbarItem(name) ?? FindShown(Visible(CurrentPage), name), name);
+        }
+
+        private static Element FindShown(IEnumerable<Element> shown, string name)
+        {
+            List<Element> Shown = shown.ToList();
+            return Shown.FirstOrDefault(e => TextOf(e) == name) ?? (Element)FindRowAction(Shown.OfType<Cell>(), name)
+                ?? Shown.OfType<Image>().FirstOrDefault(i => i.Source is FileImageSource && ((FileImageSource)i.Source).File == name
                     || i.Source is UriImageSource && ((UriImageSource)i.Source).Uri.AbsolutePath.EndsWith("/" + name))
-                ?? Visible(CurrentPage).FirstOrDefault(e => e.StyleId == name), name);
+                ?? Shown.FirstOrDefault(e => e.StyleId == name);
+        }
+
+        /// <summary>
+        /// The row number of NAME@N, with name cut to NAME; -1 (name kept) without one.
+        /// </summary>
+        private static int RowOf(ref string name)
+        {
+            int At = name.LastIndexOf('@');
+            int Row;
+            if (At <= 0 || !int.TryParse(name.Substring(At + 1), System.Globalization.NumberStyles.None, null, out Row))
+            {
+                return -1;
+            }
+            name = name.Substring(0, At);
+            return Row;
+        }
+
+        /// <summary>Row index (group headings not counted) of each list on the page shown that has one.</summary>
+        private static IEnumerable<Cell> RowAt(int index)
+        {
+            return Visible(CurrentPage).OfType<ListView>().Select(l => Rows(l).Where(r => !r.Value).Select(r => r.Key).ElementAtOrDefault(index)).Where(c => c != null);
+        }
+
+        /// <summary>Whether the element and every view holding it are visible.</summary>
+        private static bool IsShown(Element element)
+        {
+            for (Element Up = element; Up != null; Up = Up.Parent)
+            {
+                if (Up is VisualElement && !((VisualElement)Up).IsVisible)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>
@@ -162,6 +209,11 @@ namespace AndroidHost
             {
                 return "(" + ((Button)item).Text + ")";
             }
+            if (item is Image && ((Image)item).Source is StreamImageSource)
+            {
+                string Code = ReadQR((StreamImageSource)((Image)item).Source);
+                return Code == null ? null : Name + "[QR " + Code + "]";
+            }
             return TextOf(item);
         }
 
@@ -238,12 +290,12 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// The long-press (context) or swipe action with this text of the first list row that
-        /// offers it, as a finger holding or swiping that row reaches it.
+        /// The long-press (context) or swipe action with this text of the first of these list rows
+        /// that offers it, as a finger holding or swiping that row reaches it.
         /// </summary>
-        private static MenuItem FindRowAction(string name)
+        private static MenuItem FindRowAction(IEnumerable<Cell> rows, string name)
         {
-            return Visible(CurrentPage).OfType<Cell>().SelectMany(c => c.ContextActions.Concat(c is ViewCell && ((ViewCell)c).View is SwipeView
+            return rows.SelectMany(c => c.ContextActions.Concat(c is ViewCell && ((ViewCell)c).View is SwipeView
                 ? new[] { ((SwipeView)((ViewCell)c).View).LeftItems, ((SwipeView)((ViewCell)c).View).RightItems }.SelectMany(i => i.OfType<MenuItem>())
                 : Enumerable.Empty<MenuItem>())).FirstOrDefault(m => m.Text == name && !(m is SwipeItem && !((SwipeItem)m).IsVisible));
         }

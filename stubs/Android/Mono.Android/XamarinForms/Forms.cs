@@ -29,6 +29,7 @@ namespace Xamarin.Forms
             Device.Info = new StandInDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, StandInResourcesProvider>();
+            DependencyService.Register<IDeserializer, StandInDeserializer>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             Host.SubscribeDialogs();
             IsInitialized = true;
@@ -81,6 +82,18 @@ namespace Xamarin.Forms.Platform.Android
             if (m_Application != null)
             {
                 m_Application.SendStart();
+            }
+        }
+
+        /// <summary>
+        /// The app goes to sleep when the user leaves it, which saves its properties.
+        /// </summary>
+        protected override void OnPause()
+        {
+            base.OnPause();
+            if (m_Application != null)
+            {
+                m_Application.SendSleep();
             }
         }
     }

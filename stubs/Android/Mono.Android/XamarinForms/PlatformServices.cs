@@ -1,11 +1,14 @@
 // Stand-in for the platform services that Xamarin.Forms.Platform.Android installs in Forms.Init
-// (AndroidPlatformServices, the Android ticker, device info and system resources): the main
-// thread is the Host's queue, and sizes are those of a 1080x2340 phone at 420 dpi.
+// (AndroidPlatformServices, the Android ticker, device info, system resources and the store of
+// Application.Properties): the main thread is the Host's queue, and sizes are those of a
+// 1080x2340 phone at 420 dpi.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -228,6 +231,36 @@ namespace Xamarin.Forms.Platform.Android
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Full(path)));
             return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+        }
+    }
+
+    /// <summary>
+    /// Application.Properties, kept in the app's private storage and read back at the next start.
+    /// </summary>
+    internal sealed class StandInDeserializer : IDeserializer
+    {
+        private const string PropertyStoreFile = "PropertyStore.forms";
+
+        public async Task<IDictionary<string, object>> DeserializePropertiesAsync()
+        {
+            IIsolatedStorageFile Store = Device.PlatformServices.GetUserStoreForApplication();
+            if (!await Store.GetFileExistsAsync(PropertyStoreFile).ConfigureAwait(false))
+            {
+                return null;
+            }
+            using (Stream Saved = await Store.OpenFileAsync(PropertyStoreFile, FileMode.Open, FileAccess.Read).ConfigureAwait(false))
+            {
+                return (IDictionary<string, object>)new DataContractSerializer(typeof(Dictionary<string, object>)).ReadObject(Saved);
+            }
+        }
+
+        public async Task SerializePropertiesAsync(IDictionary<string, object> properties)
+        {
+            IIsolatedStorageFile Store = Device.PlatformServices.GetUserStoreForApplication();
+            using (Stream Saved = await Store.OpenFileAsync(PropertyStoreFile, FileMode.Create, FileAccess.Write).ConfigureAwait(false))
+            {
+                new DataContractSerializer(typeof(Dictionary<string, object>)).WriteObject(Saved, new Dictionary<string, object>(properties));
+            }
         }
     }
 }
