@@ -83,6 +83,8 @@ namespace Stubs.Server
                         : new FormData();
                     lock (m_State.Sync)
                     {
+                        // What is due (a top-up past its processing time) settles before any reply reads it.
+                        m_State.SettleTopups();
                         module.TryHandle(function, form, out reply);
                     }
                 }

@@ -175,6 +175,7 @@ namespace LanvitecVMSMobile.Tests
         [Fact]
         public void FlexiSalesReportTotalsPerDealerAndPrints()
         {
+            lock (Server.State.Sync) Server.State.AddTopup(new Topup { UserID = "D1004", Time = new DateTime(2024, 3, 5, 12, 0, 0), Number = "0171234567", Amount = 5, Product = Server.State.FindProduct("MAXIS5") });
             OpenAccount();
             SavePrinter();
             Host.Tap("Reports");
@@ -187,7 +188,7 @@ namespace LanvitecVMSMobile.Tests
 
             SSSalesReport[] dealers = ReportRows();
             Assert.Equal(new[] { "Ahmad Trading", "Kedai Telefon Ali", "Raju Telco" }, dealers.Select(d => d.Name));
-            Assert.Equal(new[] { 60m, 0m, 5m }, dealers.Select(d => d.TotalSales));
+            Assert.Equal(new[] { 60m, 0m, 10m }, dealers.Select(d => d.TotalSales));
             Assert.Equal(1.80m, dealers[0].TotalProfit);
 
             Host.Pick("lstRecord", 0);

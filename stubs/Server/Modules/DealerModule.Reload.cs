@@ -135,7 +135,6 @@ namespace Stubs.Server.Modules
         /// </summary>
         private Reply GetTopupHistory(FormData form, Dealer dealer)
         {
-            State.SettleTopups();
             string country = form.Get("CountryType").Trim();
             IEnumerable<Topup> mine = State.Topups.Where(t => string.Equals(t.UserID, dealer.UserID, StringComparison.OrdinalIgnoreCase)
                 && (country == "1" ? t.Product.IsInternational : country == "0" ? !t.Product.IsInternational : true));
@@ -155,7 +154,6 @@ namespace Stubs.Server.Modules
         /// <summary>Field: TopupID. Data.Topups: the one top-up, as the history lists it.</summary>
         private Reply GetTopupStatus(FormData form, Dealer dealer)
         {
-            State.SettleTopups();
             Topup? topup = State.Topups.FirstOrDefault(t => t.ID == form.Get("TopupID").Trim() && string.Equals(t.UserID, dealer.UserID, StringComparison.OrdinalIgnoreCase));
             if (topup == null)
             {
