@@ -25,13 +25,13 @@ namespace Stubs.Server
             state.Announcements.AddRange(Read<List<Announcement>>(root, "announcements") ?? new List<Announcement>());
             state.Notifications.AddRange(Read<List<Notification>>(root, "notifications") ?? new List<Notification>());
             state.Transactions.AddRange(Read<List<Transaction>>(root, "transactions") ?? new List<Transaction>());
+            state.Rates.AddRange(Read<List<DealerRate>>(root, "rates") ?? new List<DealerRate>());
             foreach (BillPayment bill in Read<List<BillPayment>>(root, "billPayments") ?? new List<BillPayment>())
             {
                 state.AddBillPayment(bill);
             }
             state.BillAccounts.AddRange(Read<List<BillAccount>>(root, "billAccounts") ?? new List<BillAccount>());
             state.States.AddRange(Read<List<StateInfo>>(root, "states") ?? new List<StateInfo>());
-            state.Rates.AddRange(Read<List<DealerRate>>(root, "rates") ?? new List<DealerRate>());
             state.Dealers.AddRange(Read<List<Dealer>>(root, "walletDealers") ?? new List<Dealer>());
             state.Transactions.AddRange(Read<List<Transaction>>(root, "walletSales") ?? new List<Transaction>());
             state.BankIns.AddRange(Read<List<BankIn>>(root, "bankIns") ?? new List<BankIn>());

@@ -24,6 +24,8 @@ namespace Stubs.Server
         public string Reference2 { get; set; } = "";
         public string Mobile { get; set; } = "";
         public decimal Amount { get; set; }
+        /// <summary>What the dealer was charged: the amount less the dealer's rate for the payee.</summary>
+        public decimal Cost { get; set; }
         /// <summary>S once paid, F when it failed or was cancelled (Reason says which).</summary>
         public string Status { get; set; } = "S";
         public string Reason { get; set; } = "";
@@ -53,9 +55,24 @@ namespace Stubs.Server
         public List<BillPayment> BillPayments { get; } = new List<BillPayment>();
         public List<BillAccount> BillAccounts { get; } = new List<BillAccount>();
 
-        /// <summary>Records a payment and its sale (a Transaction of type "Bill", same ID and status).</summary>
+        /// <summary>
+        /// What the dealer pays for a bill of this amount: the amount less its "Bill Payments" rate
+        /// for the payee (RatesOf, as the Rates page lists it), "A" in RM, "R" in percent.
+        /// </summary>
+        public decimal BillCostFor(Dealer dealer, string payeeCode, decimal amount)
+        {
+            DealerRate? rate = RatesOf(dealer).FirstOrDefault(r => string.Equals(r.ProductType, "Bill Payments", StringComparison.OrdinalIgnoreCase)
+                && string.Equals(r.OperatorCode, payeeCode, StringComparison.OrdinalIgnoreCase));
+            return rate == null ? amount : rate.RateType == "A" ? amount - rate.Rate : Math.Round(amount * (100 - rate.Rate) / 100, 2);
+        }
+
+        /// <summary>
+        /// Records a payment, charged as BillCostFor says, and its sale (a Transaction of type
+        /// "Bill", same ID and status, earning what the rate takes off).
+        /// </summary>
         public void AddBillPayment(BillPayment bill)
         {
+            bill.Cost = BillCostFor(FindDealer(bill.UserID) ?? new Dealer(), bill.PayeeCode, bill.Amount);
             BillPayments.Add(bill);
             Transactions.Add(new Transaction
             {
@@ -67,6 +84,7 @@ namespace Stubs.Server
                 ProductName = bill.PayeeName,
                 Image = bill.Image,
                 Amount = bill.Amount,
+                Profit = bill.Amount - bill.Cost,
                 Status = bill.Status,
             });
         }

@@ -32,7 +32,8 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmBillPaymentHistory>();
             BillPayment bill = Server.State.GetBillPayments("D1001")[0];
             Assert.Equal(new object[] { "TNB", "220012345678", 45.5m, "March", "S" }, new object[] { bill.PayeeCode, bill.Reference1, bill.Amount, bill.Remark, bill.Status });
-            Assert.Equal(500m - 45.5m, Server.State.GetDealer("D1001").Balance);
+            Assert.Equal(500m - 45.5m + 0.30m, Server.State.GetDealer("D1001").Balance);
+            lock (Server.State.Sync) Assert.Equal(0.30m, Server.State.Transactions.Single(t => t.ID == bill.BillID).Profit);
         }
 
         [Fact]

@@ -40,7 +40,8 @@ namespace Stubs.Server.Modules
 
         /// <summary>
         /// Fields: Payee, Reference1, Reference2, ExternalReference, Mobile, Amount ("#####.00", so
-        /// ".50" is 0.50), Remark. The amount is taken from the balance at once. Data.BillPayment
+        /// ".50" is 0.50), Remark. The amount less the dealer's rate (BillCostFor) is taken from the
+        /// balance at once. Data.BillPayment
         /// {BillID, Time, PayeeCode, PayeeName, Reference, DealerNumber, Reference1, Reference2,
         /// Status, Reason, Remark s, Amount d}.
         /// </summary>
@@ -64,12 +65,13 @@ namespace Stubs.Server.Modules
             {
                 return Reply.Fail("Account " + reference1 + " not found");
             }
-            if (amount > dealer.Balance)
+            decimal cost = State.BillCostFor(dealer, (string)payee["code"]!, amount);
+            if (cost > dealer.Balance)
             {
                 return Reply.Fail("Insufficient balance");
             }
 
-            dealer.Balance -= amount;
+            dealer.Balance -= cost;
             DateTime now = State.Now;
             BillPayment bill = new BillPayment
             {
@@ -119,7 +121,8 @@ namespace Stubs.Server.Modules
 
         /// <summary>
         /// Field: BillID. Only a successful payment not yet posted to the payee can be cancelled;
-        /// it turns F (Reason "Cancelled") and its amount goes back to the balance. Data.Message s.
+        /// it turns F (Reason "Cancelled") and what it was charged goes back to the balance.
+        /// Data.Message s.
         /// </summary>
         private Reply CancelBillPayment(FormData form, Dealer dealer)
         {
@@ -135,7 +138,7 @@ namespace Stubs.Server.Modules
             }
             bill.Status = "F";
             bill.Reason = "Cancelled";
-            dealer.Balance += bill.Amount;
+            dealer.Balance += bill.Cost;
             Transaction? sale = State.Transactions.FirstOrDefault(t => t.ID == bill.BillID);
             if (sale != null)
             {
