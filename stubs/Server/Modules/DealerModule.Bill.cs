@@ -163,7 +163,7 @@ namespace Stubs.Server.Modules
                 && a.Reference1 == reference1.Trim());
         }
 
-        private static JsonObject BillJson(BillPayment bill)
+        private JsonObject BillJson(BillPayment bill)
         {
             return new JsonObject
             {
@@ -172,7 +172,7 @@ namespace Stubs.Server.Modules
                 ["PayeeCode"] = bill.PayeeCode,
                 ["PayeeName"] = bill.PayeeName,
                 ["Reference"] = bill.Reference,
-                ["DealerNumber"] = bill.UserID,
+                ["DealerNumber"] = State.FindDealer(bill.UserID)?.FirstNumber ?? "",
                 ["Reference1"] = bill.Reference1,
                 ["Reference2"] = bill.Reference2,
                 ["Status"] = bill.Status,
