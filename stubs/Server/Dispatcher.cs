@@ -85,6 +85,7 @@ namespace Stubs.Server
                     {
                         // What is due (a top-up past its processing time) settles before any reply reads it.
                         m_State.SettleTopups();
+                        m_State.Origin = context.Request.Scheme + "://" + context.Request.Host;
                         module.TryHandle(function, form, out reply);
                     }
                 }

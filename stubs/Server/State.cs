@@ -118,6 +118,9 @@ namespace Stubs.Server
     {
         public DateTime Time { get; set; }
         public string Message { get; set; } = "";
+        /// <summary>A picture and a link: paths on this server (e.g. "/vms/image/x.png"), or empty.</summary>
+        public string Image { get; set; } = "";
+        public string URL { get; set; } = "";
     }
 
     public sealed class Notification
@@ -217,6 +220,8 @@ namespace Stubs.Server
         public JsonArray Shopping { get; set; } = new JsonArray();
         /// <summary>Small HTML pages by name (tnc, refund, privacy).</summary>
         public Dictionary<string, string> Pages { get; set; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>The address the app reached this server at ("http://127.0.0.1:5080"), set for each call.</summary>
+        public string Origin { get; set; } = "";
 
         public DateTime Now
         {

@@ -54,9 +54,9 @@ namespace Stubs.Server.Modules
 
         /// <summary>
         /// No fields. Data.Summary: Name s, Balance d, HasPIN b, Numbers [s], Announcements
-        /// [{ID, Image, Message, URL} s] (the published announcements, newest first; the menu pops
-        /// up the first one until the dealer ticks "Don't show again" for its ID), and
-        /// NotificationCount i (not read by the app).
+        /// [{ID, Image, Message, URL} s] (the published announcements, newest first, Image and URL
+        /// addresses on this server or empty; the menu pops up the first one until the dealer
+        /// ticks "Don't show again" for its ID), and NotificationCount i (not read by the app).
         /// </summary>
         private Reply GetDealerSummary(FormData form, Dealer dealer)
         {
@@ -72,9 +72,9 @@ namespace Stubs.Server.Modules
                 announcements.Add(new JsonObject
                 {
                     ["ID"] = announcement.Time.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture),
-                    ["Image"] = "",
+                    ["Image"] = announcement.Image.Length == 0 ? "" : State.Origin + announcement.Image,
                     ["Message"] = announcement.Message,
-                    ["URL"] = "",
+                    ["URL"] = announcement.URL.Length == 0 ? "" : State.Origin + announcement.URL,
                 });
             }
 
