@@ -11,8 +11,7 @@ namespace Lanvitec.VMS.Mobile
     public partial class frmBillPaymentHistory : SSContentPageListing
     {
         /// <summary>
-        /// Holds the latest history request so Print_Clicked can look up a record by GUID in its
-        /// results.
+        /// Holds the latest history request, whose results AddItem appends to the list.
         /// </summary>
         private SSWebServiceBillPaymentHistory m_Web;
         private SSWebServiceBillPaymentCancel m_Cancel;
@@ -107,9 +106,8 @@ namespace Lanvitec.VMS.Mobile
             if (await DisplayAlert("Print Bill", "Are you sure you want to print this bill?", LanguageController.OK, LanguageController.Cancel) == false)
                 return;
 
-            // Looks only in the most recent page's results, so a record loaded by an earlier page
-            // is not found and oItem is null.
-            SSBillPaymentHistory oItem = m_Web.Records.Find(x => x.GUID == StrGUID);
+            // Looks among the rows the list holds, whichever page loaded them.
+            SSBillPaymentHistory oItem = Items.OfType<SSBillPaymentHistory>().FirstOrDefault(x => x.GUID == StrGUID);
 
             try
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -59,9 +60,8 @@ namespace Lanvitec.VMS.Mobile
 			}
 			MenuItem menu = (MenuItem)sender;
 			string StrGUID = menu.CommandParameter.ToString();
-			// Matches by Pin in the most recent page only; if no match is found, item is null when
-			// passed to the receipt.
-			SSSoftpin item = m_history.SoftpinHistory.Find(x => x.Pin == StrGUID);
+			// Matches by Pin among the rows the list holds, whichever page loaded them.
+			SSSoftpin item = Items.OfType<SSSoftpin>().FirstOrDefault(x => x.Pin == StrGUID);
 			try
 			{
 				VMSReceiptSoftpin receiptx = new VMSReceiptSoftpin(item);

@@ -98,6 +98,10 @@ namespace LanvitecVMSMobile.Tests
             Host.Show();
             Host.RunUntilIdle();
             Assert.Equal(6, Payments(list).Count());
+            SavePrinter();
+            Host.Tap("Print");
+            WaitAlert(true);
+            Assert.Contains("Agent : 0123456701\r\n    Ref   : BP000006", WaitReceipt());
 
             Host.Tap("123456789012");
             WaitPage<frmBillPaymentDetail>();

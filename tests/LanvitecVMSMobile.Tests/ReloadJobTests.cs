@@ -233,6 +233,12 @@ namespace LanvitecVMSMobile.Tests
             Host.Tap("imgHistory");
             WaitPage<frmSoftpinHistory>();
             Assert.True(Host.RunUntil(() => Host.Find<ListView>("LstRecord").ItemsSource.OfType<SSSoftpin>().Count(s => s.IsItem) == 2));
+            Host.Show();
+            Host.RunUntilIdle();
+            Host.Tap(((ITemplatedItemsView<Cell>)Host.Find<ListView>("LstRecord")).TemplatedItems[1].ContextActions.Single(m => m.Text == "Print"));
+            WaitAlert("OK");
+            Assert.Contains(" Serial : GIFTV000502", Text(Printed()));
+            SavePrinter();
             TapRow("LstRecord", o => (o as SSSoftpin)?.Code == "GIFTV");
 
             WaitPage<frmSoftpinDetail>();
