@@ -334,7 +334,9 @@ namespace Lanvitec.VMS.Mobile {
         }
 
         private void PushToken_OnCompleted() {
-
+            if (m_PushToken.Successful) {
+                SSGlobal.PushTokenUpdated = false;
+            }
         }
 
         private async void Logout() {
