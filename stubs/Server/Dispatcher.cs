@@ -83,6 +83,9 @@ namespace Stubs.Server
                         : new FormData();
                     lock (m_State.Sync)
                     {
+                        // What is due (a top-up past its processing time) settles before any reply reads it.
+                        m_State.SettleTopups();
+                        m_State.Origin = context.Request.Scheme + "://" + context.Request.Host;
                         module.TryHandle(function, form, out reply);
                     }
                 }
