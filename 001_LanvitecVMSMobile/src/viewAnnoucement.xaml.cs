@@ -66,6 +66,7 @@ namespace Lanvitec.VMS.Mobile
 			this.lblMessage.Text = announcement.Message;
 			m_StrURL = announcement.URL;
 			this.lblURL.IsVisible = m_StrURL.Trim().Length > 0;
+			this.imgAnnouncement.Source = announcement.Image.Trim().Length > 0 ? announcement.Image : "logologin";
 			// Hide leaves opacity at 0, so it is restored on every show.
 			this.FadeTo(1, 1);
 		}

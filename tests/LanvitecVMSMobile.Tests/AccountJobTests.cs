@@ -72,6 +72,7 @@ namespace LanvitecVMSMobile.Tests
             Assert.StartsWith("500.00", Host.Find<Label>("lblBalance").Text);
             Assert.True(menu.AnnoucementDialog.IsVisible);
             Assert.Equal("Maintenance on 10 March from 1am to 3am.", menu.AnnoucementDialog.FindByName<Label>("lblMessage").Text);
+            Assert.EndsWith("/maintenance.png", ((UriImageSource)menu.AnnoucementDialog.FindByName<Image>("imgAnnouncement").Source).Uri.AbsolutePath);
             Assert.True(SSGlobal.HasPIN);
             Assert.NotEqual("", SSGlobal.PushToken);
             Until(() => Server.State.GetDealer("D1001").PushToken == SSGlobal.PushToken);

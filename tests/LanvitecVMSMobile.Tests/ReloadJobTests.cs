@@ -235,7 +235,7 @@ namespace LanvitecVMSMobile.Tests
             Assert.True(Host.RunUntil(() => Host.Find<ListView>("LstRecord").ItemsSource.OfType<SSSoftpin>().Count(s => s.IsItem) == 2));
             Host.Show();
             Host.RunUntilIdle();
-            Host.Tap(((ITemplatedItemsView<Cell>)Host.Find<ListView>("LstRecord")).TemplatedItems[1].ContextActions.Single(m => m.Text == "Print"));
+            Host.Tap("Print@1");
             WaitAlert("OK");
             Assert.Contains(" Serial : GIFTV000502", Text(Printed()));
             SavePrinter();

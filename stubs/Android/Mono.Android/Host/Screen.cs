@@ -1,7 +1,7 @@
 // Part of the stand-in Android host (no Android counterpart): the user's eyes and fingers on the
 // page shown. Tap lands where a finger on a name, toolbar item or visible text would land; Pick
-// chooses a picker item or a list row; Show reads out the texts the page shows (and what its QR
-// codes hold).
+// chooses a picker item or a list row; Show reads out the texts the page shows (with what its QR
+// codes hold and the names of its downloaded pictures).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -213,6 +213,10 @@ namespace AndroidHost
             {
                 string Code = ReadQR((StreamImageSource)((Image)item).Source);
                 return Code == null ? null : Name + "[QR " + Code + "]";
+            }
+            if (item is Image && ((Image)item).Source is UriImageSource)
+            {
+                return Name + "[picture " + System.IO.Path.GetFileName(((UriImageSource)((Image)item).Source).Uri.AbsolutePath) + "]";
             }
             return TextOf(item);
         }
