@@ -159,13 +159,17 @@ namespace LanvitecVMSMobile.Tests
             WaitPage<frmTransactionList>();
             Assert.Equal(20, Rows().Length);
 
-            // Reading the rows scrolls the last into view, which loads the next page.
-            for (int count = 0; count != Rows().Length; )
+            int total;
+            lock (Server.State.Sync) total = Server.State.Movements("D1001").Count;
+            // Reading the rows scrolls the last into view, which loads the next page (waited for,
+            // as a reply may come after the idle window); once all are in, a further page would repeat.
+            for (int count = Rows().Length; count < total; count = Rows().Length)
             {
-                count = Rows().Length;
                 Host.Show();
-                Host.RunUntilIdle();
+                Assert.True(Host.RunUntil(() => Rows().Length > count, 15000));
             }
+            Host.Show();
+            Host.RunUntilIdle();
             lock (Server.State.Sync)
             {
                 Assert.Equal(Server.State.Movements("D1001").Select(m => m.Description).Reverse(), Rows().Select(r => r.Description));
