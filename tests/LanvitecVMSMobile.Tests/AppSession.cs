@@ -80,15 +80,6 @@ namespace LanvitecVMSMobile.Tests
             SSSetting.SaveSetting(SSSetting.SETTING_SELECTED_BLUETOOTH_DEVICE_ID, Host.PrinterAddress);
         }
 
-        /// <summary>The text of the QR code an image shows, read from its pixels.</summary>
-        protected static string ReadQR(ImageSource source)
-        {
-            Stream png = ((StreamImageSource)source).Stream(System.Threading.CancellationToken.None).Result;
-            StbImageSharp.ImageResult image = StbImageSharp.ImageResult.FromStream(png, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
-            ZXing.LuminanceSource pixels = new ZXing.RGBLuminanceSource(image.Data, image.Width, image.Height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32);
-            return new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(pixels))).Text;
-        }
-
         protected static T WaitPage<T>() where T : Page
         {
             // A page may open another on its first appearance (the menus open the splash): T is

@@ -245,7 +245,7 @@ namespace LanvitecVMSMobile.Tests
             string StrPin = Value("NVNumber");
             Assert.StartsWith("https://voucher.portal.example/redeem/", StrPin);
             Assert.Equal("GIFTV000502", Value("NVSerial"));
-            Assert.Equal(StrPin, ReadQR(Host.Find<Image>("imgQR").Source));
+            Assert.Equal(StrPin, Host.ReadQR((StreamImageSource)Host.Find<Image>("imgQR").Source));
             Host.Tap("cmdCopyPin");
             Assert.Equal(StrPin, Host.ClipboardText);
 

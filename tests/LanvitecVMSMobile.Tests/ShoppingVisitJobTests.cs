@@ -27,9 +27,8 @@ namespace LanvitecVMSMobile.Tests
             frmShoppingProductDetail detail = WaitPage<frmShoppingProductDetail>();
             Assert.Equal("4.20 ~ 6.90", Field<Label>(detail, "lblPrice").Text);
 
-            SSListView lstDetail = Field<SSListView>(detail, "lstProductDetail");
-            TapInRow(lstDetail, 1, "+");
-            TapInRow(lstDetail, 1, "+");
+            Host.Tap("+@1");
+            Host.Tap("+@1");
             Host.Tap("+");
             Host.RunUntilIdle();
             Assert.Equal("3", Field<Label>(detail, "lblQuantity").Text);
@@ -104,7 +103,7 @@ namespace LanvitecVMSMobile.Tests
             MLCustomer customer = Server.State.Customers.Single(c => c.Name == "Siti Aminah");
             Assert.Equal("900101-10-1234", customer.IC);
             Assert.NotEqual("", customer.ImageBase64);
-            Assert.Equal(customer.CustomerGUID, ReadQR(Host.Find<Image>("imgQR").Source));
+            Assert.Equal(customer.CustomerGUID, Host.ReadQR((StreamImageSource)Host.Find<Image>("imgQR").Source));
             Host.Tap("cmdDone");
             WaitPage<frmMLMenu>();
         }
@@ -251,12 +250,6 @@ namespace LanvitecVMSMobile.Tests
         private static T Field<T>(Page page, string StrName)
         {
             return (T)page.GetType().GetField(StrName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
-        }
-
-        /// <summary>Taps the text shown in row i of a list (the launcher's tap by text reaches the first row only).</summary>
-        private static void TapInRow(ListView list, int i, string StrText)
-        {
-            Host.Tap(Descendants(((ITemplatedItemsView<Cell>)list).TemplatedItems[i]).OfType<Label>().First(l => l.Text == StrText));
         }
     }
 }

@@ -22,8 +22,8 @@ namespace AndroidHost
             Scanner.GetType().GetMethod("RaiseScanResult").Invoke(Scanner, new object[] { new ZXing.Result(text, null, null, ZXing.BarcodeFormat.QR_CODE) });
         }
 
-        /// <summary>The text of the QR code a picture shows; null for another picture.</summary>
-        private static string ReadQR(StreamImageSource picture)
+        /// <summary>The text of the QR code a picture shows, read from its pixels; null for another picture.</summary>
+        public static string ReadQR(StreamImageSource picture)
         {
             try
             {
