@@ -31,7 +31,10 @@ namespace AndroidHost
                 {
                     StbImageSharp.ImageResult Image = StbImageSharp.ImageResult.FromStream(Png, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
                     ZXing.LuminanceSource Pixels = new ZXing.RGBLuminanceSource(Image.Data, Image.Width, Image.Height, ZXing.RGBLuminanceSource.BitmapFormat.RGBA32);
-                    ZXing.Result Read = new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(Pixels)));
+                    // A picture the host's QR writer made is a pure code; read as a photo, about one
+                    // in 150 of them fails to decode.
+                    ZXing.Result Read = new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(Pixels)),
+                        new System.Collections.Generic.Dictionary<ZXing.DecodeHintType, object> { { ZXing.DecodeHintType.PURE_BARCODE, true } });
                     return Read == null ? null : Read.Text;
                 }
             }
