@@ -27,20 +27,27 @@ namespace Lanvitec.VMS.Mobile
 				return;
 			}
 
+			var self = new WeakReference<SSCarousel>(this);
 			Device.StartTimer(TimeSpan.FromSeconds(this.AutoScrollSeconds), () =>
 			{
+				SSCarousel carousel;
+				if (!self.TryGetTarget(out carousel))
+				{
+					return false;
+				}
+
 				try
 				{
 					// With ItemCount 0 the modulo throws, and the catch resets the position to 0.
-					this.Position = (this.Position + 1) % this.ItemCount;
+					carousel.Position = (carousel.Position + 1) % carousel.ItemCount;
 				}
 				catch
 				{
-					this.Position = 0;
+					carousel.Position = 0;
 				}
 
 				// Returning false stops the timer once AutoScroll is turned off.
-				return this.AutoScroll;
+				return carousel.AutoScroll;
 			});
 		}
 	}
