@@ -1,3 +1,4 @@
+using System;
 using Xamarin.Forms;
 
 namespace Lanvitec.VMS.Mobile
@@ -28,12 +29,17 @@ namespace Lanvitec.VMS.Mobile
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			this.MainContent.BackgroundColor = Color.Red;
-			// MainContent starts 55 down with proportional width and height, matching the bar
+			// MainContent starts 55 down with proportional width and the remaining height, matching the bar
 			// height.
-			AbsoluteLayout.SetLayoutBounds(this.MainContent, new Rectangle(0, 55, 1, 1));
-            AbsoluteLayout.SetLayoutFlags(this.MainContent, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.WidthProportional | AbsoluteLayoutFlags.HeightProportional);
+			AbsoluteLayout.SetLayoutBounds(this.MainContent, new Rectangle(0, 55, 1, Math.Max(0, this.Height - 55)));
+            AbsoluteLayout.SetLayoutFlags(this.MainContent, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.WidthProportional);
  		}
+
+		protected override void OnSizeAllocated(double width, double height)
+		{
+			base.OnSizeAllocated(width, height);
+			AbsoluteLayout.SetLayoutBounds(this.MainContent, new Rectangle(0, 55, 1, Math.Max(0, height - 55)));
+		}
  
 
         private void InitBar()
