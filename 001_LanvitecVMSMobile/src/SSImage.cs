@@ -18,7 +18,7 @@ namespace Lanvitec.VMS.Mobile
         private static void HyperlinkPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var s = ((SSImage)bindable);
-            s.Hyperlink = newValue.ToString();
+            s.Hyperlink = newValue?.ToString();
         }
         public string Hyperlink
         {
@@ -35,8 +35,8 @@ namespace Lanvitec.VMS.Mobile
             }
             set
             {
-                // Each assignment, including one made through a binding, also adds a tap
-                // recognizer.
+                // Each assignment, including one made through a binding, also makes sure the tap
+                // recognizer is added.
                 SetValue(HyperlinkProperty, value);
                 // Add Action
                 EnableTapEvent();
@@ -52,7 +52,7 @@ namespace Lanvitec.VMS.Mobile
         private static void AdvertisementTypePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var s = ((SSImage)bindable);
-            s.AdvertisementType = newValue.ToString();
+            s.AdvertisementType = newValue?.ToString();
         }
         public string AdvertisementType
         {
@@ -79,7 +79,7 @@ namespace Lanvitec.VMS.Mobile
         private static void OperatorTypePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var s = ((SSImage)bindable);
-            s.OperatorType = newValue.ToString();
+            s.OperatorType = newValue?.ToString();
         }
         public string OperatorType
         {
@@ -104,11 +104,14 @@ namespace Lanvitec.VMS.Mobile
 
         }
 
+        private bool m_IsTapEnabled;
         /// <summary>
-        /// Adds one tap recognizer per call, and each one opens Hyperlink.
+        /// Adds one tap recognizer on the first call only, and it opens Hyperlink.
         /// </summary>
         private void EnableTapEvent()
         {
+            if (m_IsTapEnabled) { return; }
+            m_IsTapEnabled = true;
             var singleTap = new TapGestureRecognizer();
             singleTap.Tapped += Tap_Tapped;
             GestureRecognizers.Add(singleTap);
