@@ -90,9 +90,9 @@ namespace Lanvitec.VMS.Mobile
 
             try
             {
-                // Uses the current culture, so "1.5" may fail or misparse on comma-decimal
+                // Uses the invariant culture, so "1.5" parses the same on comma-decimal
                 // devices.
-                result = Convert.ToDecimal(StrValue);
+                result = Convert.ToDecimal(StrValue, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch { }
 
