@@ -50,7 +50,7 @@ namespace Lanvitec.VMS.Mobile
             {
                 // At one character or fewer, the original text is restored and trimmed in the same
                 // tick. Example: "C" becomes "BC".
-                if (Text.Length <= 1)
+                if (Text == null || Text.Length <= 1)
                 {
                     base.Text = this.m_StrOriginalText;
                 }
