@@ -9,12 +9,11 @@ namespace Lanvitec.VMS.Mobile
         public MediaFile MediaFile;
         public SSMediaFile(MediaFile media) { MediaFile = media; }
         /// <summary>
-        /// Each read opens a new stream. The source's factory returns that same stream on every
+        /// Each read returns a new source. The source's factory opens a new stream on every
         /// call.
         /// </summary>
         public ImageSource Image { get {
-                Stream io = GetStream();
-                return ImageSource.FromStream(() => { return io; });
+                return ImageSource.FromStream(() => { return GetStream(); });
             } }
         public Stream GetStream() { return MediaFile.GetStream(); }
     }
