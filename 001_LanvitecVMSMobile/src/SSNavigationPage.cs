@@ -62,13 +62,14 @@ namespace Lanvitec.VMS.Mobile
                 if (Navigation.ModalStack.Count > 0 && PageIndex < 2)
                 {
                     Debug.WriteLine("Navigation ModalPop ");
-                    Navigation.RemovePage(Navigation.ModalStack[Navigation.ModalStack.Count - PageIndex]);
+                    Navigation.PopModalAsync(false);
                 }
                 else
                 {
                     Debug.WriteLine("Navigation RemovePage " + Navigation.NavigationStack[Navigation.NavigationStack.Count - PageIndex]);
                     Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - PageIndex]);
                 }
+                TotalPage--;
             }
         }
         /// <summary>
@@ -81,29 +82,31 @@ namespace Lanvitec.VMS.Mobile
             int ModalCount = Navigation.ModalStack.Count;
             if (ModalCount > 0)
             {
-                Navigation.PopModalAsync(false);
-                // Walks the modal stack from the top. A matching page is popped, and anything else
-                // is removed directly.
+                // Walks the modal stack from the top. It stops at a matching page, and anything
+                // above it is popped.
                 for (int i = ModalCount - 1; i > -1; i--)
                 {
                     Page PageModal = Navigation.ModalStack[i];
                     if (MatchPredicate(PageModal))
                     {
-                        Navigation.PopModalAsync(false);
+                        return;
                     }
                     else
                     {
-                        Navigation.RemovePage(PageModal);
+                        Navigation.PopModalAsync(false);
                     }
                 }
-                PopModalPageToPage(Navigation, MatchPredicate);
+                if (Navigation.ModalStack.Count < ModalCount)
+                {
+                    PopModalPageToPage(Navigation, MatchPredicate);
+                }
             }
             else
             {
                 Page PagePop = null;
-                while (Navigation.NavigationStack.Count > 0)
+                for (int i = Navigation.NavigationStack.Count - 1; i > -1; i--)
                 {
-                    Page PageNavigation = Navigation.NavigationStack[Navigation.NavigationStack.Count - 1];
+                    Page PageNavigation = Navigation.NavigationStack[i];
                     // Stops at the first page from the top that matches. It then pops to root and
                     // removes the matched page if it still exists.
                     if (MatchPredicate(PageNavigation))
