@@ -21,6 +21,7 @@ namespace Lanvitec.VMS.Mobile
                         // The key is stored only inside the continuation, after the user answers
                         // the alert.
                         Application.Current.Properties[StrKey] = 1;
+                        Application.Current.SavePropertiesAsync();
                     }
                 });
 
