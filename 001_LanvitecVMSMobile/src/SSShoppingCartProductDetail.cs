@@ -4,19 +4,37 @@ namespace Lanvitec.VMS.Mobile
 {
     public class SSShoppingCartProductDetail : INotifyPropertyChanged
     {
-        public event PropertyChangedEventHandler PropertyChanged;
+        private PropertyChangedEventHandler m_PropertyChanged;
+
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add
+            {
+                bool wasEmpty = m_PropertyChanged == null;
+                m_PropertyChanged += value;
+                // Every cart change re-raises CartQuantity, whichever product it concerns.
+                if (wasEmpty && m_PropertyChanged != null)
+                    SSGlobal.ShoppingCart.PropertyChanged += ShoppingCart_PropertyChanged;
+            }
+            remove
+            {
+                bool hadHandlers = m_PropertyChanged != null;
+                m_PropertyChanged -= value;
+                if (hadHandlers && m_PropertyChanged == null)
+                    SSGlobal.ShoppingCart.PropertyChanged -= ShoppingCart_PropertyChanged;
+            }
+        }
 
         public SSShopping.SSShoppingProductDetail Detail { get; set; }
 
         public SSShoppingCartProductDetail()
         {
-            // Every cart change re-raises CartQuantity, whichever product it concerns.
-            SSGlobal.ShoppingCart.PropertyChanged += ShoppingCart_PropertyChanged;
+            // The cart is listened to only while this object has listeners of its own.
         }
 
         private void ShoppingCart_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CartQuantity)));
+            m_PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CartQuantity)));
         }
 
         public int CartQuantity
