@@ -14,7 +14,7 @@ namespace Lanvitec.VMS.Mobile
         {
             get
             {
-                return GetValue(KeyProperty).ToString();
+                return GetValue(KeyProperty)?.ToString();
             }
             set
             {
@@ -23,10 +23,10 @@ namespace Lanvitec.VMS.Mobile
         }
         #endregion
         /// <summary>
-        /// Filled with the sender on SwipeEnded. Starting a swipe closes every view listed, then
+        /// Filled with the sender on SwipeEnded. Starting a swipe closes every other view listed, then
         /// empties the list.
         /// </summary>
-        List<Xamarin.Forms.SwipeView> m_LstOpenedSwipeView = new List<SwipeView>();
+        static List<Xamarin.Forms.SwipeView> m_LstOpenedSwipeView = new List<SwipeView>();
         public SSSwipeView() : base()
         {
             SwipeStarted += SSSwipeView_SwipeStarted;
@@ -48,7 +48,8 @@ namespace Lanvitec.VMS.Mobile
         {
             foreach (SwipeView sv in m_LstOpenedSwipeView)
             {
-                sv.Close(animated: true);
+                if (sv != this)
+                    sv.Close(animated: true);
             }
             // Cleared after closing so each view is closed only once per swipe start.
             m_LstOpenedSwipeView.Clear();
