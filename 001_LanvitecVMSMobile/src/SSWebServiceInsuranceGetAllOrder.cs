@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.Json;
 
 namespace Lanvitec.VMS.Mobile
@@ -18,7 +19,7 @@ namespace Lanvitec.VMS.Mobile
 			NameValueCollection collParam = new NameValueCollection();
 			// Sent to the second in local-style text with no zone marker, so client and server
 			// must agree on the clock.
-			collParam.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss"));
+			collParam.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
 
 			Init(collParam);
 		}
