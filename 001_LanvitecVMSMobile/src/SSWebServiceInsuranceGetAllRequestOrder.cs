@@ -80,15 +80,18 @@ namespace Lanvitec.VMS.Mobile
 					// The nested parts go through Newtonsoft by round-tripping the System.Json
 					// value to text, because the model classes are shaped for Newtonsoft.
 					JsonValue jsonExtraCovers = SSJSON.GetJsonValueFromJSONObject(jsonOrder, "ExtraCovers");
-					// Each nested part must be present; a null value from the lookup would throw
-					// on ToString and stop the loop part way, leaving earlier records in place.
-					record.ExtraCovers = JsonConvert.DeserializeObject<List<SSInsuranceExtraCoverItem>>(jsonExtraCovers.ToString());
+					// A nested part may be absent; a null value from the lookup leaves that part
+					// of the record unset.
+					if (jsonExtraCovers != null)
+						record.ExtraCovers = JsonConvert.DeserializeObject<List<SSInsuranceExtraCoverItem>>(jsonExtraCovers.ToString());
 
 					JsonValue jsonQuotations = SSJSON.GetJsonValueFromJSONObject(jsonOrder, "Quotations");
-					record.Quotations = JsonConvert.DeserializeObject<List<SSInsuranceRequestOrderQuotation>>(jsonQuotations.ToString());
+					if (jsonQuotations != null)
+						record.Quotations = JsonConvert.DeserializeObject<List<SSInsuranceRequestOrderQuotation>>(jsonQuotations.ToString());
 
 					JsonValue jsonCoverNote = SSJSON.GetJsonValueFromJSONObject(jsonOrder, "CoverNote");
-					record.CoverNote = JsonConvert.DeserializeObject<SSInsuranceCoverNote>(jsonCoverNote.ToString());
+					if (jsonCoverNote != null)
+						record.CoverNote = JsonConvert.DeserializeObject<SSInsuranceCoverNote>(jsonCoverNote.ToString());
 				}
 			}
 		}
