@@ -13,9 +13,8 @@ namespace Lanvitec.VMS.Mobile
         {
             NameValueCollection Params = new NameValueCollection();
             Params.Add("Bank", Bank);
-            // The amount uses the current culture, so a comma decimal separator would be sent as
-            // is.
-            Params.Add("Amount", Amount.ToString());
+            // The amount uses the invariant culture, so the decimal separator is always a dot.
+            Params.Add("Amount", Amount.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Params.Add("BankReference", Reference);
             Params.Add("Remark", Remark);
             Init(Params);
