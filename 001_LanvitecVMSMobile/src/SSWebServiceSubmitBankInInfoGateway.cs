@@ -15,7 +15,7 @@ namespace Lanvitec.VMS.Mobile
         {
             NameValueCollection Params = new NameValueCollection();
             Params.Add("Bank", Bank);
-            Params.Add("Amount", Amount.ToString());
+            Params.Add("Amount", Amount.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Params.Add("Email", Email);
             Params.Add("Remark", Remark);
             Init(Params);
