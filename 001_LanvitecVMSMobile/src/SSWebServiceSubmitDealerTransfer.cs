@@ -1,9 +1,10 @@
 using System.Collections.Specialized;
+using System.Globalization;
 
 namespace Lanvitec.VMS.Mobile
 {
     /// <summary>
-    /// Transfers an amount to a downline dealer. Amount uses the current culture's decimal
+    /// Transfers an amount to a downline dealer. Amount uses the invariant culture's decimal
     /// separator.
     /// </summary>
     public class SSWebServiceSubmitDealerTransfer : SSWebServiceModuleDealer
@@ -14,7 +15,7 @@ namespace Lanvitec.VMS.Mobile
         {
             NameValueCollection Params = new NameValueCollection();
             Params.Add("DealerID", DealerGUID);
-            Params.Add("Amount", Amount.ToString());
+            Params.Add("Amount", Amount.ToString(CultureInfo.InvariantCulture));
 
             Init(Params);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Security.Cryptography;
 using AndroidHost;
 using Lanvitec.Security.Encryption.AES;
@@ -49,6 +50,30 @@ namespace LanvitecVMSMobile.Tests
             Host.RunFor(500);
 
             Assert.False(IsCompleted);
+        }
+
+        [Fact]
+        public void TransferAmountOnACommaDecimalPhoneReachesTheServerUnchanged()
+        {
+            OpenMenu();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            SSWebServiceSubmitDealerTransfer web;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                web = new SSWebServiceSubmitDealerTransfer(Server.State.GetDealer("D1004").DealerID, 0.50m);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            bool IsCompleted = false;
+            web.OnCompleted += () => IsCompleted = true;
+            web.Start();
+
+            Assert.True(Host.RunUntil(() => IsCompleted));
+            Assert.True(web.Successful, web.Status);
+            Assert.Equal(0.50m, Server.State.GetDealer("D1004").Balance);
         }
 
         [Fact]
