@@ -2,6 +2,7 @@ using System;
 using System.Json;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.Globalization;
 
 namespace Lanvitec.VMS.Mobile
 {
@@ -33,7 +34,7 @@ namespace Lanvitec.VMS.Mobile
             NameValueCollection Data = new NameValueCollection();
             // The last-received time is sent as "yyyy-MM-dd HH:mm:ss" without a time zone, for
             // example 2023-04-05 14:07:09.
-            Data.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss"));
+            Data.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
             Data.Add("CountryType", CountryType.ToString());
 
             Init(Data);
