@@ -168,9 +168,9 @@ namespace Lanvitec.VMS.Mobile
             else
             {
                 lstFee.ItemsSource = m_Web.Records;
-                // Only the first fee record's rate is shown; an empty list throws here because the
-                // index is taken before any count check.
-                lblPercentage.Text = $"Service Fee {m_Web.Records[0].RateType} will be included";
+                // Only the first fee record's rate is shown; an empty list leaves the label as it is.
+                if (m_Web.Records.Count > 0)
+                    lblPercentage.Text = $"Service Fee {m_Web.Records[0].RateType} will be included";
             }
         }
 
