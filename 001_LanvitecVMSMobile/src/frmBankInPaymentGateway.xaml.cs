@@ -14,6 +14,8 @@ namespace Lanvitec.VMS.Mobile
         frmBankInResult m_Result;
         System.Threading.Timer m_TimerCheck;
         SSWebServiceBankInHistoryByID history;
+        volatile bool m_Paused = false;
+        volatile bool m_PollPending = false;
         /// <summary>
         /// EGHL is matched without regard to case. Its URL carries the bank-in ID, while any other
         /// provider's URL carries the session token.
@@ -40,6 +42,21 @@ namespace Lanvitec.VMS.Mobile
             base.OnAppearingOnce();
             GotoWeb();
             CheckHistoryThread();
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            m_Paused = false;
+            if (m_PollPending)
+            {
+                m_PollPending = false;
+                CheckHistoryThread();
+            }
+        }
+        protected override void OnDisappearing()
+        {
+            m_Paused = true;
+            base.OnDisappearing();
         }
         void EnableTimer()
         {
@@ -100,6 +117,11 @@ namespace Lanvitec.VMS.Mobile
         void CheckHistory()
         {
             Thread.Sleep(2000);
+            if (m_Paused)
+            {
+                m_PollPending = true;
+                return;
+            }
             if (FormAppeared == false)
             {
                 CheckHistoryThread();
@@ -118,6 +140,11 @@ namespace Lanvitec.VMS.Mobile
 
         private void History_OnCompleted()
         {
+            if (m_Paused)
+            {
+                m_PollPending = true;
+                return;
+            }
             if (history.Successful)
             {
                 // Any status containing "N" (checked without regard to case) is treated as not yet
