@@ -60,12 +60,12 @@ namespace Lanvitec.VMS.Mobile
             // The white top view fades out over 2000 ms to reveal the coloured view behind it,
             // then takes the same colour and returns to full opacity in 1 ms, so the top layer
             // ends up showing the final colour.
-            viewBack.FadeTo(0, 2000).ContinueWith((result) =>
+            viewBack.FadeTo(0, 2000).ContinueWith((result) => Device.BeginInvokeOnMainThread(() =>
             {
                 viewBack.BackgroundColor = clrBack;
 
                 viewBack.FadeTo(1, 1);
-            });
+            }));
         }
 
         private void cmdSubmit_Clicked(object sender, EventArgs e)
