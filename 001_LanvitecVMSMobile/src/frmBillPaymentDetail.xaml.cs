@@ -81,11 +81,11 @@ namespace Lanvitec.VMS.Mobile
             // viewBackTemp sits beneath viewBack, so fading viewBack out over 2000 ms reveals the
             // new colour. viewBack then takes the same colour and returns in 1 ms, leaving both
             // layers matching.
-            this.viewBack.FadeTo(0.0, 2000, null).ContinueWith(result =>
+            this.viewBack.FadeTo(0.0, 2000, null).ContinueWith(result => Device.BeginInvokeOnMainThread(() =>
             {
                 this.viewBack.BackgroundColor = clrBack;
                 this.viewBack.FadeTo(1.0, 1, null);
-            });
+            }));
         }
 
         private string GetShareText()
