@@ -445,7 +445,7 @@ namespace Lanvitec.VMS.Mobile
         }
         void Validate_OnCompleted()
         {
-            ControlRunning(false);
+            if (m_IsValidateOnly == false) ControlRunning(false);
 
             if (validate.Successful == false)
             {
