@@ -119,8 +119,11 @@ namespace Lanvitec.VMS.Mobile
             // colour, then it takes that colour and returns to full opacity.
             viewBack.FadeTo(0, 2000).ContinueWith(result =>
             {
-                viewBack.BackgroundColor = clrBack;
-                viewBack.FadeTo(1, 1);
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    viewBack.BackgroundColor = clrBack;
+                    viewBack.FadeTo(1, 1);
+                });
             });
         }
 
