@@ -178,6 +178,7 @@ namespace Lanvitec.VMS.Mobile
             bool bPass = true;
 
             cboModel.ResetBackgroundColor();
+            cboYearMake.ResetBackgroundColor();
             txtPostCode.ResetBackgroundColor();
             txtMarketValue.ResetBackgroundColor();
             dpPolicyStart.ResetBackgroundColor();
@@ -196,6 +197,13 @@ namespace Lanvitec.VMS.Mobile
             {
                 txtModel.Error();
                 DisplayAlert(Title, "Please enter vehicle model", LanguageController.OK);
+                bPass = false;
+            }
+
+            if (cboYearMake.SelectedItem == null)
+            {
+                cboYearMake.Error();
+                DisplayAlert(Title, "Please select vehicle make year", LanguageController.OK);
                 bPass = false;
             }
 
