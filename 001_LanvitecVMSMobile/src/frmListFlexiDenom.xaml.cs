@@ -259,7 +259,7 @@ namespace Lanvitec.VMS.Mobile
 		{
 			string number = txtNumber.Text.Trim();
 			string code = SelectedDenom.Code;
-			string strAmount = txtAmount.Text;
+			string strAmount = txtAmount.IsVisible ? txtAmount.Text : null;
 			string refer = txtExtraReference.Text == null ? "" : txtExtraReference.Text.Trim();
 
 			if (strAmount == null)
