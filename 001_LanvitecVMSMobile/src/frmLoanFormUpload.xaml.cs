@@ -122,36 +122,50 @@ namespace Lanvitec.VMS.Mobile
         }
         async void TakePhoto()
         {
-            await CrossMedia.Current.Initialize();
-
-            if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+            try
             {
-                await DisplayAlert(LanguageController.Signup, "Camera is not supported on this device.", LanguageController.OK);
-                return;
+                await CrossMedia.Current.Initialize();
+
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+                {
+                    await DisplayAlert(LanguageController.Signup, "Camera is not supported on this device.", LanguageController.OK);
+                    return;
+                }
+
+                var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                {
+                    SaveToAlbum = true,
+                    CompressionQuality = 100,
+                    PhotoSize = PhotoSize.Full,
+                    DefaultCamera = m_OrderMedia.CameraOption
+                });
+
+                // This is the non-null marker that ValidateInput checks before letting the page close.
+                m_MediaFile = file;
+
+                SaveImageFile();
             }
-
-            var file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+            catch (Exception ex)
             {
-                SaveToAlbum = true,
-                CompressionQuality = 100,
-                PhotoSize = PhotoSize.Full,
-                DefaultCamera = m_OrderMedia.CameraOption
-            });
-
-            // This is the non-null marker that ValidateInput checks before letting the page close.
-            m_MediaFile = file;
-
-            SaveImageFile();
+                await DisplayAlert("ok", ex.Message, "OK");
+            }
         }
         async void FromGallery()
         {
-            // A cancelled pick gives null, so SaveImageFile shows the sample image again and adds
-            // nothing.
-            var file = await CrossMedia.Current.PickPhotoAsync(new Plugin.Media.Abstractions.PickMediaOptions { });
+            try
+            {
+                // A cancelled pick gives null, so SaveImageFile shows the sample image again and adds
+                // nothing.
+                var file = await CrossMedia.Current.PickPhotoAsync(new Plugin.Media.Abstractions.PickMediaOptions { });
 
-            m_MediaFile = file;
+                m_MediaFile = file;
 
-            SaveImageFile();
+                SaveImageFile();
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("ok", ex.Message, "OK");
+            }
         }
         void FromPicker()
         {
