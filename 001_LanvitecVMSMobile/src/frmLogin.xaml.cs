@@ -587,7 +587,7 @@ namespace Lanvitec.VMS.Mobile
             }
             catch
             {
-
+                return;
             }
 
 

@@ -28,5 +28,16 @@ namespace LanvitecVMSMobile.Tests
             Assert.Equal("User ID and Password cannot be empty", alert.Message);
             Assert.IsType<frmLogin>(Host.CurrentPage);
         }
+
+        [Fact]
+        public void FirstStartWithoutNetworkStaysOnTheLoginPage()
+        {
+            Server.Dispose();
+            SSGlobal.SSResource.OperatorJSON = "";
+            StartApp();
+
+            Host.RunUntil(() => false, 1000);
+            Assert.IsType<frmLogin>(Host.CurrentPage);
+        }
     }
 }
