@@ -41,19 +41,19 @@ namespace Lanvitec.VMS.Mobile
 
         private bool ValidateInput()
         {
-            if (txtName.Text.Trim().Length <= 0 )
+            if ((txtName.Text ?? "").Trim().Length <= 0 )
             {
                 DisplayAlert("Input", "Please enter User Name", LanguageController.OK);
                 return false;
             }
 
-            if (txtUserID.Text.Trim().Length <= 0)
+            if ((txtUserID.Text ?? "").Trim().Length <= 0)
             {
                 DisplayAlert("Input", "Please enter User ID", LanguageController.OK);
                 return false;
             }
 
-            if (txtPassword1.Text.Trim().Length <= 0)
+            if ((txtPassword1.Text ?? "").Trim().Length <= 0)
             {
                 DisplayAlert("Input", "Please enter password", LanguageController.OK);
                 return false;
