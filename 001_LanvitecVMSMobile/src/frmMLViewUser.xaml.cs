@@ -63,6 +63,7 @@ namespace Lanvitec.VMS.Mobile
 			lstRecord.IsRefreshing = false;
 			if (!m_Web.Successful)
 			{
+				ProgressDialog.Hide();
 				DisplayAlert("User List", m_Web.Status, LanguageController.OK);
 				return;
 			}
