@@ -93,7 +93,10 @@ namespace Lanvitec.VMS.Mobile
 
         private void TimerCallbacks(object obj)
         {
-            if (viewPIN1.PIN.Length < 6) viewPIN1.Focus();
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                if (viewPIN1.PIN.Length < 6) viewPIN1.Focus();
+            });
         }
 
         private void ValidateControl()
