@@ -89,11 +89,11 @@ namespace Lanvitec.VMS.Mobile
             GetQRStatus();
         }
 
-        void GetQRStatus()
+        async void GetQRStatus()
         {
             // Each poll waits 500 ms first, so the 300 polls in IntQueryCount cover roughly 150
             // seconds before polling silently stops with no message.
-            System.Threading.Thread.Sleep(500);
+            await System.Threading.Tasks.Task.Delay(500);
 
             if (IntQueryCount <= 0)
                 return;
