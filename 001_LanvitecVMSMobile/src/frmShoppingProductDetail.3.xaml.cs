@@ -106,10 +106,16 @@ protected async override void OnAppearing () {
   GoActivityIndicator (false);
   productData = productProcessedData.products;
 
+  variantData.Clear ();
+  specifications.Clear ();
+  selectedVariant.Clear ();
+
   if (productData.variations == null) {
     // With no variations there is nothing to count, so the quantity buttons are turned off.
     MinusIcon.IsEnabled = false;
     PlusIcon.IsEnabled = false;
+    EnableAppFunction ();
+    return;
   }
   
   foreach (Variant variantEach in productData.variations) {
