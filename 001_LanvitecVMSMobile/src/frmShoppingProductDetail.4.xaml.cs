@@ -461,9 +461,9 @@ namespace Lanvitec.VMS.Mobile
 		
 		void SwitchTapGestureRecognizer_Tapped(object sender, EventArgs e)
 		{
-			SwitchCatalog.Text = "vertical".ToLower() != "horizontal".ToLower() ? "Switch to Horizontal View" : "Switch to Vertical view";
+			SwitchCatalog.Text = LayoutHorizontal.IsVisible ? "Switch to Horizontal View" : "Switch to Vertical view";
 			
-			if ("vertical".ToLower() == "horizontal".ToLower())
+			if (!LayoutHorizontal.IsVisible)
 			{
 				LayoutHorizontal.IsVisible = true;
 				LayoutVertical.IsVisible = false;
