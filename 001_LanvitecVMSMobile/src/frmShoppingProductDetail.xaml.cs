@@ -60,6 +60,15 @@ namespace Lanvitec.VMS.Mobile
             // Raised on every appearance so the back button stays drawn above the other children
             // of layoutMain.
             layoutMain.RaiseChild(imgBack);
+            SSGlobal.ShoppingCart.PropertyChanged -= this.ShoppingCart_PropertyChanged;
+            SSGlobal.ShoppingCart.PropertyChanged += this.ShoppingCart_PropertyChanged;
+            this.UpdateCartLabels();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            SSGlobal.ShoppingCart.PropertyChanged -= this.ShoppingCart_PropertyChanged;
         }
 
         private void Init()
@@ -377,18 +386,22 @@ namespace Lanvitec.VMS.Mobile
 
         private int m_IntShouldUpDown;
         private double m_DblPreviousTotalY;
+        private double m_DblStartTranslationY;
 
         private void OnPanUpdated(object sender, PanUpdatedEventArgs e)
         {
             switch (e.StatusType)
             {
+                case GestureStatus.Started:
+                    this.m_DblStartTranslationY = bottomSheet.TranslationY;
+                    break;
                 case GestureStatus.Running:
                     {
                         // While dragging, the sheet follows the finger but is clamped between 0
                         // (closed, resting position) and m_DblMaxHeight (fully open). TotalY is
-                        // added to the current TranslationY, and the one-millisecond TranslateTo
-                        // moves it at once.
-                        var newTranslationY = Math.Max(Math.Min(0.0, bottomSheet.TranslationY + e.TotalY), this.m_DblMaxHeight);
+                        // added to the TranslationY at the start of the drag, and the one-millisecond
+                        // TranslateTo moves it at once.
+                        var newTranslationY = Math.Max(Math.Min(0.0, this.m_DblStartTranslationY + e.TotalY), this.m_DblMaxHeight);
                         bottomSheet.TranslateTo(bottomSheet.X, newTranslationY, 1);
 
                         // A jump of more than 30 units in TotalY since the last update counts as a
