@@ -240,65 +240,79 @@ namespace Lanvitec.VMS.Mobile
         }
         private async void TakePhoto()
         {
-            // Checked before opening the camera so devices without one get a message instead of a
-            // plugin failure.
-            if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+            try
             {
-                await this.DisplayAlert(LanguageController.Signup, "Camera is not supported on this device.", LanguageController.OK);
-                return;
-            }
-
-
-            // Front camera by default since the selfie step needs it; the photo is also saved to
-            // the device album.
-            MediaFile file = await CrossMedia.Current.TakePhotoAsync(
-                new StoreCameraMediaOptions
+                // Checked before opening the camera so devices without one get a message instead of a
+                // plugin failure.
+                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
                 {
-                    SaveToAlbum = true,
-                    CustomPhotoSize = 50,
-                    CompressionQuality = 50,
-                    PhotoSize = PhotoSize.Large,
-                    DefaultCamera = CameraDevice.Front
-                });
-
-            // A cancelled capture returns null and overwrites the previous field value, but
-            // SaveImageFile is not called, so the photo already stored for this step survives and
-            // Next still passes.
-            this.m_MediaFile = file;
+                    await this.DisplayAlert(LanguageController.Signup, "Camera is not supported on this device.", LanguageController.OK);
+                    return;
+                }
 
 
-            if (m_MediaFile != null)
-            {
-                this.imgImage.Source = ImageSource.FromStream(() => { return m_MediaFile.GetStream(); });
-                this.cmdNext.IsEnabled = true;
-                // Stores the photo into the registration object, which is shared across all pages
-                // of the flow; this is what ValidateInput checks.
-                SaveImageFile();
+                // Front camera by default since the selfie step needs it; the photo is also saved to
+                // the device album.
+                MediaFile file = await CrossMedia.Current.TakePhotoAsync(
+                    new StoreCameraMediaOptions
+                    {
+                        SaveToAlbum = true,
+                        CustomPhotoSize = 50,
+                        CompressionQuality = 50,
+                        PhotoSize = PhotoSize.Large,
+                        DefaultCamera = CameraDevice.Front
+                    });
+
+                // A cancelled capture returns null and overwrites the previous field value, but
+                // SaveImageFile is not called, so the photo already stored for this step survives and
+                // Next still passes.
+                this.m_MediaFile = file;
+
+
+                if (m_MediaFile != null)
+                {
+                    this.imgImage.Source = ImageSource.FromStream(() => { return m_MediaFile.GetStream(); });
+                    this.cmdNext.IsEnabled = true;
+                    // Stores the photo into the registration object, which is shared across all pages
+                    // of the flow; this is what ValidateInput checks.
+                    SaveImageFile();
+                }
+                else
+                {
+                    this.imgImage.Source = GetDefaultImage();
+                }
             }
-            else
+            catch (Exception ex)
             {
-                this.imgImage.Source = GetDefaultImage();
+                await this.DisplayAlert("ok", ex.Message, "OK");
             }
         }
 
         private async void FromGallery()
         {
-
-            // Gallery picks use default options, with no resize or compression as used for the
-            // camera.
-            MediaFile file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions());
-
-            this.m_MediaFile = file;
-
-            if (m_MediaFile != null)
+            try
             {
-                this.imgImage.Source = ImageSource.FromStream(() => { return m_MediaFile.GetStream(); });
-                this.cmdNext.IsEnabled = true;
-                SaveImageFile();
+
+                // Gallery picks use default options, with no resize or compression as used for the
+                // camera.
+                MediaFile file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions());
+
+                this.m_MediaFile = file;
+
+                if (m_MediaFile != null)
+                {
+                    this.imgImage.Source = ImageSource.FromStream(() => { return m_MediaFile.GetStream(); });
+                    this.cmdNext.IsEnabled = true;
+                    SaveImageFile();
+                }
+                else
+                {
+                    this.imgImage.Source = GetDefaultImage();
+                }
             }
-            else
+            catch (Exception ex)
             {
-                this.imgImage.Source = GetDefaultImage();
+                await this.DisplayAlert("ok", ex.Message, "OK");
             }
         }
 
