@@ -206,6 +206,7 @@ namespace Lanvitec.VMS.Mobile
                 bill.Render ();
                 bill.Print ();
             }catch(Exception ex){
+                m_IsPrinting = false;
                 await DisplayAlert ("Print Softpin", ex.Message, LanguageController.OK);
             }
         }
