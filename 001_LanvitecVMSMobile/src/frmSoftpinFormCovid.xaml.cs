@@ -55,6 +55,11 @@ namespace Lanvitec.VMS.Mobile
         void cmdCheckPostcode_Clicked(object sender, EventArgs e)
         {
             string StrPostcode = txtPostcode.Text;
+            if (m_BRASARENPostcode == null)
+            {
+                DisplayAlert("Postcode", "Failed to load preset postcode, please quit this form and try again", LanguageController.OK);
+                return;
+            }
             // Case-insensitive exact match against the downloaded list; the text is not trimmed
             // here, so surrounding spaces cause a miss.
             if (m_BRASARENPostcode.postcodes.Find(p => String.Compare(p, StrPostcode, true) == 0) == null)
@@ -210,6 +215,8 @@ namespace Lanvitec.VMS.Mobile
 
         async void PrintSoftpin()
         {
+            if (m_Softpin.ListSoftpin.Count == 0)
+                return;
             if (!await DisplayAlert("Print Softpin", "Do you want to print this softpin?", LanguageController.OK, LanguageController.Cancel))
                 return;
 
