@@ -109,10 +109,16 @@ namespace Lanvitec.VMS.Mobile
 
         void Web_OnCompleted()
         {
-            // On failure the spinner, refresh indicator and progress dialog stay as they are,
-            // because the method returns before hiding them.
+            // On failure the spinner, refresh indicator and progress dialog are hidden
+            // before the alert is shown.
             if (!this.m_Web.Successful)
             {
+                LstRecord.IsRefreshing = false;
+                loading.IsRunning = false;
+                loading.IsVisible = false;
+                IsLoading = false;
+                ProgressDialog.Hide();
+
                 DisplayAlert(Title, this.m_Web.Status, LanguageController.OK);
 
                 return;
