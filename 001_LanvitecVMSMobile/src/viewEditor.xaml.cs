@@ -97,7 +97,7 @@ namespace Lanvitec.VMS.Mobile
             if (TextChanged != null) TextChanged(this, e);
             // The cross starts hidden in the XAML and becomes visible once any fade ends; after
             // that its opacity alone shows it (1) or hides it (0).
-            imgCross.FadeTo((Text.Length > 0 ? 1 : 0), 500, Easing.CubicOut).ContinueWith(t => { imgCross.IsVisible = true; });
+            imgCross.FadeTo((Text.Length > 0 ? 1 : 0), 500, Easing.CubicOut).ContinueWith(t => Device.BeginInvokeOnMainThread(() => { imgCross.IsVisible = true; }));
         }
         void txtEntry_Unfocused(object sender, FocusEventArgs e)
         {
