@@ -42,9 +42,10 @@ namespace Lanvitec.VMS.Mobile
             {
                 viewEntry iObj = (viewEntry)bindable;
                 // Skips pushing an identical value back into the entry.
-                if (iObj.txtEntry.Text != newValue.ToString())
+                var text = (string)newValue ?? "";
+                if (iObj.txtEntry.Text != text)
                 {
-                    iObj.txtEntry.Text = newValue.ToString();
+                    iObj.txtEntry.Text = text;
                 }
             }
             catch
