@@ -27,7 +27,7 @@ namespace Lanvitec.VMS.Mobile
 
             get
             {
-                return GetValue(CancelTextProperty).ToString();
+                return (string)GetValue(CancelTextProperty);
             }
         }
 
@@ -50,7 +50,7 @@ namespace Lanvitec.VMS.Mobile
 
             get
             {
-                return GetValue(SubmitTextProperty).ToString();
+                return (string)GetValue(SubmitTextProperty);
             }
         }
 
