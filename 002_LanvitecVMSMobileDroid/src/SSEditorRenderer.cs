@@ -29,8 +29,8 @@ namespace Lanvitec.VMS.Mobile.Droid
         {
             base.OnElementChanged(e);
 
-            // Control is used here before the null check below.
-            Control.SetLines(3);
+            // Control may be null here, so it is accessed conditionally.
+            Control?.SetLines(3);
             if (Control != null)
             {
                 Control.Background = new ColorDrawable(Android.Graphics.Color.Transparent); 
