@@ -14,6 +14,10 @@ namespace Lanvitec.VMS.Mobile.Droid
 	{
 		public bool CheckNotificationPersmission()
 		{
+			if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.Tiramisu)
+			{
+				return true;
+			}
 			var CheckResult = ContextCompat.CheckSelfPermission(
 				Android.App.Application.Context,
 				Android.Manifest.Permission.PostNotifications);
@@ -75,6 +79,10 @@ namespace Lanvitec.VMS.Mobile.Droid
 		/// </summary>
 		public bool CheckBluetoothPersmission()
 		{
+			if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.S)
+			{
+				return true;
+			}
 			Android.Content.PM.Permission CheckResult = ContextCompat.CheckSelfPermission(Android.App.Application.Context,Android.Manifest.Permission.BluetoothConnect);
             bool BooPermission = (CheckResult == Android.Content.PM.Permission.Granted);
             return BooPermission;
