@@ -89,42 +89,56 @@ namespace Lanvitec.VMS.Mobile
 
         private async void TakePhoto()
         {
-            // Plugin.Media requires Initialize before its capability flags are read.
-            await Plugin.Media.CrossMedia.Current.Initialize();
-
-            if (!Plugin.Media.CrossMedia.Current.IsCameraAvailable || !Plugin.Media.CrossMedia.Current.IsTakePhotoSupported)
+            try
             {
-                await DisplayAlert(LanguageController.Signup, "Camera is not supported on this device.", LanguageController.OK);
-                return;
+                // Plugin.Media requires Initialize before its capability flags are read.
+                await Plugin.Media.CrossMedia.Current.Initialize();
+
+                if (!Plugin.Media.CrossMedia.Current.IsCameraAvailable || !Plugin.Media.CrossMedia.Current.IsTakePhotoSupported)
+                {
+                    await DisplayAlert(LanguageController.Signup, "Camera is not supported on this device.", LanguageController.OK);
+                    return;
+                }
+
+                Plugin.Media.Abstractions.MediaFile file = await Plugin.Media.CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
+                {
+                    SaveToAlbum = true,
+                    CustomPhotoSize = 50,
+                    CompressionQuality = 50,
+					PhotoSize = Plugin.Media.Abstractions.PhotoSize.Large,
+					DefaultCamera = Plugin.Media.Abstractions.CameraDevice.Front
+                });
+
+                // The captured image is stored as Base64 on the shared registration object, so
+                // returning to this page reloads it through OnAppearing.
+                m_MediaFile = file;
+                m_ObjRegister.ImageICBase64 = SSImaging.GetStreamByMedia(m_MediaFile);
+                LoadUploadedPhoto();
             }
-
-            Plugin.Media.Abstractions.MediaFile file = await Plugin.Media.CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
+            catch (Exception ex)
             {
-                SaveToAlbum = true,
-                CustomPhotoSize = 50,
-                CompressionQuality = 50,
-				PhotoSize = Plugin.Media.Abstractions.PhotoSize.Large,
-				DefaultCamera = Plugin.Media.Abstractions.CameraDevice.Front
-            });
-
-            // The captured image is stored as Base64 on the shared registration object, so
-            // returning to this page reloads it through OnAppearing.
-            m_MediaFile = file;
-            m_ObjRegister.ImageICBase64 = SSImaging.GetStreamByMedia(m_MediaFile);
-            LoadUploadedPhoto();
+                await DisplayAlert("Image", ex.Message, LanguageController.OK);
+            }
         }
 
         private async void FromGallery()
         {
-            Plugin.Media.Abstractions.MediaFile file = await Plugin.Media.CrossMedia.Current.PickPhotoAsync(new Plugin.Media.Abstractions.PickMediaOptions
+            try
             {
-                PhotoSize = Plugin.Media.Abstractions.PhotoSize.Medium,
-                CompressionQuality = 100
-            });
+                Plugin.Media.Abstractions.MediaFile file = await Plugin.Media.CrossMedia.Current.PickPhotoAsync(new Plugin.Media.Abstractions.PickMediaOptions
+                {
+                    PhotoSize = Plugin.Media.Abstractions.PhotoSize.Medium,
+                    CompressionQuality = 100
+                });
 
-            m_MediaFile = file;
-            m_ObjRegister.ImageICBase64 = SSImaging.GetStreamByMedia(m_MediaFile);
-            LoadUploadedPhoto();
+                m_MediaFile = file;
+                m_ObjRegister.ImageICBase64 = SSImaging.GetStreamByMedia(m_MediaFile);
+                LoadUploadedPhoto();
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Image", ex.Message, LanguageController.OK);
+            }
         }
 
         private string GetDefaultImage()
