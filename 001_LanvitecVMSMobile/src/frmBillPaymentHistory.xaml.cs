@@ -168,13 +168,19 @@ namespace Lanvitec.VMS.Mobile
         }
 
         /// <summary>
-        /// On failure the alert is shown and the spinner, refresh indicator and progress dialog are
-        /// left as they are.
+        /// On failure the spinner, refresh indicator and progress dialog are hidden before the alert
+        /// is shown.
         /// </summary>
         private void Web_OnCompleted()
         {
             if (!m_Web.Successful)
             {
+                LstRecord.IsRefreshing = false;
+                loading.IsRunning = false;
+                loading.IsVisible = false;
+                IsLoading = false;
+                ProgressDialog.Hide();
+
                 DisplayAlert(Title, m_Web.Status, LanguageController.OK);
                 return;
             }

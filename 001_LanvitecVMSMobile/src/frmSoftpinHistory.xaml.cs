@@ -113,10 +113,16 @@ namespace Lanvitec.VMS.Mobile
 
 		private void History_OnCompleted()
 		{
-			// On failure the loading indicator, refresh animation and progress dialog are left as
-			// they are.
+			// On failure the loading indicator, refresh animation and progress dialog are hidden
+			// before the alert is shown.
 			if (!m_history.Successful)
 			{
+				LstRecord.IsRefreshing = false;
+				loading.IsRunning = false;
+				loading.IsVisible = false;
+				IsLoading = false;
+				ProgressDialog.Hide();
+
 				DisplayAlert(Title, m_history.Status, LanguageController.OK);
 				return;
 			}
