@@ -16,8 +16,8 @@ namespace Lanvitec.VMS.Mobile
         {
             NameValueCollection Params = new NameValueCollection();
             // The cutoff is sent with 24-hour time to the second, e.g. "2024-03-05 14:07:09"; it
-            // is formatted with the current culture.
-            Params.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss"));
+            // is formatted with the invariant culture.
+            Params.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             Init(Params);
         }
 

@@ -29,7 +29,7 @@ namespace Lanvitec.VMS.Mobile
 			collParam.Add("ExtraCover", StrExtraCovers);
 			// Date only, in a fixed yyyy-MM-dd pattern, so the time of day in PolicyStartDate is
 			// dropped.
-			collParam.Add("PolicyEffectiveDate", ObjInsuranceOrder.PolicyStartDate.ToString("yyyy-MM-dd"));
+			collParam.Add("PolicyEffectiveDate", ObjInsuranceOrder.PolicyStartDate.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture));
             collParam.Add("CC", ObjInsuranceOrder.VehicleCC);
             collParam.Add("EngineNo", ObjInsuranceOrder.EngineNumber);
             collParam.Add("ChassisNo", ObjInsuranceOrder.ChassisNumber);

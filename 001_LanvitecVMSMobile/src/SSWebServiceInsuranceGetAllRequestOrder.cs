@@ -18,7 +18,7 @@ namespace Lanvitec.VMS.Mobile
 		public SSWebServiceInsuranceGetAllRequestOrder(DateTime DtLast) : base()
 		{
 			NameValueCollection collParam = new NameValueCollection();
-			collParam.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss"));
+			collParam.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
 
 			Init(collParam);
 		}

@@ -25,7 +25,7 @@ namespace Lanvitec.VMS.Mobile
 			collParam.Add("MarketValue", order.MarketValue);
 			collParam.Add("ExtraCover", StrExtraCovers);
 			// Date only, in yyyy-MM-dd, matching the date sent when the order is created.
-			collParam.Add("PolicyEffectiveDate", order.PolicyStartDate.ToString("yyyy-MM-dd"));
+			collParam.Add("PolicyEffectiveDate", order.PolicyStartDate.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture));
 			collParam.Add("EngineNo", order.EngineNumber);
 			collParam.Add("ChassisNo", order.ChassisNumber);
 			collParam.Add("CC", order.VehicleCC);

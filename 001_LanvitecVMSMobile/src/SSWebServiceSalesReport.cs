@@ -22,8 +22,8 @@ namespace Lanvitec.VMS.Mobile
             m_DateStart = DtStart;
             m_DateEnd = DtEnd;
             NameValueCollection Params = new NameValueCollection();
-            Params.Add("Start", DtStart.ToString(SSFormat.FORMAT_DATE));
-            Params.Add("End", DtEnd.ToString(SSFormat.FORMAT_DATE));
+            Params.Add("Start", DtStart.ToString(SSFormat.FORMAT_DATE, System.Globalization.CultureInfo.InvariantCulture));
+            Params.Add("End", DtEnd.ToString(SSFormat.FORMAT_DATE, System.Globalization.CultureInfo.InvariantCulture));
             Params.Add("Type", Convert.ToString(type));
             Init(Params);
         }

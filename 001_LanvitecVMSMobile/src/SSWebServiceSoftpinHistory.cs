@@ -16,7 +16,7 @@ namespace Lanvitec.VMS.Mobile
         {
             NameValueCollection Params = new NameValueCollection();
             // Sent in the same "yyyy-MM-dd HH:mm:ss" form as the bill-payment history cutoff.
-            Params.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss"));
+            Params.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             Init(Params);
         }
 

@@ -21,7 +21,7 @@ namespace Lanvitec.VMS.Mobile
             Params.Add("Mobile", Mobile);
             // "#####.00" always gives two decimals but no leading zero below 1, e.g. 0.5 becomes
             // ".50" and 12.3 becomes "12.30".
-            Params.Add("Amount", Amount.ToString("#####.00"));
+            Params.Add("Amount", Amount.ToString("#####.00", System.Globalization.CultureInfo.InvariantCulture));
             Params.Add("Remark", Remark);
             Init(Params);
         }

@@ -16,7 +16,7 @@ namespace Lanvitec.VMS.Mobile
         public string TopupID = "";
 
         /// <summary>
-        /// Amount uses the device culture's ToString, and ExtraReference is trimmed, so it must not
+        /// Amount uses the invariant culture's ToString, and ExtraReference is trimmed, so it must not
         /// be null.
         /// </summary>
         public SSWebServiceSubmitTopup(string Number, string Code, decimal Amount, string ExtraReference, string PIN)
@@ -25,7 +25,7 @@ namespace Lanvitec.VMS.Mobile
 
             Data.Add("Number", Number);
             Data.Add("Code", Code);
-            Data.Add("Amount", Amount.ToString());
+            Data.Add("Amount", Amount.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Data.Add("ExtraReference", ExtraReference.Trim());
             Data.Add("PIN", EncryptedPIN(PIN));
 

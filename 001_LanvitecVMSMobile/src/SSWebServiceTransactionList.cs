@@ -18,7 +18,7 @@ namespace Lanvitec.VMS.Mobile
         public SSWebServiceTransactionList(DateTime DtLast, int IntOffset)
         {
             NameValueCollection Data = new NameValueCollection();
-            Data.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss"));
+            Data.Add("LastReceived", DtLast.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
             Data.Add("Offset", IntOffset.ToString());
             Init(Data);
         }

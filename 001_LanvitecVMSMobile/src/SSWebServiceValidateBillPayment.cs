@@ -18,7 +18,7 @@ namespace Lanvitec.VMS.Mobile
             Params.Add("Reference1", Reference1);
             Params.Add("Reference2", Reference2);
             Params.Add("Mobile", Mobile);
-            Params.Add("Amount", Amount.ToString("#####.00"));
+            Params.Add("Amount", Amount.ToString("#####.00", System.Globalization.CultureInfo.InvariantCulture));
             Params.Add("Remark", Remark);
             Init(Params);
         }
