@@ -32,8 +32,7 @@ namespace Lanvitec.VMS.Mobile
         {
             base.OnAppearing();
 
-            // The product image must be set before polling starts, because the poll sleeps on the
-            // calling thread.
+            // The product image is set before polling starts.
             LoadInfo();
 
             GetQRStatus();
@@ -44,12 +43,12 @@ namespace Lanvitec.VMS.Mobile
             imgPayer.Source = (ImageSource)m_Product.Image;
         }
 
-        private void GetQRStatus()
+        private async void GetQRStatus()
         {
             // The 500 ms pause sets the polling interval; with 600 queries the wait lasts about
             // 300 seconds (600 × 0.5 s) before polling stops silently, leaving the waiting image
             // and no button.
-            Thread.Sleep(500);
+            await System.Threading.Tasks.Task.Delay(500);
 
             if (IntQueryCount <= 0)
             {
