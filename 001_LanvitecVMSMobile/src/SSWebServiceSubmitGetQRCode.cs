@@ -51,7 +51,7 @@ namespace Lanvitec.VMS.Mobile
                 this.QRCodeDateTime = Convert.ToDateTime(DateTime);
                 this.Reference = Ref;
                 this.Description = Description;
-                this.Limit = Convert.ToDecimal(Limit);
+                this.Limit = Convert.ToDecimal(Limit, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
     }
