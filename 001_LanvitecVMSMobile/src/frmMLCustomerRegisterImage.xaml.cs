@@ -55,10 +55,8 @@ namespace Lanvitec.VMS.Mobile
 			// The early return keeps the designer's image when no card has been captured; a null
 			// value would throw on Trim before this check.
 			byte[] imageByteArray = Convert.FromBase64String(m_ObjRegister.ImageICBase64);
-			var yourImageStream = new System.IO.MemoryStream(imageByteArray);
-			// The factory lambda returns the same stream each time, so a second read of the source
-			// would start at the stream's end.
-			imgIC.Source = ImageSource.FromStream(() => yourImageStream);
+			// The factory lambda opens a new stream on each read of the source.
+			imgIC.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(imageByteArray));
 		}
 
 		private async void GetPhoto()
