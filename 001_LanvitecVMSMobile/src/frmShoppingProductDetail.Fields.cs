@@ -4,7 +4,7 @@ using Xamarin.Forms.Internals;
 namespace Lanvitec.VMS.Mobile
 {
     /// <summary>
-    /// The controls that InitializeComponent in frmShoppingProductDetail.2.xaml.cs builds, and the
+    /// The controls that InitializeComponent in frmShoppingProductDetail.Layout.cs builds, and the
     /// item templates of its image carousel and its product detail list.
     /// </summary>
     public partial class frmShoppingProductDetail
