@@ -55,13 +55,12 @@ namespace Lanvitec.VMS.Mobile
             
             public static void LoadOperatorList()
             {
-                // A local variable with this name hides the static field m_Web inside this method.
-                SSWebClient m_Web = new SSWebClient();
+                SSWebClient oWebClient = new SSWebClient();
 
                 try
                 {
                     // Blocks until the download ends; on any failure the earlier JSON is kept.
-                    OperatorJSON = m_Web.DownloadString(SSSetting.SETTING_WS_HOST + "/text/operator_list.txt");
+                    OperatorJSON = oWebClient.DownloadString(SSSetting.SETTING_WS_HOST + "/text/operator_list.txt");
                 }
                 catch { }
             }
@@ -69,12 +68,12 @@ namespace Lanvitec.VMS.Mobile
             public static void LoadBankInfo()
             {
 
-                SSWebClient m_Web = new SSWebClient();
+                SSWebClient oWebClient = new SSWebClient();
                 string JsonResult = "";
 
                 try
                 {
-                    JsonResult = m_Web.DownloadString(SSSetting.SETTING_WS_HOST + "/text/bank_list.txt");
+                    JsonResult = oWebClient.DownloadString(SSSetting.SETTING_WS_HOST + "/text/bank_list.txt");
                 }
                 catch
                 {
@@ -88,11 +87,11 @@ namespace Lanvitec.VMS.Mobile
             public static void LoadBillPayeeList()
             {
 
-                SSWebClient m_Web = new SSWebClient();
+                SSWebClient oWebClient = new SSWebClient();
 
                 try
                 {
-                    BillPayeeJSON = m_Web.DownloadString(SSSetting.SETTING_WS_HOST + "/text/billpay_list.txt");
+                    BillPayeeJSON = oWebClient.DownloadString(SSSetting.SETTING_WS_HOST + "/text/billpay_list.txt");
                 }
                 catch { }
             }
@@ -105,20 +104,20 @@ namespace Lanvitec.VMS.Mobile
 
                 try
                 {
-                    SSWebClient m_Web = new SSWebClient();
-                    ShoppingJSON = m_Web.DownloadString(SSSetting.SETTING_DOMAIN + "/shopping/resources/shopping_list.aspx");
+                    SSWebClient oWebClient = new SSWebClient();
+                    ShoppingJSON = oWebClient.DownloadString(SSSetting.SETTING_DOMAIN + "/shopping/resources/shopping_list.aspx");
                 }
                 catch { }
             }
 
             public static void LoadLogoData()
             {
-                SSWebClient m_Web = new SSWebClient();
+                SSWebClient oWebClient = new SSWebClient();
 
                 try
                 {
                     // The file name depends on LogoCode, so this must run after LogoCode is set.
-                    LogoPandaByte = m_Web.DownloadData(SSSetting.SETTING_WS_HOST + "/text/logodata/" + SSGlobal.LogoCode + ".data");
+                    LogoPandaByte = oWebClient.DownloadData(SSSetting.SETTING_WS_HOST + "/text/logodata/" + SSGlobal.LogoCode + ".data");
                 }
                 catch { }
             }
