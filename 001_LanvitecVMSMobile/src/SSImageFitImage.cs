@@ -18,7 +18,7 @@ namespace Lanvitec.VMS.Mobile
         /// negative for zooming out.
         /// </summary>
         int m_IntPlusMinus = 0; // To prevent zoom glitch
-        double m_IntPreviousScale;
+        double m_DblPreviousScale;
         public SSImageFitImage() : base()
         {
             var pinch = new PinchGestureRecognizer();
@@ -122,8 +122,8 @@ namespace Lanvitec.VMS.Mobile
                 case GestureStatus.Running:
                     // Repeated updates carrying an unchanged delta are skipped so they do not
                     // compound the scale.
-                    if (this.m_IntPreviousScale == e.Scale) { return; }
-                    this.m_IntPreviousScale = e.Scale;
+                    if (this.m_DblPreviousScale == e.Scale) { return; }
+                    this.m_DblPreviousScale = e.Scale;
                     // To prevent zoom glitch
                     if (e.Scale > 1) { this.m_IntPlusMinus += (this.m_IntPlusMinus < 3 ? 1 : 0); }
                     else { this.m_IntPlusMinus -= (this.m_IntPlusMinus > -3 ? 1 : 0); }

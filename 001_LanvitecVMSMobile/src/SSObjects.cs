@@ -453,27 +453,27 @@ namespace Lanvitec.VMS.Mobile
         }
 
         // Collect group from transaction
-        public void Add(SSBillPayee topup)
+        public void Add(SSBillPayee payee)
         {
             // Payees are grouped by category; the group's favourite flag comes from the first
             // payee that created it.
-            BillPayeeList topupGroup = null;
+            BillPayeeList payeeGroup = null;
             for (int i = 0; i < this.Count; i++)
             {
-                if (string.Compare(this[i].Heading, topup.Category) == 0)
+                if (string.Compare(this[i].Heading, payee.Category) == 0)
                 {
-                    topupGroup = this[i];
+                    payeeGroup = this[i];
                     break;
                 }
             }
-            if (topupGroup == null)
+            if (payeeGroup == null)
             {
-                topupGroup = new BillPayeeList() { Heading = topup.Category, IsFavourite = topup.IsFavourite };
+                payeeGroup = new BillPayeeList() { Heading = payee.Category, IsFavourite = payee.IsFavourite };
                 // Add on this collection resolves to the group overload, so the new group is
                 // appended, not recursed.
-                this.Add(topupGroup);
+                this.Add(payeeGroup);
             }
-            topupGroup.Add(topup);
+            payeeGroup.Add(payee);
         }
     }
 
@@ -713,23 +713,23 @@ namespace Lanvitec.VMS.Mobile
         }
 
         // Collect group from transaction
-        public void Add(SSNotification trans)
+        public void Add(SSNotification notification)
         {
-            NotificationList topupGroup = null;
+            NotificationList notificationGroup = null;
             for (int i = 0; i < this.Count; i++)
             {
-                if (string.Compare(this[i].Heading, trans.Date) == 0)
+                if (string.Compare(this[i].Heading, notification.Date) == 0)
                 {
-                    topupGroup = this[i];
+                    notificationGroup = this[i];
                     break;
                 }
             }
-            if (topupGroup == null)
+            if (notificationGroup == null)
             {
-                topupGroup = new NotificationList() { Heading = trans.Date };
-                this.Add(topupGroup);
+                notificationGroup = new NotificationList() { Heading = notification.Date };
+                this.Add(notificationGroup);
             }
-            topupGroup.Add(trans);
+            notificationGroup.Add(notification);
         }
     }
 
@@ -913,14 +913,14 @@ namespace Lanvitec.VMS.Mobile
             {
                 // Groups by the upper-cased first letter; an empty name stays empty and Name must
                 // not be null.
-                string tmp = this.Name.ToUpper();
+                string StrGroupCode = this.Name.ToUpper();
                 try
                 {
-                    tmp = tmp.Substring(0, 1);
+                    StrGroupCode = StrGroupCode.Substring(0, 1);
                 }
                 catch { }
 
-                return tmp;
+                return StrGroupCode;
             }
         }
 

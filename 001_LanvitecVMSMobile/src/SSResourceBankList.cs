@@ -67,13 +67,13 @@ namespace Lanvitec.VMS.Mobile
 				string StrImage = SSJSON.GetStringFromJSONObject(jbank, "image");
 				string StrAccountNumber = SSJSON.GetStringFromJSONObject(jbank, "accountnumber");
 
-				SSBank oOperator = new SSBank();
-				oOperator.Name = StrName;
-				oOperator.Code = StrCode;
-				oOperator.Image = StrImage;
-				oOperator.AccountNumber = StrAccountNumber;
+				SSBank oBank = new SSBank();
+				oBank.Name = StrName;
+				oBank.Code = StrCode;
+				oBank.Image = StrImage;
+				oBank.AccountNumber = StrAccountNumber;
 
-				this.LstRecord.Add(oOperator);
+				this.LstRecord.Add(oBank);
 			}
 		}
 	}

@@ -118,10 +118,10 @@ namespace Lanvitec.VMS.Mobile
 
 			// Images and Details are read with the indexer, so a product missing either key raises
 			// and stops the whole load.
-			JsonValue jProductDetails = jsonProduct["Images"];
-			for (int i = 0; i < jProductDetails.Count; i++)
+			JsonValue jImages = jsonProduct["Images"];
+			for (int i = 0; i < jImages.Count; i++)
 			{ 
-				string StrImage = (string)jProductDetails[i];
+				string StrImage = (string)jImages[i];
 				// Stored names are made absolute, for example "a.jpg" becomes the image domain
 				// plus "/a.jpg".
 				oProduct.Images.Add(SSSetting.SETTING_DOMAIN_IMAGE + "/" + StrImage);

@@ -7,8 +7,8 @@ namespace Lanvitec.VMS.Mobile
     {
         #region Proprties
         public static readonly BindableProperty KeyProperty =
-          BindableProperty.Create("Key", typeof(string), typeof(SSSwipeView), null, propertyChanged: PlaceholderPropertyChanged);
-        private static void PlaceholderPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+          BindableProperty.Create("Key", typeof(string), typeof(SSSwipeView), null, propertyChanged: KeyPropertyChanged);
+        private static void KeyPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {        }
         public string Key
         {

@@ -15,23 +15,23 @@ namespace Lanvitec.VMS.Mobile
 
         public string DownloadString(string StrHost)
         {
-            var StrResult = GetStringAsync(StrHost);
+            var task = GetStringAsync(StrHost);
             // Wait wraps failures in an AggregateException, including non-success status codes
             // from GetStringAsync.
-            StrResult.Wait();
+            task.Wait();
 
-            return StrResult.Result;
+            return task.Result;
         }
 
         public byte[] DownloadData(string StrHost)
         {
-            var StrResult = GetStreamAsync(StrHost);
-            StrResult.Wait();
+            var task = GetStreamAsync(StrHost);
+            task.Wait();
 
 
             MemoryStream ms = new MemoryStream();
             // The whole body is buffered in memory before the bytes are returned.
-            StrResult.Result.CopyTo(ms);
+            task.Result.CopyTo(ms);
 
             return ms.ToArray();
         }
@@ -39,10 +39,10 @@ namespace Lanvitec.VMS.Mobile
 
         public void DownloadFile(string StrHost, string StrDestination)
         {
-            var StrResult = GetStreamAsync(StrHost);
-            StrResult.Wait();
+            var task = GetStreamAsync(StrHost);
+            task.Wait();
             MemoryStream ms = new MemoryStream();
-            StrResult.Result.CopyTo(ms);
+            task.Result.CopyTo(ms);
 
             using (FileStream fs = File.Create(StrDestination))
             {

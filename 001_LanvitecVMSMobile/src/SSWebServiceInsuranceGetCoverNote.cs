@@ -25,11 +25,11 @@ namespace Lanvitec.VMS.Mobile
 			JsonValue json = xml.JSONResult;
 			if (xml.IsSuccess == true)
 			{
-				JsonValue jsonCoverNoteList = SSJSON.GetJsonValueFromJSONObject(json, "CoverNote");
+				JsonValue jsonCoverNote = SSJSON.GetJsonValueFromJSONObject(json, "CoverNote");
 
 				// On success Record is replaced by the deserialised object, so any reference taken
 				// before completion keeps the old empty one.
-				Record = JsonConvert.DeserializeObject<SSInsuranceCoverNote>(jsonCoverNoteList.ToString());
+				Record = JsonConvert.DeserializeObject<SSInsuranceCoverNote>(jsonCoverNote.ToString());
 			}
 		}
 	}

@@ -27,16 +27,16 @@ namespace Lanvitec.VMS.Mobile
 
             if (!Successful) return;
             // "BankInInfo" is read as a single object, not an array.
-            var jarr = SSJSON.GetJsonValueFromJSONObject(xml.JSONResult, "BankInInfo");
+            var jobj = SSJSON.GetJsonValueFromJSONObject(xml.JSONResult, "BankInInfo");
             try
             {
                 // If it is missing, or a field fails to parse, Response keeps its empty default
                 // and no error is raised.
-                if (jarr != null)
+                if (jobj != null)
                 {
-                    var BankInID = SSJSON.GetStringFromJSONObject(jarr, "BankInID");
-                    var Reference = SSJSON.GetStringFromJSONObject(jarr, "Reference");
-                    var Remark = SSJSON.GetStringFromJSONObject(jarr, "Remark");
+                    var BankInID = SSJSON.GetStringFromJSONObject(jobj, "BankInID");
+                    var Reference = SSJSON.GetStringFromJSONObject(jobj, "Reference");
+                    var Remark = SSJSON.GetStringFromJSONObject(jobj, "Remark");
 
                     Response = new SSBankInResponse { BankInID = BankInID, Reference = Reference, Remark = Remark };
                 }

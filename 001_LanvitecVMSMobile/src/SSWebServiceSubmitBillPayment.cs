@@ -30,20 +30,20 @@ namespace Lanvitec.VMS.Mobile
         {
             if (!Successful) return;
 
-            var jarr = xml.JSONResult["BillPayment"];
+            var jobj = xml.JSONResult["BillPayment"];
             var ObjPayeeResource = new SSBillPayeeResource();
-            string GUID = SSJSON.GetStringFromJSONObject(jarr, "BillID");
-            string Time = SSJSON.GetStringFromJSONObject(jarr, "Time");
-            string PayeeCode = SSJSON.GetStringFromJSONObject(jarr, "PayeeCode");
-            string PayeeName = SSJSON.GetStringFromJSONObject(jarr, "PayeeName");
-            string Reference = SSJSON.GetStringFromJSONObject(jarr, "Reference");
-            string DealerNumber = SSJSON.GetStringFromJSONObject(jarr, "DealerNumber");
-            string Reference1 = SSJSON.GetStringFromJSONObject(jarr, "Reference1");
-            string Reference2 = SSJSON.GetStringFromJSONObject(jarr, "Reference2");
-            string Status = SSJSON.GetStringFromJSONObject(jarr, "Status");
-            decimal Amount = SSJSON.GetDecimalFromJSONObject(jarr, "Amount");
-            string Reason = SSJSON.GetStringFromJSONObject(jarr, "Reason");
-            string Remark = SSJSON.GetStringFromJSONObject(jarr, "Remark");
+            string GUID = SSJSON.GetStringFromJSONObject(jobj, "BillID");
+            string Time = SSJSON.GetStringFromJSONObject(jobj, "Time");
+            string PayeeCode = SSJSON.GetStringFromJSONObject(jobj, "PayeeCode");
+            string PayeeName = SSJSON.GetStringFromJSONObject(jobj, "PayeeName");
+            string Reference = SSJSON.GetStringFromJSONObject(jobj, "Reference");
+            string DealerNumber = SSJSON.GetStringFromJSONObject(jobj, "DealerNumber");
+            string Reference1 = SSJSON.GetStringFromJSONObject(jobj, "Reference1");
+            string Reference2 = SSJSON.GetStringFromJSONObject(jobj, "Reference2");
+            string Status = SSJSON.GetStringFromJSONObject(jobj, "Status");
+            decimal Amount = SSJSON.GetDecimalFromJSONObject(jobj, "Amount");
+            string Reason = SSJSON.GetStringFromJSONObject(jobj, "Reason");
+            string Remark = SSJSON.GetStringFromJSONObject(jobj, "Remark");
             // The image comes from the local payee table, since this reply carries none.
             string Image = ObjPayeeResource.GetImageByPayee(PayeeCode);
             // The reply has no processed time, so ProcessedTime stays unset.

@@ -39,10 +39,10 @@ namespace Lanvitec.VMS.Mobile
         {
             if (!Successful) return;
 
-            var jarr = xml.JSONResult;
+            var jobj = xml.JSONResult;
             // Throws if the reply has no "Message". In that case the stored password is not
             // updated.
-            Message = jarr["Message"].ToString();
+            Message = jobj["Message"].ToString();
             // The stored password is replaced only after success, so later hashed requests use the
             // new one.
             SSGlobal.Password = NewPassword;

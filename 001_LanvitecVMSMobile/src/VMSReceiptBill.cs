@@ -103,8 +103,8 @@ namespace Lanvitec.VMS.Mobile
 				return;
             try
             {
-                string m_StrProductCode = m_Record.GUID;
-                string url = "https://www.vms-portal.example/vms/integration/callback_checkstatus.aspx?type=BILL&id=" + m_StrProductCode;
+                string StrBillGUID = m_Record.GUID;
+                string url = "https://www.vms-portal.example/vms/integration/callback_checkstatus.aspx?type=BILL&id=" + StrBillGUID;
 				// QR image is rendered at 200 by 200 and written as raw printer bytes.
 				byte[] byteImage = DependencyService.Get<VMSInterfaceQRCode>().GetQRPrinterImage(BarcodeFormat.QR, url, new Size(200, 200), 100).ToArray();
                 WriteByte(byteImage, byteImage.Length);

@@ -20,7 +20,7 @@ namespace Lanvitec.VMS.Mobile
         /// EGHL is matched without regard to case. Its URL carries the bank-in ID, while any other
         /// provider's URL carries the session token.
         /// </summary>
-        string PaymentGateway
+        string PaymentGatewayURL
         {
             get
             {
@@ -64,7 +64,7 @@ namespace Lanvitec.VMS.Mobile
         void GotoWeb()
         {
             ProgressDialog.ShowDialog(LanguageController.Loading);
-            var source = PaymentGateway;
+            var source = PaymentGatewayURL;
             this.web.Source = source;
         }
         void web_Navigating(System.Object sender, Xamarin.Forms.WebNavigatingEventArgs e)

@@ -47,11 +47,11 @@ namespace Lanvitec.VMS.Mobile
             //Scanner1
             imgScanner1.GestureRecognizers.Add(new TapGestureRecognizer()
             {
-                Command = new Command(() => { Scan1_Clicked(imgScanner1, "ref1"); })
+                Command = new Command(() => { Scan_Clicked(imgScanner1, "ref1"); })
             });
             imgScanner2.GestureRecognizers.Add(new TapGestureRecognizer()
             {
-                Command = new Command(() => { Scan1_Clicked(imgScanner2, "ref2"); })
+                Command = new Command(() => { Scan_Clicked(imgScanner2, "ref2"); })
             });
         }
 
@@ -90,7 +90,7 @@ namespace Lanvitec.VMS.Mobile
             ValidateBillPayment(new decimal(10));
         }
 
-        private async void Scan1_Clicked(object sender, String StrReference)
+        private async void Scan_Clicked(object sender, String StrReference)
         {
             // check permission
             if (CheckCameraPermission() == false)

@@ -114,10 +114,10 @@ namespace Lanvitec.VMS.Mobile
                 name = "";
             name = name.Trim();
 
-            List<SSDealer> m_DealerList = m_Dealer.DealerList;
-            for (int i = 0; i < m_DealerList.Count; i++)
+            List<SSDealer> dealers = m_Dealer.DealerList;
+            for (int i = 0; i < dealers.Count; i++)
             {
-                SSDealer item = m_DealerList[i];
+                SSDealer item = dealers[i];
 
                 // An empty filter keeps every dealer; otherwise the match is a case-insensitive
                 // substring, so "ali" keeps "Kalimas Trading".
