@@ -34,10 +34,10 @@ namespace Lanvitec.VMS.Mobile
         /// T must implement INotifyPropertyChanged; otherwise the cast throws and the item is not
         /// added.
         /// </summary>
-        public void AddItem(T aa)
+        public void AddItem(T item)
         {
-            ((INotifyPropertyChanged)aa).PropertyChanged += ObjItem_PropertyChanged;
-            base.Add(aa);
+            ((INotifyPropertyChanged)item).PropertyChanged += ObjItem_PropertyChanged;
+            base.Add(item);
         }
 
         public void RemoveItemAt(int Index)

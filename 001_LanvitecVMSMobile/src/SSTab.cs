@@ -71,10 +71,10 @@ namespace Lanvitec.VMS.Mobile
             {
                 // The cast holds because only AddHomeTab and AddTab add grid children, and both
                 // add tab items.
-                var T = (SSTabItem)v;
-                if (T.IsHome)
+                var oTabItem = (SSTabItem)v;
+                if (oTabItem.IsHome)
                 {
-                    T.ItemOnTap();
+                    oTabItem.ItemOnTap();
                     break;
                 }
             }

@@ -18,10 +18,10 @@ namespace Lanvitec.VMS.Mobile
             {
                 // The alert button text comes from the language controller so it follows the app's
                 // current language.
-                SSLanguageController se = new SSLanguageController();
+                SSLanguageController languageController = new SSLanguageController();
                 // The returned task is not awaited, so the caller continues before the alert is
                 // dismissed.
-                page.DisplayAlert("VMS", StrText, se.OK);
+                page.DisplayAlert("VMS", StrText, languageController.OK);
             }
         }
     }

@@ -44,12 +44,12 @@ namespace Lanvitec.VMS.Mobile
 
             // The device id is encrypted with the password plus reference as the key, so it
             // changes with every logon.
-            string StrDevice1 = Encrypt(StrDevice, StrPassword + Reference);
+            string StrEncryptedDevice = Encrypt(StrDevice, StrPassword + Reference);
 
 
             NameValueCollection Params = new NameValueCollection();
             Params.Add("Version", StrVersion);
-            Params.Add("Device", StrDevice1);
+            Params.Add("Device", StrEncryptedDevice);
             Params.Add("UserID", StrUserID);
             Params.Add("Reference", Reference);
             Params.Add("Hash", hash);

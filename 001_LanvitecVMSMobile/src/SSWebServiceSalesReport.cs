@@ -59,31 +59,31 @@ namespace Lanvitec.VMS.Mobile
 
                 // Unlike "Dealer", "Products" is not checked, so a dealer without it throws and
                 // stops the remaining dealers.
-                var jpjarr = jobj["Products"];
+                var jProducts = jobj["Products"];
 
-                for (int p = 0; p < jpjarr.Count; p++)
+                for (int p = 0; p < jProducts.Count; p++)
                 {
-                    var jpj = jpjarr[p];
+                    var jProduct = jProducts[p];
 
                     // A product that fails to parse is skipped, and the rest of that dealer's
                     // products are still read.
                     try
                     {
-                        String PName = SSJSON.GetStringFromJSONObject(jpj, "Name");
-                        String Image = SSJSON.GetStringFromJSONObject(jpj, "Image");
-                        int Quantity = SSJSON.GetIntFromJSONObject(jpj, "TotalItem");
-                        decimal Sales = SSJSON.GetDecimalFromJSONObject(jpj, "TotalSales");
-                        decimal Profit = SSJSON.GetDecimalFromJSONObject(jpj, "TotalProfit");
+                        String StrName = SSJSON.GetStringFromJSONObject(jProduct, "Name");
+                        String Image = SSJSON.GetStringFromJSONObject(jProduct, "Image");
+                        int Quantity = SSJSON.GetIntFromJSONObject(jProduct, "TotalItem");
+                        decimal Sales = SSJSON.GetDecimalFromJSONObject(jProduct, "TotalSales");
+                        decimal Profit = SSJSON.GetDecimalFromJSONObject(jProduct, "TotalProfit");
 
-                        var p0 = new SSSalesReport.SSSalesReportOperator();
+                        var oOperator = new SSSalesReport.SSSalesReportOperator();
 
-                        p0.Name = PName;
-                        p0.Image = Image;
-                        p0.Quantity = Quantity;
-                        p0.Sales = Sales;
-                        p0.Profit = Profit;
+                        oOperator.Name = StrName;
+                        oOperator.Image = Image;
+                        oOperator.Quantity = Quantity;
+                        oOperator.Sales = Sales;
+                        oOperator.Profit = Profit;
 
-                        SalesReport.Operator.Add(p0);
+                        SalesReport.Operator.Add(oOperator);
                     }
                     catch { }
                 }

@@ -51,22 +51,22 @@ namespace Lanvitec.VMS.Mobile
                 JsonValue RecordList = json["Softpins"];
                 for (int i = 0; i < RecordList.Count; i++)
                 {
-                    JsonValue json2 = RecordList[i];
+                    JsonValue jsonSoftpin = RecordList[i];
                     SSSoftpin Record = new SSSoftpin();
                     Record.Code = m_Denom.OperatorCode;
                     Record.Name = m_Denom.Name;
                     Record.OperatorName = m_Denom.OperatorName;
                     Record.Image = m_Denom.Image;
-                    Record.DealerNumber = SSJSON.GetStringFromJSONObject(json2, "DealerNumber", "");
-                    Record.Pin = SSJSON.GetStringFromJSONObject(json2, "TopupCode", "");
-                    Record.Serial = SSJSON.GetStringFromJSONObject(json2, "TopupSerial", "");
+                    Record.DealerNumber = SSJSON.GetStringFromJSONObject(jsonSoftpin, "DealerNumber", "");
+                    Record.Pin = SSJSON.GetStringFromJSONObject(jsonSoftpin, "TopupCode", "");
+                    Record.Serial = SSJSON.GetStringFromJSONObject(jsonSoftpin, "TopupSerial", "");
                     // Convert.ToDateTime throws on text it cannot parse, so a record with a
                     // missing or odd OrderDate or TopupExpiry stops the loop.
-                    Record.OrderDate = Convert.ToDateTime(SSJSON.GetStringFromJSONObject(json2, "OrderDate", ""));
-                    Record.Expiry = Convert.ToDateTime(SSJSON.GetStringFromJSONObject(json2, "TopupExpiry", ""));
-                    Record.Name2 = SSJSON.GetStringFromJSONObject(json2, "DenomName2", "");
-                    Record.Pin2 = SSJSON.GetStringFromJSONObject(json2, "TopupCode2", "");
-                    Record.Serial2 = SSJSON.GetStringFromJSONObject(json2, "TopupSerial2", "");
+                    Record.OrderDate = Convert.ToDateTime(SSJSON.GetStringFromJSONObject(jsonSoftpin, "OrderDate", ""));
+                    Record.Expiry = Convert.ToDateTime(SSJSON.GetStringFromJSONObject(jsonSoftpin, "TopupExpiry", ""));
+                    Record.Name2 = SSJSON.GetStringFromJSONObject(jsonSoftpin, "DenomName2", "");
+                    Record.Pin2 = SSJSON.GetStringFromJSONObject(jsonSoftpin, "TopupCode2", "");
+                    Record.Serial2 = SSJSON.GetStringFromJSONObject(jsonSoftpin, "TopupSerial2", "");
 
                     ListSoftpin.Add(Record);
                 }

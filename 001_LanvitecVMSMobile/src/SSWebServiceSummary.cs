@@ -61,14 +61,14 @@ namespace Lanvitec.VMS.Mobile
                     {
                         JsonValue record = AnnouncementList[i];
 
-                        SSAnnouncement aa = new SSAnnouncement();
+                        SSAnnouncement announcement = new SSAnnouncement();
 
-                        aa.ID = SSJSON.GetStringFromJSONObject(record, "ID", "");
-                        aa.Image = SSJSON.GetStringFromJSONObject(record, "Image", "");
-                        aa.Message = SSJSON.GetStringFromJSONObject(record, "Message", "");
-                        aa.URL = SSJSON.GetStringFromJSONObject(record, "URL", "");
+                        announcement.ID = SSJSON.GetStringFromJSONObject(record, "ID", "");
+                        announcement.Image = SSJSON.GetStringFromJSONObject(record, "Image", "");
+                        announcement.Message = SSJSON.GetStringFromJSONObject(record, "Message", "");
+                        announcement.URL = SSJSON.GetStringFromJSONObject(record, "URL", "");
 
-                        Announcements.Add(aa);
+                        Announcements.Add(announcement);
                     }
                 }
             }

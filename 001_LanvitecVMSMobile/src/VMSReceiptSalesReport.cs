@@ -86,12 +86,12 @@ namespace Lanvitec.VMS.Mobile
 		/// Left-pads until the length reaches intPad; strings already that long are returned
 		/// unchanged.
 		/// </summary>
-		public string StringPadLeft(string _string, string strPad, int intPad)
+		public string StringPadLeft(string StrText, string strPad, int intPad)
 		{
-			string grp = _string;
-			while (grp.Length < intPad)
-				grp = strPad + grp;
-			return grp;
+			string StrResult = StrText;
+			while (StrResult.Length < intPad)
+				StrResult = strPad + StrResult;
+			return StrResult;
 		}
 	}
 }

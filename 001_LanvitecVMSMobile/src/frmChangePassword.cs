@@ -14,16 +14,16 @@ namespace Lanvitec.VMS.Mobile
             ChangePassword();
         }
         private bool ValidateInput() {
-            string p1 = txtPasswordCurrent.Text;
-            string p2 = txtPasswordNew.Text;
-            string p3 = txtPasswordConfirm.Text;
+            string StrCurrent = txtPasswordCurrent.Text;
+            string StrNew = txtPasswordNew.Text;
+            string StrConfirm = txtPasswordConfirm.Text;
             // Whitespace-only entries count as empty, but the text is later sent untrimmed.
-            if (string.IsNullOrWhiteSpace(p1) || string.IsNullOrWhiteSpace(p2) || string.IsNullOrWhiteSpace(p3)) {
+            if (string.IsNullOrWhiteSpace(StrCurrent) || string.IsNullOrWhiteSpace(StrNew) || string.IsNullOrWhiteSpace(StrConfirm)) {
                 DisplayAlert("Password", "Please enter all passwords", LanguageController.OK);
                 return false; }
             // Case-sensitive comparison, so new entries that differ only in letter case are
             // rejected.
-            if (string.Compare(p2, p3) != 0) {
+            if (string.Compare(StrNew, StrConfirm) != 0) {
                 DisplayAlert("Password", "New password and confirm password must be identical", LanguageController.OK);
                 return false; }
             return true;
