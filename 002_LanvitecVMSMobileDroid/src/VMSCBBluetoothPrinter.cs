@@ -61,7 +61,7 @@ namespace Lanvitec.VMS.Mobile.Droid
         /// Returns the length up to and including the first newline from IntOffset, or 9999999 when
         /// there is none.
         /// </summary>
-        private int FindCR(byte[] ByteData, int IntOffset)
+        private int FindNewLine(byte[] ByteData, int IntOffset)
         {
             for(int a = 0; a < ByteData.Length;a++)
             {
@@ -73,7 +73,7 @@ namespace Lanvitec.VMS.Mobile.Droid
             return 9999999;
         }
 
-        private byte[] Read1024Byte(byte[] ByteData, int IntOffset,int IntRead)
+        private byte[] ReadBytes(byte[] ByteData, int IntOffset,int IntRead)
         {
 
             byte[] ByteRead = new byte[IntRead];
