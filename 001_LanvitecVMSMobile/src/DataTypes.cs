@@ -17,7 +17,7 @@ namespace Lanvitec.VMS.Mobile
     /// </summary>
     public interface SSInterfaceToast
     {
-        void Notify(string StrTest, ToastDelay delay);
+        void Notify(string StrText, ToastDelay delay);
     }
 
     public enum LanguageType

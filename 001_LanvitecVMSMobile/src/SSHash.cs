@@ -8,9 +8,9 @@ namespace Lanvitec.VMS.Mobile
     public class SSHash
     {
         // add SHA-1 hashing
-        public string GetHash(string SrtInput)
+        public string GetHash(string StrInput)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(SrtInput);
+            byte[] bytes = Encoding.UTF8.GetBytes(StrInput);
             
             SHA1Managed sha1 = new SHA1Managed();
             return Convert.ToBase64String(sha1.ComputeHash(bytes));

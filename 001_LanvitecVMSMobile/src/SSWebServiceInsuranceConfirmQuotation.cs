@@ -19,7 +19,7 @@ namespace Lanvitec.VMS.Mobile
         /// </summary>
         public SSInsuranceConfirmQuotationResponse Confirmation = new SSInsuranceConfirmQuotationResponse();
 
-        public SSWebServiceInsuranceConfirmQuotation(String StrQuotationID, String StrName, String StrContact, String StrAddressPolicy, String StrAddressRoadtax, Boolean IsWithRoatRax)
+        public SSWebServiceInsuranceConfirmQuotation(String StrQuotationID, String StrName, String StrContact, String StrAddressPolicy, String StrAddressRoadtax, Boolean IsWithRoadTax)
         {
             NameValueCollection ws_data = new NameValueCollection();
             ws_data.Add("QuotationID", StrQuotationID);
@@ -28,7 +28,7 @@ namespace Lanvitec.VMS.Mobile
             ws_data.Add("AddressPolicy", StrAddressPolicy);
             ws_data.Add("AddressRoadtax", StrAddressRoadtax); 
             // The boolean is sent as "1" or "0".
-            ws_data.Add("WithRoadTax", (IsWithRoatRax ? "1" : "0"));
+            ws_data.Add("WithRoadTax", (IsWithRoadTax ? "1" : "0"));
 
             Init(ws_data);
         }

@@ -10,14 +10,14 @@ namespace Lanvitec.VMS.Mobile
     public partial class frmAnnouncement : SSContentPage
     {
         private string m_StrDate = "";
-        private string m_StrAnnoucenemnt = "";      
+        private string m_StrAnnouncement = "";      
 
-        public frmAnnouncement(string StrDate, string StrAnnoucenemnt)
+        public frmAnnouncement(string StrDate, string StrAnnouncement)
         {
             InitializeComponent();
 
             m_StrDate = StrDate;
-            m_StrAnnoucenemnt = StrAnnoucenemnt;
+            m_StrAnnouncement = StrAnnouncement;
             // A null announcement text throws from Split and is swallowed here, so the page opens
             // with neither date nor cards.
             try
@@ -36,7 +36,7 @@ namespace Lanvitec.VMS.Mobile
 
         private void DisplayAnnouncement()
         {
-            string[] strArr = m_StrAnnoucenemnt.Split('*');
+            string[] strArr = m_StrAnnouncement.Split('*');
             for (int i = 0; i < strArr.Length; i++)
             {
                 // Blank pieces from leading, trailing or doubled asterisks are dropped; "A**B* "

@@ -10,10 +10,10 @@ namespace Lanvitec.VMS.Mobile.Droid
 		/// <summary>
 		/// Any delay but Duration_Long gives a short toast.
 		/// </summary>
-		public void Notify(string StrTest, ToastDelay delay)
+		public void Notify(string StrText, ToastDelay delay)
 		{
 			ToastLength Duration = (delay == ToastDelay.Long) ? ToastLength.Long : ToastLength.Short;
-            Toast.MakeText(Android.App.Application.Context, StrTest, Duration).Show();
+            Toast.MakeText(Android.App.Application.Context, StrText, Duration).Show();
 		}
 	}
 }
