@@ -136,7 +136,7 @@ namespace Lanvitec.VMS.Mobile
 
             try
             {
-                result = Convert.ToBoolean((bool)Obj[name]);
+                result = (bool)Obj[name];
 
                 return result;
             }

@@ -750,7 +750,7 @@ namespace Lanvitec.VMS.Mobile
         public object Clone()
         {
             // MemberwiseClone is shallow: list fields and references are shared with the original.
-            return (SSObjectBase)this.MemberwiseClone();
+            return this.MemberwiseClone();
         }
     }
 

@@ -167,7 +167,7 @@ namespace Lanvitec.VMS.Mobile
 
             return System.IO.Path.Combine(
                     System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments),
-                    StrFile).ToString();
+                    StrFile);
         }
 
         // save setting

@@ -148,7 +148,7 @@ namespace Lanvitec.VMS.Mobile
         /// </summary>
         private byte GetFontTypeByte()
         {
-            byte ByteResult = (byte)0;
+            byte ByteResult = 0;
             if (IsBold) ByteResult += 8;
             if (IsDoubleHeight) ByteResult += 16;
             if (IsDoubleWidth) ByteResult += 32;

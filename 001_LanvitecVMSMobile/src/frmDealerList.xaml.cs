@@ -50,7 +50,7 @@ namespace Lanvitec.VMS.Mobile
             if (e.Item == null)
                 return;
 
-            Navigation.PushModalAsync(new frmDealerTransfer((SSDealer)e.Item) as Page, true);
+            Navigation.PushModalAsync(new frmDealerTransfer((SSDealer)e.Item), true);
 
             ((ListView)sender).SelectedItem = null;
         }

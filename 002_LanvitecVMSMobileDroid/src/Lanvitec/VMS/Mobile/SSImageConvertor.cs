@@ -30,16 +30,16 @@ namespace Lanvitec.VMS.Mobile
             BinaryWriter Bw = new BinaryWriter(Result);
             // init printer
             Bw.Write((char)0x1B);
-            Bw.Write((char)'@');
+            Bw.Write('@');
             Bw.Write((char)0x1B);
-            Bw.Write((char)'3');
+            Bw.Write('3');
 
             Bw.Write((byte)24);
 
             while(Offset < BMPData.Height)
             {
                 Bw.Write((char)27);
-                Bw.Write((char)'*');
+                Bw.Write('*');
                 Bw.Write((byte)33);
                 Bw.Write(Width[0]);
                 Bw.Write(Width[1]);
@@ -91,7 +91,7 @@ namespace Lanvitec.VMS.Mobile
                     }
                 }
                 Offset += 24;
-                Bw.Write((char)'\n');
+                Bw.Write('\n');
             }
 
             Bw.Flush();
@@ -123,8 +123,8 @@ namespace Lanvitec.VMS.Mobile
 
 
             Bw.Write((char)(0x1D));
-            Bw.Write((char)('v'));
-            Bw.Write((char)('0'));
+            Bw.Write('v');
+            Bw.Write('0');
             Bw.Write((byte)(0));
             Bw.Write((byte)(xl));
             Bw.Write((byte)(xh));
