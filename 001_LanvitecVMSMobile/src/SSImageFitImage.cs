@@ -46,7 +46,6 @@ namespace Lanvitec.VMS.Mobile
             SizeRequest result = base.OnMeasure(widthConstraint, heightConstraint);
             // Measuring with infinite constraints yields the image's natural size.
             var newParam = base.OnMeasure(double.PositiveInfinity, double.PositiveInfinity);
-            var S = this.Source?.ToString();
             double aspect = newParam.Request.Width / newParam.Request.Height;
             if (double.IsInfinity(heightConstraint))
             {

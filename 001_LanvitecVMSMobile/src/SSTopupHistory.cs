@@ -78,7 +78,6 @@ namespace Lanvitec.VMS.Mobile
 		{
 			get
 			{
-				int result = 1;
 				string amountWithDetail = DenomName;
 
 				// If the denomination name only repeats the RM amount, ignoring spaces and case,
@@ -86,7 +85,7 @@ namespace Lanvitec.VMS.Mobile
 				if (string.Compare(DenomName.Replace(" ", ""), AmountInRM.Replace(" ", ""), true) == 0)
 					amountWithDetail = DenomType;
 
-				if (result != 0 && DenomName.Trim().Length > 0)
+				if (DenomName.Trim().Length > 0)
 					return amountWithDetail;
 				
 				return DenomType;

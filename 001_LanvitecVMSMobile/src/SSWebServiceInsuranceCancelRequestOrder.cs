@@ -28,9 +28,6 @@ namespace Lanvitec.VMS.Mobile
         /// </summary>
         override protected void Web_OnCompleted(SSXMLParser xml)
         {
-            JsonValue s = xml.JSONResult;
-
-            bool IsSuccess = xml.IsSuccess;
         }
     }
 }

@@ -43,8 +43,6 @@ namespace Lanvitec.VMS.Mobile
                 var jobj = jarr[n];
 
                 String Name = SSJSON.GetStringFromJSONObject(jobj, "Name");
-                // TotalItem is read but not stored on the report record.
-                int TotalItem = SSJSON.GetIntFromJSONObject(jobj, "TotalItem");
                 decimal TotalSales = SSJSON.GetDecimalFromJSONObject(jobj, "TotalSales");
                 decimal TotalProfit = SSJSON.GetDecimalFromJSONObject(jobj, "TotalProfit");
 

@@ -30,9 +30,6 @@ namespace Lanvitec.VMS.Mobile
                 var jobj = jarr[n];
                 string DealerNumber = SSJSON.GetStringFromJSONObject(jobj, "DealerNumber");
                 string OperatorCode = SSJSON.GetStringFromJSONObject(jobj, "OperatorCode");
-                // The server's operator name is read, but the display name is then taken from the
-                // local operator table by code.
-                string OperatorName = SSJSON.GetStringFromJSONObject(jobj, "Operator");
                 string Name = SSJSON.GetStringFromJSONObject(jobj, "Denom");
                 string Pin = SSJSON.GetStringFromJSONObject(jobj, "PIN");
                 string Serial = SSJSON.GetStringFromJSONObject(jobj, "Serial");

@@ -67,9 +67,6 @@ namespace Lanvitec.VMS.Mobile
                 string TopupInfo = SSJSON.GetStringFromJSONObject(json, "TopupInfo", "");
                 decimal Amount = SSJSON.GetDecimalFromJSONObject(json, "Amount", 0);
                 bool IsInternational = SSJSON.GetBoolFromJSONObject(json, "IsInternational", false);
-                // Processed and Reference are read but not stored in the record.
-                string Processed = SSJSON.GetStringFromJSONObject(json, "Processed", "");
-                string Reference = SSJSON.GetStringFromJSONObject(json, "Reference", "");
                 // Newlines are stripped so the error message stays on one line.
                 string ErrorMessage = SSJSON.GetStringFromJSONObject(json, "ErrorMessage", "").Replace("\n", "");
                 string Image = res.GetImageByOperator(OperatorCode);

@@ -54,9 +54,6 @@ namespace Lanvitec.VMS.Mobile
                 string TopupInfo = SSJSON.GetStringFromJSONObject(json, "TopupInfo", "");
                 decimal Amount = SSJSON.GetDecimalFromJSONObject(json, "Amount", 0);
                 bool IsInternational = SSJSON.GetBoolFromJSONObject(json, "IsInternational", false);
-                // Processed and Reference are read but never stored.
-                string Processed = SSJSON.GetStringFromJSONObject(json, "Processed", "");
-                string Reference = SSJSON.GetStringFromJSONObject(json, "Reference", "");
                 string ErrorMessage = SSJSON.GetStringFromJSONObject(json, "ErrorMessage", "").Replace("\n", "");
                 string Image = res.GetImageByOperator(OperatorCode);
 

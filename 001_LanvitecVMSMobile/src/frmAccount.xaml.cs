@@ -115,7 +115,6 @@ namespace Lanvitec.VMS.Mobile
 
         private void GenerateQRCode()
         {
-            var Numbers = m_Summary.Numbers.Count;
             // The "ID|Name" text frmSignup1 reads from an introducer's QR.
             imgQR.Source = SSQRCode.GetQRCode(SSGlobal.DealerGUID + "|" + m_Summary.Name);
         }

@@ -329,7 +329,6 @@ namespace Lanvitec.VMS.Mobile
             String StrReference3 = txtReference3.Text;
             String StrReference4 = txtReference4.Text;
             String StrAmount = txtAmount.Text;
-            String StrRemark = txtRemark.Text;
 
             //ref1
             if (StrReference1 == null || StrReference1.Trim().Length <= 0)
@@ -477,14 +476,12 @@ namespace Lanvitec.VMS.Mobile
             String StrReference1 = txtReference1.Text.Trim();
             // Optional references may be null when never typed; they become empty strings.
             String StrReference2 = (txtReference2.Text == null) ? "" : txtReference2.Text.Trim();
-            String StrReference3 = (txtReference3.Text == null) ? "" : txtReference3.Text.Trim();
-            String StrReference4 = (txtReference4.Text == null) ? "" : txtReference4.Text.Trim();
             String StrMobile = (txtMobile.Text == null) ? "" : txtMobile.Text.Trim();
             decimal dcmAmount = VMSConvert.ConvertToDecimal(txtAmount.Text);
             String StrRemark = txtRemark.Text;
 
             // Only Reference 1, Reference 2, mobile, amount and remark go to the service;
-            // Reference 3 and 4 are read but not sent.
+            // Reference 3 and 4 are not sent.
             bill = new SSWebServiceSubmitBillPayment(m_BillPayee.Code, StrReference1.Trim(), StrReference2.Trim(), StrMobile,
                 dcmAmount, StrRemark);
             bill.OnStarted += Bill_OnStarted;

@@ -19,7 +19,6 @@ namespace Lanvitec.VMS.Mobile.Droid
 		private async void OpenMedia()
 		{
 			MediaFile file = await CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions());
-			MediaFile Holder = file;
 		}
 	}
 }
