@@ -167,8 +167,7 @@ namespace Lanvitec.VMS.Mobile
 			// Code match here is case-sensitive, unlike the favourite lookup; the original entry
 			// comes before its favourite copy only if the favourite was not inserted, so a
 			// favourite copy is returned first.
-			SSBillPayee payee = LstPayee.Find(delegate(SSBillPayee x) { return x.Code == StrCode; });
-			return payee;
+			return LstPayee.Find(delegate(SSBillPayee x) { return x.Code == StrCode; });
 		}
 	}
 }

@@ -57,8 +57,7 @@ namespace Lanvitec.VMS.Mobile
         {
             try
             {
-                string StrSearchText = SearchText;
-                Items.UpdateFilter(StrSearchText);
+                Items.UpdateFilter(SearchText);
             }
             catch { }
         }

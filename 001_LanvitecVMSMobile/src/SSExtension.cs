@@ -21,8 +21,7 @@ namespace Lanvitec.VMS.Mobile
         {
             try
             {
-                DateTime? s = Convert.ToDateTime(Obj);
-                return s;
+                return Convert.ToDateTime(Obj);
             }
             catch
             {
@@ -66,9 +65,7 @@ namespace Lanvitec.VMS.Mobile
             {
                 // Current culture is used here, unlike VMSConvert.ConvertToDecimal; null converts
                 // to 0.
-                decimal i = Convert.ToDecimal(Obj);
-                
-                return i;
+                return Convert.ToDecimal(Obj);
             }
             catch
             {
@@ -81,9 +78,7 @@ namespace Lanvitec.VMS.Mobile
             {
                 // Fractional input is rounded to the nearest even integer, so 2.5 becomes 2;
                 // out-of-range values fall back to the default.
-                int i = Convert.ToInt32(Obj);
-
-                return i;
+                return Convert.ToInt32(Obj);
             }
             catch
             {
@@ -100,9 +95,7 @@ namespace Lanvitec.VMS.Mobile
             {
                 // Only a value equal to 1 is true; "true" as a string cannot convert and returns
                 // the default.
-                bool? result = (Convert.ToInt32(Obj) == 1);
-
-                return result;
+                return Convert.ToInt32(Obj) == 1;
             }
             catch
             {

@@ -12,8 +12,7 @@ namespace Lanvitec.VMS.Mobile
             try
             {
                 // A missing key or a non-object value gives null instead of an exception.
-                var x = Obj[name];
-                return x;
+                return Obj[name];
             }
             catch
             {
@@ -106,9 +105,7 @@ namespace Lanvitec.VMS.Mobile
             try
             {
                 // A JSON number fails this cast and returns the default, not its text.
-                string result = (string)Obj[name];
-
-                return result;
+                return (string)Obj[name];
             }
             catch
             {
@@ -125,9 +122,7 @@ namespace Lanvitec.VMS.Mobile
             {
                 // Only a real JSON boolean converts; a string "true" or the number 1 returns the
                 // default.
-                result = (bool)Obj[name];
-
-                return result;
+                return (bool)Obj[name];
             }
             catch (Exception er)
             {
@@ -136,9 +131,7 @@ namespace Lanvitec.VMS.Mobile
 
             try
             {
-                result = (bool)Obj[name];
-
-                return result;
+                return (bool)Obj[name];
             }
             catch(Exception er)
             {
@@ -153,14 +146,11 @@ namespace Lanvitec.VMS.Mobile
             try
             {
                 // Only JSON strings are parsed; a missing key or bad text gives DateTime.MinValue.
-                DateTime result = Convert.ToDateTime((string)Obj[name]);
-
-                return result;
+                return Convert.ToDateTime((string)Obj[name]);
             }
             catch
             {
-                DateTime result = DateTime.MinValue;
-                return result;
+                return DateTime.MinValue;
             }
         }
     }

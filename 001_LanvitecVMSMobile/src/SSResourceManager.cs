@@ -23,8 +23,7 @@ namespace Lanvitec.VMS.Mobile
 			{
 				using (StreamReader reader = new StreamReader(stream))
 				{
-					string result = reader.ReadToEnd();
-					return result;
+					return reader.ReadToEnd();
 				}
 			}
 		}
@@ -36,8 +35,7 @@ namespace Lanvitec.VMS.Mobile
 		public ImageSource ReadImageResource(string ResourceName)
 		{
 			ResourceName = "Lanvitec.VMS.Mobile.Resources." + ResourceName;
-			ImageSource source = ImageSource.FromResource(ResourceName, (System.Reflection.Assembly)null);
-			return source;
+			return ImageSource.FromResource(ResourceName, (System.Reflection.Assembly)null);
 		}
 	}
 }

@@ -44,8 +44,7 @@ namespace Lanvitec.VMS.Mobile
             {
                 // A successful reply without an OrderID leaves "-" here rather than an empty
                 // string.
-                string TmpOrderID = SSJSON.GetStringFromJSONObject(json, "OrderID", "-");
-                OrderID = TmpOrderID;
+                OrderID = SSJSON.GetStringFromJSONObject(json, "OrderID", "-");
             }
         }
 

@@ -48,8 +48,7 @@ namespace Lanvitec.VMS.Mobile
             if (Successful)
             {
                 // A successful reply without a TopupID leaves "-" rather than an empty string.
-                string TmpTopupID = SSJSON.GetStringFromJSONObject(json, "TopupID", "-");
-                TopupID = TmpTopupID;
+                TopupID = SSJSON.GetStringFromJSONObject(json, "TopupID", "-");
             }
         }
 

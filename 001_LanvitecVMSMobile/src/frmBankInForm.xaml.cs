@@ -52,10 +52,7 @@ namespace Lanvitec.VMS.Mobile
         #region "Method"
         void LoadBankList()
         {
-            SSResourceBankList obj = new SSResourceBankList();
-            List<SSBank> data = obj.LstRecord;
-
-            cboBank.ItemsSource = data;
+            cboBank.ItemsSource = new SSResourceBankList().LstRecord;
         }
 
         bool ValidateInput()

@@ -64,8 +64,7 @@ namespace Lanvitec.VMS.Mobile
         void GotoWeb()
         {
             ProgressDialog.ShowDialog(LanguageController.Loading);
-            var source = PaymentGatewayURL;
-            this.web.Source = source;
+            this.web.Source = PaymentGatewayURL;
         }
         void web_Navigating(System.Object sender, Xamarin.Forms.WebNavigatingEventArgs e)
         {

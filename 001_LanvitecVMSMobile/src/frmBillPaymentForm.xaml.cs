@@ -511,8 +511,7 @@ namespace Lanvitec.VMS.Mobile
                 // leaves this form behind.
                 SSNavigationPage.PopModalPageToPage(Navigation, p => p == SSGlobal.MenuPage);
 
-                frmBillPaymentHistory f = new frmBillPaymentHistory();
-                Navigation.PushModalAsync(f, true);
+                Navigation.PushModalAsync(new frmBillPaymentHistory(), true);
             }
         }
         private async void PrintBillReceipt()

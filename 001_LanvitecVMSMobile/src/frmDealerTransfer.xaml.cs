@@ -103,9 +103,7 @@ namespace Lanvitec.VMS.Mobile
             SSNavigationPage.PopModalPageToPage(Navigation, x => x is frmAccount);
 
             //Push to transaction list
-            var main = new frmTransactionList();
-
-            Navigation.PushModalAsync(main, true);
+            Navigation.PushModalAsync(new frmTransactionList(), true);
         }
     }
 }

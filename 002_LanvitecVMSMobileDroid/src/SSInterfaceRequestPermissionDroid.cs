@@ -84,8 +84,7 @@ namespace Lanvitec.VMS.Mobile.Droid
 				return true;
 			}
 			Android.Content.PM.Permission CheckResult = ContextCompat.CheckSelfPermission(Android.App.Application.Context,Android.Manifest.Permission.BluetoothConnect);
-            bool BooPermission = (CheckResult == Android.Content.PM.Permission.Granted);
-            return BooPermission;
+            return CheckResult == Android.Content.PM.Permission.Granted;
 		}
 
 		public void RequestBluetoothPermission()

@@ -55,8 +55,7 @@ namespace Lanvitec.VMS.Mobile.Droid
         private MemoryStream GetPrinterImageByteByMemoryStream(MemoryStream stream,int IntPaddingLeft)
         {
             SSImageConvertor ImageConvertor = new SSImageConvertor();
-            MemoryStream Memo = ImageConvertor.GetPrinterImage(stream, IntPaddingLeft);
-            return Memo;
+            return ImageConvertor.GetPrinterImage(stream, IntPaddingLeft);
         }
     }
 }
