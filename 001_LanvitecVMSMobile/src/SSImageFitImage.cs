@@ -30,7 +30,7 @@ namespace Lanvitec.VMS.Mobile
             var tap = new TapGestureRecognizer { NumberOfTapsRequired = 2 };
             tap.Tapped += OnTapped;
             GestureRecognizers.Add(tap);
-            Scale = 1;
+            Scale = MIN_SCALE;
             TranslationX = TranslationY = 0;
             // The anchor starts at the top-left corner. Pinch start and double tap move it before
             // any scaling.
