@@ -39,7 +39,7 @@ namespace Lanvitec.VMS.Mobile
         public string IntroducerGUID { get; set; }
         public string OTPID { get; set; }
         public string OTP { get; set; }
-        #region Phase2 Varaibles UI/UX
+        #region Document images
         public MediaFile ICImage { get; set; }
         /// <summary>
         /// Every read encodes the whole file again, so cache the result when it is needed more than

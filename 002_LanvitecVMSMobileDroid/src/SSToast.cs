@@ -8,7 +8,7 @@ namespace Lanvitec.VMS.Mobile.Droid
 	public class SSToast : SSInterfaceToast
 	{
 		/// <summary>
-		/// Any delay but Duration_Long gives a short toast.
+		/// Any delay but ToastDelay.Long gives a short toast.
 		/// </summary>
 		public void Notify(string StrText, ToastDelay delay)
 		{
