@@ -18,7 +18,7 @@ namespace Lanvitec.VMS.Mobile
         /// negative for zooming out.
         /// </summary>
         int m_IntPlusMinus = 0; // To prevent zoom glitch
-        double m_IntPreviousScale;
+        double m_DblPreviousScale;
         public SSImageFitImage() : base()
         {
             var pinch = new PinchGestureRecognizer();
@@ -30,7 +30,7 @@ namespace Lanvitec.VMS.Mobile
             var tap = new TapGestureRecognizer { NumberOfTapsRequired = 2 };
             tap.Tapped += OnTapped;
             GestureRecognizers.Add(tap);
-            Scale = 1;
+            Scale = MIN_SCALE;
             TranslationX = TranslationY = 0;
             // The anchor starts at the top-left corner. Pinch start and double tap move it before
             // any scaling.
@@ -46,7 +46,6 @@ namespace Lanvitec.VMS.Mobile
             SizeRequest result = base.OnMeasure(widthConstraint, heightConstraint);
             // Measuring with infinite constraints yields the image's natural size.
             var newParam = base.OnMeasure(double.PositiveInfinity, double.PositiveInfinity);
-            var S = this.Source?.ToString();
             double aspect = newParam.Request.Width / newParam.Request.Height;
             if (double.IsInfinity(heightConstraint))
             {
@@ -122,8 +121,8 @@ namespace Lanvitec.VMS.Mobile
                 case GestureStatus.Running:
                     // Repeated updates carrying an unchanged delta are skipped so they do not
                     // compound the scale.
-                    if (this.m_IntPreviousScale == e.Scale) { return; }
-                    this.m_IntPreviousScale = e.Scale;
+                    if (this.m_DblPreviousScale == e.Scale) { return; }
+                    this.m_DblPreviousScale = e.Scale;
                     // To prevent zoom glitch
                     if (e.Scale > 1) { this.m_IntPlusMinus += (this.m_IntPlusMinus < 3 ? 1 : 0); }
                     else { this.m_IntPlusMinus -= (this.m_IntPlusMinus > -3 ? 1 : 0); }

@@ -47,11 +47,11 @@ namespace Lanvitec.VMS.Mobile
             //Scanner1
             imgScanner1.GestureRecognizers.Add(new TapGestureRecognizer()
             {
-                Command = new Command(() => { Scan1_Clicked(imgScanner1, "ref1"); })
+                Command = new Command(() => { Scan_Clicked(imgScanner1, "ref1"); })
             });
             imgScanner2.GestureRecognizers.Add(new TapGestureRecognizer()
             {
-                Command = new Command(() => { Scan1_Clicked(imgScanner2, "ref2"); })
+                Command = new Command(() => { Scan_Clicked(imgScanner2, "ref2"); })
             });
         }
 
@@ -90,7 +90,7 @@ namespace Lanvitec.VMS.Mobile
             ValidateBillPayment(new decimal(10));
         }
 
-        private async void Scan1_Clicked(object sender, String StrReference)
+        private async void Scan_Clicked(object sender, String StrReference)
         {
             // check permission
             if (CheckCameraPermission() == false)
@@ -329,7 +329,6 @@ namespace Lanvitec.VMS.Mobile
             String StrReference3 = txtReference3.Text;
             String StrReference4 = txtReference4.Text;
             String StrAmount = txtAmount.Text;
-            String StrRemark = txtRemark.Text;
 
             //ref1
             if (StrReference1 == null || StrReference1.Trim().Length <= 0)
@@ -477,14 +476,12 @@ namespace Lanvitec.VMS.Mobile
             String StrReference1 = txtReference1.Text.Trim();
             // Optional references may be null when never typed; they become empty strings.
             String StrReference2 = (txtReference2.Text == null) ? "" : txtReference2.Text.Trim();
-            String StrReference3 = (txtReference3.Text == null) ? "" : txtReference3.Text.Trim();
-            String StrReference4 = (txtReference4.Text == null) ? "" : txtReference4.Text.Trim();
             String StrMobile = (txtMobile.Text == null) ? "" : txtMobile.Text.Trim();
             decimal dcmAmount = VMSConvert.ConvertToDecimal(txtAmount.Text);
             String StrRemark = txtRemark.Text;
 
             // Only Reference 1, Reference 2, mobile, amount and remark go to the service;
-            // Reference 3 and 4 are read but not sent.
+            // Reference 3 and 4 are not sent.
             bill = new SSWebServiceSubmitBillPayment(m_BillPayee.Code, StrReference1.Trim(), StrReference2.Trim(), StrMobile,
                 dcmAmount, StrRemark);
             bill.OnStarted += Bill_OnStarted;
@@ -514,8 +511,7 @@ namespace Lanvitec.VMS.Mobile
                 // leaves this form behind.
                 SSNavigationPage.PopModalPageToPage(Navigation, p => p == SSGlobal.MenuPage);
 
-                frmBillPaymentHistory f = new frmBillPaymentHistory();
-                Navigation.PushModalAsync(f, true);
+                Navigation.PushModalAsync(new frmBillPaymentHistory(), true);
             }
         }
         private async void PrintBillReceipt()
