@@ -16,7 +16,7 @@ namespace Lanvitec.VMS.Mobile
 
         private SSWebServiceDealerGatewayProcessingFee m_Web;
         private SSWebServiceSubmitBankInInfoGateway m_WebBankIn;
-        private DateTime m_LstBackPressedTime = DateTime.MinValue;
+        private DateTime m_DtBackPressedTime = DateTime.MinValue;
 
         #region FORM FUNCTION
 
@@ -34,10 +34,10 @@ namespace Lanvitec.VMS.Mobile
         {
             // A second back press within 2 seconds of the first leaves the page; otherwise the
             // press is swallowed, a toast is shown and the time restarts the window.
-            if (DateTime.Now.Subtract(m_LstBackPressedTime) > new TimeSpan(0, 0, 2))
+            if (DateTime.Now.Subtract(m_DtBackPressedTime) > new TimeSpan(0, 0, 2))
             {
                 SSToast.Toast(this, "Press back again to exit", ToastDelay.Short);
-                m_LstBackPressedTime = DateTime.Now;
+                m_DtBackPressedTime = DateTime.Now;
                 return true;
             }
             

@@ -11,7 +11,7 @@ namespace Lanvitec.VMS.Mobile {
         private SSWebServiceSummary m_Summary;
         private SSWebServiceAnnoucement m_Announcement;
         private SSWebServiceSubmitPushToken m_PushToken;
-        private DateTime m_LstBackPressedTime = DateTime.MinValue;
+        private DateTime m_DtBackPressedTime = DateTime.MinValue;
 
         public frmMenu() {
 
@@ -125,9 +125,9 @@ namespace Lanvitec.VMS.Mobile {
             // A second back press within two seconds falls through to the base handler; any slower
             // press only shows the toast and restarts the window. Starting from DateTime.MinValue
             // makes the first press always show the toast.
-            if (DateTime.Now.Subtract(m_LstBackPressedTime) > new TimeSpan(0, 0, 2)) {
+            if (DateTime.Now.Subtract(m_DtBackPressedTime) > new TimeSpan(0, 0, 2)) {
                 SSToast.Toast(this, "Press back again to exit", ToastDelay.Short);
-                m_LstBackPressedTime = DateTime.Now;
+                m_DtBackPressedTime = DateTime.Now;
                 return true;
             }
             else {

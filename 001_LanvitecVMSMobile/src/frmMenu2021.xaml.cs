@@ -15,7 +15,7 @@ namespace Lanvitec.VMS.Mobile
         SSWebServiceSalesReport m_Sales;
         SSWebServiceSubmitPushToken m_PushToken;
 
-        DateTime m_LstBackPressedTime = DateTime.MinValue;
+        DateTime m_DtBackPressedTime = DateTime.MinValue;
         double m_DblAdvertWalker = 0d;
 
         bool m_IsScrolling = false;
@@ -146,11 +146,11 @@ namespace Lanvitec.VMS.Mobile
         {
             // The first back press within any two-second window only shows a toast and consumes
             // the event. A second press inside two seconds falls through to the base handler.
-            if (DateTime.Now.Subtract(m_LstBackPressedTime) > new TimeSpan(0, 0, 2))
+            if (DateTime.Now.Subtract(m_DtBackPressedTime) > new TimeSpan(0, 0, 2))
             {
                 SSToast.Toast(this, "Press back again to exit", ToastDelay.Short);
 
-                m_LstBackPressedTime = DateTime.Now;
+                m_DtBackPressedTime = DateTime.Now;
 
                 return true;
             }
