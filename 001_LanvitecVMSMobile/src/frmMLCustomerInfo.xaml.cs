@@ -38,9 +38,9 @@ namespace Lanvitec.VMS.Mobile
             // Adding 0.1 to a Double builds up rounding drift. The "#.0" format rounds each value
             // to one decimal, so a value like 34.2000000001 shows as "34.2". The decimal separator
             // follows the current culture.
-            for (Double iTemp = 34.1; iTemp < 40.0; iTemp += 0.1)
+            for (Double dblTemp = 34.1; dblTemp < 40.0; dblTemp += 0.1)
             {
-                cboTemperature.Items.Add(iTemp.ToString("#.0"));
+                cboTemperature.Items.Add(dblTemp.ToString("#.0"));
             }
 
             cboTemperature.Items.Add("> 40");
@@ -117,11 +117,11 @@ namespace Lanvitec.VMS.Mobile
 
             Byte[] bytes = Convert.FromBase64String(m_Web.IC_ImageBase64);
 
-            var system = new System.IO.MemoryStream(bytes);
+            var stream = new System.IO.MemoryStream(bytes);
 
             this.imgIC.Source = ImageSource.FromStream(() =>
             {
-                return system;
+                return stream;
             });
         }
 
