@@ -111,10 +111,10 @@ namespace Lanvitec.VMS.Mobile
                 return false;
             }
 
-            int chc = 0;
+            int IntCC = 0;
             // The parsed number is not kept; this only checks that the text is an integer.
             // Negative or zero values pass.
-            if (Int32.TryParse(this.txtCC.Text, out chc) == false)
+            if (Int32.TryParse(this.txtCC.Text, out IntCC) == false)
             {
                 this.DisplayAlert(this.Title, "Please enter valid CC", LanguageController.OK);
                 return false;
@@ -148,11 +148,11 @@ namespace Lanvitec.VMS.Mobile
             string VehicleType      = GetVehicleType().ToString();
             // This carries the C.C text. ValidateInput has already confirmed it parses as an
             // integer, so it is not null here.
-            string MakeModel        = this.txtCC.Text.Trim();
+            string StrCC            = this.txtCC.Text.Trim();
             string NCD              = this.cboNCD.SelectedItem.ToString();
             string YearMake         = this.cboYearMake.SelectedItem.ToString();
 
-            m_Web = new SSWebServiceInsuranceGet3rdPartyEstimate(m_Order.VehicleNumber, m_Order.OwnerID, VehicleType, YearMake, MakeModel, NCD);
+            m_Web = new SSWebServiceInsuranceGet3rdPartyEstimate(m_Order.VehicleNumber, m_Order.OwnerID, VehicleType, YearMake, StrCC, NCD);
             // Handlers are attached before Start so that neither event is missed.
             m_Web.OnStarted += Web_OnStarted;
             m_Web.OnCompleted += Web_OnCompleted;
