@@ -338,10 +338,10 @@ namespace Lanvitec.VMS.Mobile
 
                 // The operator is matched to the advert type case-insensitively. If nothing
                 // matches, the tap does nothing.
-                var StrOperator = ores.LstOperator.FirstOrDefault(p => string.Compare(p.Type, StrAdvertType, true) == 0);
-                if (StrOperator != null)
+                var ObjOperator = ores.LstOperator.FirstOrDefault(p => string.Compare(p.Type, StrAdvertType, true) == 0);
+                if (ObjOperator != null)
                 {
-                    this.Navigation.PushModalAsync(new frmListFlexiDenom(StrOperator, op));
+                    this.Navigation.PushModalAsync(new frmListFlexiDenom(ObjOperator, op));
                 }
             }
         }
