@@ -53,7 +53,6 @@ namespace Lanvitec.VMS.Mobile
 
         void LstExtraCover_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var item = e.Item;
         }
 
         void chkExtraCover_Tapped(object sender, EventArgs e)

@@ -591,12 +591,6 @@ namespace Lanvitec.VMS.Mobile
             }
 
 
-            int iCount = m_opsres.Advertisement.Count;
-
-            double dblTotalWidth = viewAdvertWide.Content.Width;
-
-            double dblWidthAd = dblTotalWidth / iCount;
-
             Task.Run(ScrollAdvertisement);
         }
 

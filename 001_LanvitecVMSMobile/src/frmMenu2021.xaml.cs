@@ -579,10 +579,6 @@ namespace Lanvitec.VMS.Mobile
             if (m_Summary.Announcements.Count > 0)
             {
                 SSAnnouncement ann = m_Summary.Announcements[0];
-                string id = ann.ID;
-                string image = ann.Image;
-                string message = ann.Message;
-                string url = ann.URL;
 
                 SSNotice.Notice(this, ann);
             }

@@ -43,8 +43,6 @@ namespace Lanvitec.VMS.Mobile
 		{
 			frmPinForm _frm = new frmPinForm(frmPinForm.PINChoise.Disable);
 			await Navigation.PushModalAsync(_frm);
-			var pin = _frm.PIN;
-
 		}
 
 		// Method

@@ -186,10 +186,6 @@ namespace Lanvitec.VMS.Mobile
 
         void AddEndingLabel()
         {
-            var label = new Label()
-            {
-                
-            };
         }
     }
 }
