@@ -59,14 +59,14 @@ namespace Lanvitec.VMS.Mobile
 				return;
 			}
 			MenuItem menu = (MenuItem)sender;
-			string StrGUID = menu.CommandParameter.ToString();
+			string StrPin = menu.CommandParameter.ToString();
 			// Matches by Pin among the rows the list holds, whichever page loaded them.
-			SSSoftpin item = Items.OfType<SSSoftpin>().FirstOrDefault(x => x.Pin == StrGUID);
+			SSSoftpin item = Items.OfType<SSSoftpin>().FirstOrDefault(x => x.Pin == StrPin);
 			try
 			{
-				VMSReceiptSoftpin receiptx = new VMSReceiptSoftpin(item);
-				receiptx.Render();
-                receiptx.Print();
+				VMSReceiptSoftpin receipt = new VMSReceiptSoftpin(item);
+				receipt.Render();
+                receipt.Print();
 			}
 			catch (Exception ex)
 			{
