@@ -148,18 +148,18 @@ namespace Lanvitec.VMS.Mobile
 
         private void AddItem()
         {
-            List<SSInsuranceOrderHistory> recordTopup = m_Web.Records;
-            for (int i = 0; i < recordTopup.Count; ++i)
+            List<SSInsuranceOrderHistory> records = m_Web.Records;
+            for (int i = 0; i < records.Count; ++i)
             {
-                SSInsuranceOrderHistory objTopup = (SSInsuranceOrderHistory)recordTopup[i];
+                SSInsuranceOrderHistory order = (SSInsuranceOrderHistory)records[i];
                 // Records arrive in order, so the last one's time becomes the cursor for the next
                 // page.
-                m_DtLast = objTopup.DateTime;
-                Items.AddRecord(objTopup);
+                m_DtLast = order.DateTime;
+                Items.AddRecord(order);
             }
 
             // Only reached when the page is empty, which Web_OnCompleted already screens out.
-            if (recordTopup.Count <= 0) m_DtLast = System.DateTime.MinValue;
+            if (records.Count <= 0) m_DtLast = System.DateTime.MinValue;
 
             FilterListing();
 
