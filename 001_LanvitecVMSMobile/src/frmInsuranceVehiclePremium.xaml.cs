@@ -136,12 +136,12 @@ namespace Lanvitec.VMS.Mobile
             GetPremium();
         }
 
-        private SSInsuranceExtraCoverItem AddExtraCoverItem(string StrCode, string StrDesc, int DcmSumInsured)
+        private SSInsuranceExtraCoverItem AddExtraCoverItem(string StrCode, string StrDesc, int IntSumInsured)
         {
             SSInsuranceExtraCoverItem item = new SSInsuranceExtraCoverItem();
             item.Code = StrCode;
             item.Description = StrDesc;
-            item.SumInsured = DcmSumInsured;
+            item.SumInsured = IntSumInsured;
             item.EffectiveDate = m_Order.PolicyStartDate;
             // The expiry is one day short of a full year: a start of 2024 Mar 01 gives an expiry
             // of 2025 Feb 28. DisplayInfo shows the same period.
@@ -236,7 +236,7 @@ namespace Lanvitec.VMS.Mobile
                     if (Convert.ToDecimal(ec.SumInsured) > 0)
                     {
                         row += 1;
-                        var grdSumInsured = new SSLabel
+                        var lblSumInsured = new SSLabel
                         {
                             Text = "Sum Insured MYR " + ec.SumInsured.ToCurrency(true),
                             HorizontalOptions = LayoutOptions.Start,
@@ -244,8 +244,8 @@ namespace Lanvitec.VMS.Mobile
                             FontSize = 11,
                             FontAttributes = FontAttributes.None
                         };
-                        grid.Children.Add(grdSumInsured, 1, row);
-                        Grid.SetColumnSpan(grdSumInsured, 2);
+                        grid.Children.Add(lblSumInsured, 1, row);
+                        Grid.SetColumnSpan(lblSumInsured, 2);
                     }
 
                     row += 1;
