@@ -140,83 +140,83 @@ namespace Lanvitec.VMS.Mobile
       lblIntroducer.Text = m_ObjRegistration.IntroducerGUID.Length > 0 ? m_ObjRegistration.IntroducerName : "Sample Agency";
       lblNumbers.Text = m_ObjRegistration.Number;
 
-      Image im1 = new Image()
+      Image imgIC = new Image()
       {
         Source = ImageSource.FromStream(() => m_ObjRegistration.ICImage.GetStream()),
       };
 
 
-      Label lb1 = new Label()
+      Label lblIC = new Label()
       {
         FontSize = 15,
         Text = (int) m_ObjRegistration.BusinessType == 0 ? "IC" : "SSM",
       };
 
-      layoutInfo.Children.Add(lb1);
-      layoutInfo.Children.Add(im1);
+      layoutInfo.Children.Add(lblIC);
+      layoutInfo.Children.Add(imgIC);
 
-      Image im5 = new Image()
+      Image imgSelfie = new Image()
       {
         Source = ImageSource.FromStream(() => m_ObjRegistration.SelfieWithICImage.GetStream()),
       };
 
-      Label lb3 = new Label()
+      Label lblSelfie = new Label()
       {
         FontSize = 15,
         Text = "Selfie"
       };
 
-      layoutInfo.Children.Add(lb3);
-      layoutInfo.Children.Add(im5);
+      layoutInfo.Children.Add(lblSelfie);
+      layoutInfo.Children.Add(imgSelfie);
 
       // The Borang A and Borang D images are optional and shown only when present; the IC, selfie
       // and utility images are read without a null check.
       if (m_ObjRegistration.BorangAImage != null)
       {
-        Image im4 = new Image()
+        Image imgBorangA = new Image()
         {
           Source = ImageSource.FromStream(() => m_ObjRegistration.BorangAImage.GetStream()),
         };
 
-        Label lb4 = new Label()
+        Label lblBorangA = new Label()
         {
           FontSize = 15,
           Text = "Borang A"
         };
 
-        layoutInfo.Children.Add(lb4);
-        layoutInfo.Children.Add(im4);
+        layoutInfo.Children.Add(lblBorangA);
+        layoutInfo.Children.Add(imgBorangA);
       }
 
       if (m_ObjRegistration.BorangDImage != null)
       {
-        Image im2 = new Image()
+        Image imgBorangD = new Image()
         {
           Source = ImageSource.FromStream(() => m_ObjRegistration.BorangDImage.GetStream()),
         };
 
-        Label lb2 = new Label()
+        Label lblBorangD = new Label()
         {
           FontSize = 15,
           Text = "Borang D",
         };
 
-        layoutInfo.Children.Add(lb2);
-        layoutInfo.Children.Add(im2);
+        layoutInfo.Children.Add(lblBorangD);
+        layoutInfo.Children.Add(imgBorangD);
       }
 
-      Image im3 = new Image()
+      Image imgUtility = new Image()
       {
         Source = ImageSource.FromStream(() => m_ObjRegistration.UtilityImage.GetStream()),
       };
 
-      Label lb = new Label()
+      Label lblUtility = new Label()
       {
         FontSize = 15,
         Text = "Utility Bill",
       };
-      layoutInfo.Children.Add(lb);
-      layoutInfo.Children.Add(im3);
+      layoutInfo.Children.Add(lblUtility);
+      layoutInfo.Children.Add(imgUtility);
     }    
   }
 }
