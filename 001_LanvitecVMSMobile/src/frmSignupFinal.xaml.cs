@@ -149,7 +149,7 @@ namespace Lanvitec.VMS.Mobile
       Label lblIC = new Label()
       {
         FontSize = 15,
-        Text = (int) m_ObjRegistration.BusinessType == 0 ? "IC" : "SSM",
+        Text = m_ObjRegistration.BusinessType == SSObjectRegistration.RegistrationType.Personal ? "IC" : "SSM",
       };
 
       layoutInfo.Children.Add(lblIC);
