@@ -28,8 +28,8 @@ namespace Lanvitec.VMS.Mobile {
 
         void LstCart_ItemTapped(System.Object sender, Xamarin.Forms.ItemTappedEventArgs e)
         {
-            var x = (SSShoppingCart.SSShoppingCartProduct)e.Item;
-            Navigation.PushModalAsync(new frmShoppingProductDetail(x.ProductDetail.Product));
+            var cartProduct = (SSShoppingCart.SSShoppingCartProduct)e.Item;
+            Navigation.PushModalAsync(new frmShoppingProductDetail(cartProduct.ProductDetail.Product));
         }
 
         void MinusTapGestureRecognizer_Tapped(object sender, EventArgs e)
@@ -37,17 +37,17 @@ namespace Lanvitec.VMS.Mobile {
             Frame s = (Frame)sender;
 
             StackLayout sl = (StackLayout)s.Content;
-            Label gv = sl.FindByName<Label>("lblMinusProductGUID");
+            Label lblGUID = sl.FindByName<Label>("lblMinusProductGUID");
 
             // The row's product is found through the hidden GUID label inside the tapped frame,
             // because the handler gets only the frame as sender. First throws if no cart line
             // matches.
-            SSShoppingCart.SSShoppingCartProduct s_p = SSGlobal.ShoppingCart.Products.First(p => String.Compare(p.ProductDetail.GUID, gv.Text, true) == 0);
+            SSShoppingCart.SSShoppingCartProduct cartProduct = SSGlobal.ShoppingCart.Products.First(p => String.Compare(p.ProductDetail.GUID, lblGUID.Text, true) == 0);
             // Quantity never drops below zero; reaching zero leaves the line in the cart rather
             // than removing it.
-            if (s_p.Quantity > 0)
+            if (cartProduct.Quantity > 0)
             {
-                s_p.Quantity = s_p.Quantity - 1;
+                cartProduct.Quantity = cartProduct.Quantity - 1;
             }
         }
 
@@ -56,10 +56,10 @@ namespace Lanvitec.VMS.Mobile {
             Frame s = (Frame)sender;
 
             StackLayout sl = (StackLayout)s.Content;
-            Label gv = sl.FindByName<Label>("lblPlusProductGUID");
+            Label lblGUID = sl.FindByName<Label>("lblPlusProductGUID");
 
-            SSShoppingCart.SSShoppingCartProduct s_p = SSGlobal.ShoppingCart.Products.First(p => String.Compare(p.ProductDetail.GUID, gv.Text, true) == 0);
-            s_p.Quantity = s_p.Quantity + 1;
+            SSShoppingCart.SSShoppingCartProduct cartProduct = SSGlobal.ShoppingCart.Products.First(p => String.Compare(p.ProductDetail.GUID, lblGUID.Text, true) == 0);
+            cartProduct.Quantity = cartProduct.Quantity + 1;
         }
 
         private void imgBack_Tapped(object sender, EventArgs e)
