@@ -242,9 +242,9 @@ namespace Lanvitec.VMS.Mobile
 
 			if (txtExtraReference.IsVisible)
 			{
-				string mobileNumber = txtExtraReference.Text == null ? "" : txtExtraReference.Text.Trim();
+				string extraReference = txtExtraReference.Text == null ? "" : txtExtraReference.Text.Trim();
 
-				if (mobileNumber.Length <= 0)
+				if (extraReference.Length <= 0)
 				{
 					DisplayAlert("Topup", "Please enter " + txtExtraReference.Placeholder, LanguageController.OK);
 
