@@ -92,7 +92,7 @@ namespace Lanvitec.VMS.Mobile
         {
             // Only the row whose time matches the cursor, which is the oldest one loaded, triggers
             // the next page; other rows appearing do nothing.
-            if (System.Convert.ToDateTime(((SSInsuranceOrderHistory)obj).DateTime) == m_DtLast)
+            if (((SSInsuranceOrderHistory)obj).DateTime == m_DtLast)
             {
                 GetRecords();
             }
@@ -151,7 +151,7 @@ namespace Lanvitec.VMS.Mobile
             List<SSInsuranceOrderHistory> records = m_Web.Records;
             for (int i = 0; i < records.Count; ++i)
             {
-                SSInsuranceOrderHistory order = (SSInsuranceOrderHistory)records[i];
+                SSInsuranceOrderHistory order = records[i];
                 // Records arrive in order, so the last one's time becomes the cursor for the next
                 // page.
                 m_DtLast = order.DateTime;

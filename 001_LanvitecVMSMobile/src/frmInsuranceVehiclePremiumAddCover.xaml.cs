@@ -82,7 +82,7 @@ namespace Lanvitec.VMS.Mobile
 			// take no sum are not checked.
 			for (int i = 0; i < m_LstExtraCovers.Count; i++)
 			{
-				SSInsuranceVehiclePremiumExtraCover extraCover = (SSInsuranceVehiclePremiumExtraCover)m_LstExtraCovers[i];
+				SSInsuranceVehiclePremiumExtraCover extraCover = m_LstExtraCovers[i];
 				// Clears the error flag on each row before checking, so earlier marks do not
 				// linger.
 				extraCover.IsError = false;

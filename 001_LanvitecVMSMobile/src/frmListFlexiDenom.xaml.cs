@@ -75,7 +75,7 @@ namespace Lanvitec.VMS.Mobile
 			{
 				// Softpin products open their own form, and the selection is cleared afterwards so
 				// the same row can be tapped again.
-				await this.Navigation.PushModalAsync(new frmSoftpinForm((SSOperatorDenom)e.Item));
+				await this.Navigation.PushModalAsync(new frmSoftpinForm(selectedDenom));
 
 				((ListView)sender).SelectedItem = null;
 			}

@@ -16,7 +16,7 @@ namespace Lanvitec.VMS.Mobile
             get
             {
                 // Always save and read from phone
-                return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FILE_CREDENTIAL).ToString();
+                return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FILE_CREDENTIAL);
             }
         }
 

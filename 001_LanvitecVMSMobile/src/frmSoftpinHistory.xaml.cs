@@ -78,7 +78,7 @@ namespace Lanvitec.VMS.Mobile
 		{
 			// Runs when the last record of the list appears, and fetches the next page only when
 			// that record is no newer than the oldest date loaded so far.
-			if (Convert.ToDateTime(((SSSoftpin)obj).OrderDate) <= m_DtLast)
+			if (((SSSoftpin)obj).OrderDate <= m_DtLast)
 				GetRecords();
 		}
 
@@ -145,7 +145,7 @@ namespace Lanvitec.VMS.Mobile
 				var item = items[i];
 				// Items are taken to arrive newest first, so after the loop this holds the oldest
 				// date, which becomes the cursor for the next page.
-				m_DtLast = Convert.ToDateTime(item.OrderDate);
+				m_DtLast = item.OrderDate;
 
 				Items.AddRecord(item);
 			}

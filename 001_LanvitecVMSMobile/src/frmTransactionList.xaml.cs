@@ -51,7 +51,7 @@ namespace Lanvitec.VMS.Mobile
         /// </summary>
         protected override void LastRecordRetrived(object obj)
         {
-            DateTime dt = Convert.ToDateTime(((SSTransaction)obj).Time);
+            DateTime dt = ((SSTransaction)obj).Time;
             if (dt == m_DtLast)
                 GetRecords();
         }
@@ -66,7 +66,7 @@ namespace Lanvitec.VMS.Mobile
                 m_DtLast = DateTime.MaxValue;
             }
 
-            GetRecords(Convert.ToDateTime(m_DtLast), m_IntOffset);
+            GetRecords(m_DtLast, m_IntOffset);
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace Lanvitec.VMS.Mobile
             for (p = 0; p < Records.Count; p++)
             {
                 SSTransaction inf = Records[p];
-                m_DtLast = Convert.ToDateTime(inf.Time);
+                m_DtLast = inf.Time;
                 m_IntOffset = inf.Offset;
                 Items.AddRecord(inf);
             }

@@ -15,13 +15,13 @@ namespace Lanvitec.VMS.Mobile
 
         public string Title
         {
-            get { return (string)this.GetValue(TitleProperty)?.ToString(); }
+            get { return this.GetValue(TitleProperty)?.ToString(); }
             set { SetValue(TitleProperty, value); }
         }
 
         public string LocationX
         {
-            get { return (string)this.GetValue(LocationXProperty)?.ToString(); }
+            get { return this.GetValue(LocationXProperty)?.ToString(); }
             set { SetValue(LocationXProperty, value); }
         }
 
