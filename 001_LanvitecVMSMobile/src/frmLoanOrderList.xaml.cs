@@ -30,7 +30,7 @@ namespace Lanvitec.VMS.Mobile
         /// </summary>
         private SSObjectLoanOrder CreateLoanOrder()
         {
-            SSObjectLoanOrder xLoanOrder = new SSObjectLoanOrder()
+            return new SSObjectLoanOrder()
             {
                 MediaList =
                 {
@@ -59,8 +59,6 @@ namespace Lanvitec.VMS.Mobile
                     },
                 }
             };
-
-            return xLoanOrder;
         }
     }
 }

@@ -329,8 +329,7 @@ namespace Lanvitec.VMS.Mobile {
 
         private void Announcement_OnCompleted() {
             // The label shows the date and the text joined by " * ".
-            string ann = m_Announcement.Date + " * " + m_Announcement.Announcement;
-            lblAnnoucement.Text = ann;
+            lblAnnoucement.Text = m_Announcement.Date + " * " + m_Announcement.Announcement;
         }
 
         private void PushToken_OnCompleted() {
