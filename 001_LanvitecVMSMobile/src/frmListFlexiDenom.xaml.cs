@@ -75,7 +75,7 @@ namespace Lanvitec.VMS.Mobile
 			{
 				// Softpin products open their own form, and the selection is cleared afterwards so
 				// the same row can be tapped again.
-				await this.Navigation.PushModalAsync(new frmSoftpinForm((SSOperatorDenom)e.Item));
+				await this.Navigation.PushModalAsync(new frmSoftpinForm(selectedDenom));
 
 				((ListView)sender).SelectedItem = null;
 			}
@@ -242,9 +242,9 @@ namespace Lanvitec.VMS.Mobile
 
 			if (txtExtraReference.IsVisible)
 			{
-				string mobileNumber = txtExtraReference.Text == null ? "" : txtExtraReference.Text.Trim();
+				string extraReference = txtExtraReference.Text == null ? "" : txtExtraReference.Text.Trim();
 
-				if (mobileNumber.Length <= 0)
+				if (extraReference.Length <= 0)
 				{
 					DisplayAlert("Topup", "Please enter " + txtExtraReference.Placeholder, LanguageController.OK);
 

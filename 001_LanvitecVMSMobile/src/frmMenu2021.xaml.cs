@@ -15,7 +15,7 @@ namespace Lanvitec.VMS.Mobile
         SSWebServiceSalesReport m_Sales;
         SSWebServiceSubmitPushToken m_PushToken;
 
-        DateTime m_LstBackPressedTime = DateTime.MinValue;
+        DateTime m_DtBackPressedTime = DateTime.MinValue;
         double m_DblAdvertWalker = 0d;
 
         bool m_IsScrolling = false;
@@ -146,11 +146,11 @@ namespace Lanvitec.VMS.Mobile
         {
             // The first back press within any two-second window only shows a toast and consumes
             // the event. A second press inside two seconds falls through to the base handler.
-            if (DateTime.Now.Subtract(m_LstBackPressedTime) > new TimeSpan(0, 0, 2))
+            if (DateTime.Now.Subtract(m_DtBackPressedTime) > new TimeSpan(0, 0, 2))
             {
                 SSToast.Toast(this, "Press back again to exit", ToastDelay.Short);
 
-                m_LstBackPressedTime = DateTime.Now;
+                m_DtBackPressedTime = DateTime.Now;
 
                 return true;
             }
@@ -338,10 +338,10 @@ namespace Lanvitec.VMS.Mobile
 
                 // The operator is matched to the advert type case-insensitively. If nothing
                 // matches, the tap does nothing.
-                var StrOperator = ores.LstOperator.FirstOrDefault(p => string.Compare(p.Type, StrAdvertType, true) == 0);
-                if (StrOperator != null)
+                var ObjOperator = ores.LstOperator.FirstOrDefault(p => string.Compare(p.Type, StrAdvertType, true) == 0);
+                if (ObjOperator != null)
                 {
-                    this.Navigation.PushModalAsync(new frmListFlexiDenom(StrOperator, op));
+                    this.Navigation.PushModalAsync(new frmListFlexiDenom(ObjOperator, op));
                 }
             }
         }
@@ -579,10 +579,6 @@ namespace Lanvitec.VMS.Mobile
             if (m_Summary.Announcements.Count > 0)
             {
                 SSAnnouncement ann = m_Summary.Announcements[0];
-                string id = ann.ID;
-                string image = ann.Image;
-                string message = ann.Message;
-                string url = ann.URL;
 
                 SSNotice.Notice(this, ann);
             }
