@@ -117,11 +117,10 @@ namespace Lanvitec.VMS.Mobile
 
             Byte[] bytes = Convert.FromBase64String(m_Web.IC_ImageBase64);
 
-            var stream = new System.IO.MemoryStream(bytes);
-
+            // The factory opens a new stream on each read of the source.
             this.imgIC.Source = ImageSource.FromStream(() =>
             {
-                return stream;
+                return new System.IO.MemoryStream(bytes);
             });
         }
 
