@@ -168,24 +168,14 @@ namespace Lanvitec.VMS.Mobile
         }
 
         /// <summary>
-        /// On failure the spinner, refresh indicator and progress dialog are hidden before the alert
-        /// is shown.
+        /// The spinner, refresh indicator and progress dialog are hidden on failure too.
         /// </summary>
         private void Web_OnCompleted()
         {
             if (!m_Web.Successful)
-            {
-                LstRecord.IsRefreshing = false;
-                loading.IsRunning = false;
-                loading.IsVisible = false;
-                IsLoading = false;
-                ProgressDialog.Hide();
-
                 DisplayAlert(Title, m_Web.Status, LanguageController.OK);
-                return;
-            }
-
-            AddItem();
+            else
+                AddItem();
 
             LstRecord.IsRefreshing = false;
             loading.IsRunning = false;

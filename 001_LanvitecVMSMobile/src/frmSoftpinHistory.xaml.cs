@@ -113,21 +113,11 @@ namespace Lanvitec.VMS.Mobile
 
 		private void History_OnCompleted()
 		{
-			// On failure the loading indicator, refresh animation and progress dialog are hidden
-			// before the alert is shown.
+			// The loading indicator, refresh animation and progress dialog are hidden on failure too.
 			if (!m_history.Successful)
-			{
-				LstRecord.IsRefreshing = false;
-				loading.IsRunning = false;
-				loading.IsVisible = false;
-				IsLoading = false;
-				ProgressDialog.Hide();
-
 				DisplayAlert(Title, m_history.Status, LanguageController.OK);
-				return;
-			}
-
-			AddItem();
+			else
+				AddItem();
 
 			// hide indicator and stop refreshing animation
 			LstRecord.IsRefreshing = false;

@@ -109,22 +109,11 @@ namespace Lanvitec.VMS.Mobile
 
         void Web_OnCompleted()
         {
-            // On failure the spinner, refresh indicator and progress dialog are hidden
-            // before the alert is shown.
+            // The spinner, refresh indicator and progress dialog are hidden on failure too.
             if (!this.m_Web.Successful)
-            {
-                LstRecord.IsRefreshing = false;
-                loading.IsRunning = false;
-                loading.IsVisible = false;
-                IsLoading = false;
-                ProgressDialog.Hide();
-
                 DisplayAlert(Title, this.m_Web.Status, LanguageController.OK);
-
-                return;
-            }
-
-            AddItem();
+            else
+                AddItem();
 
             LstRecord.IsRefreshing = false;
 
