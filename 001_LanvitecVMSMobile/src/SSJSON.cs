@@ -128,15 +128,6 @@ namespace Lanvitec.VMS.Mobile
             {
 
             }
-
-            try
-            {
-                return (bool)Obj[name];
-            }
-            catch(Exception er)
-            {
-
-            }
             
             return DefaultValue;
         }
