@@ -23,9 +23,7 @@ namespace Lanvitec.VMS.Mobile
 			collParam.Add("ModelCode", ObjInsuranceOrder.ModelCode);
 			collParam.Add("ModelName", ObjInsuranceOrder.ModelName);
 			collParam.Add("SumInsured", ObjInsuranceOrder.MarketValue);
-			// InsuranceType is sent the same MarketValue as SumInsured; the server gets both keys
-			// with one value.
-			collParam.Add("InsuranceType", ObjInsuranceOrder.MarketValue);
+			collParam.Add("InsuranceType", ObjInsuranceOrder.InsuranceType);
 			collParam.Add("ExtraCover", StrExtraCovers);
 			// Date only, in a fixed yyyy-MM-dd pattern, so the time of day in PolicyStartDate is
 			// dropped.

@@ -11,7 +11,7 @@ namespace Lanvitec.VMS.Mobile
     public partial class frmBillPaymentHistory : SSContentPageListing
     {
         /// <summary>
-        /// Kept so Print_Clicked can find a record by GUID in the latest page of results.
+        /// Holds the latest history request, whose results AddItem appends to the list.
         /// </summary>
         private SSWebServiceBillPaymentHistory m_Web;
         private SSWebServiceBillPaymentCancel m_Cancel;
@@ -103,9 +103,8 @@ namespace Lanvitec.VMS.Mobile
             if (await DisplayAlert("Print Bill", "Are you sure you want to print this bill?", LanguageController.OK, LanguageController.Cancel) == false)
                 return;
 
-            // Searches only the latest page's records, so a record from an earlier page gives
-            // null.
-            SSBillPaymentHistory oItem = m_Web.Records.Find(x => x.GUID == StrGUID);
+            // Looks among the rows the list holds, whichever page loaded them.
+            SSBillPaymentHistory oItem = Items.OfType<SSBillPaymentHistory>().FirstOrDefault(x => x.GUID == StrGUID);
 
             try
             {
@@ -166,17 +165,16 @@ namespace Lanvitec.VMS.Mobile
         }
 
         /// <summary>
-        /// When the request fails, only the alert is shown; the loading indicators stay on.
+        /// The spinner, refresh indicator and progress dialog are hidden on failure too.
         /// </summary>
         private void Web_OnCompleted()
         {
             if (!m_Web.Successful)
             {
                 DisplayAlert(Title, m_Web.Status, LanguageController.OK);
-                return;
             }
-
-            AddItem();
+            else
+                AddItem();
 
             LstRecord.IsRefreshing = false;
             loading.IsRunning = false;
