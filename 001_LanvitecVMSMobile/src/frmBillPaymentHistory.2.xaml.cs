@@ -170,9 +170,7 @@ namespace Lanvitec.VMS.Mobile
         private void Web_OnCompleted()
         {
             if (!m_Web.Successful)
-            {
                 DisplayAlert(Title, m_Web.Status, LanguageController.OK);
-            }
             else
                 AddItem();
 
